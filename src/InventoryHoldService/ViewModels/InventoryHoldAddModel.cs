@@ -1,0 +1,28 @@
+using SysaTro.Module.Wms.Domain.EnumCommon;
+using System;
+
+namespace SysaTro.Module.Wms.Application.InventoryHoldService.ViewModels
+{
+    public class InventoryHoldAddModel
+    {
+        public string InventoryLot { get; set; }
+        public string InventoryHoldkey { get; set; }
+        /// <summary>
+        /// A new hold defaults to the frozen flag, so callers wanting another state must set it.
+        /// </summary>
+        public HoldFlag OnHold { get; set; } = HoldFlag.冻结;
+        public Guid? WhoOn { get; set; }
+        /// <summary>
+        /// The three date fields default to the current local time, not null, when the form omits
+        /// them.
+        /// </summary>
+        public DateTime? DateOn { get; set; } = DateTime.Now;
+        public string Reson { get; set; }
+        public Guid? WhoOff { get; set; }
+        public DateTime? DateOff { get; set; } = DateTime.Now;
+        public string Comments { get; set; }
+        public DateTime? AutoreleaseDate { get; set; } = DateTime.Now;
+        public decimal HoursToHold { get; set; }
+
+    }
+}

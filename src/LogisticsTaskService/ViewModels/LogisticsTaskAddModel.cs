@@ -1,0 +1,149 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using SysaTro.Lib.Utils.Core.Helpers;
+using SysaTro.Module.Wms.Domain.EnumCommon;
+
+namespace SysaTro.Module.Wms.Application.LogisticsTaskService.ViewModels
+{
+    /// <summary>
+    /// 物流调度任务添加模型
+    /// </summary>
+    public class LogisticsTaskAddModel
+    {
+        /// <summary>
+        /// 仓库ID
+        /// </summary>
+        public int WhseId { get; set; }
+
+        /// <summary>
+        /// 库区ID
+        /// </summary>
+        public int AreaId { get; set; }
+
+        /// <summary>
+        /// 物流设备ID
+        /// </summary>
+        public LogisticsDevice LogisticsDevice { get; set; }
+
+        /// <summary>
+        /// 托盘号
+        /// </summary>
+        public string? Lpn { get; set; }
+
+        /// <summary>
+        /// 容器类型
+        /// </summary>
+        public ContainerType ContainerType { get; set; }
+
+        /// <summary>
+        /// 来源单号
+        /// </summary>
+        public string? SourceOrder { get; set; }
+
+        /// <summary>
+        /// 物流类型
+        /// </summary>
+        public LogisticsType LogisticsType { get; set; }
+
+        /// <summary>
+        /// 批次号
+        /// </summary>
+        public string ReceiptLot { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 物流状态
+        /// </summary>
+        public LogisticsStatus LogisticsStatus { get; set; } = LogisticsStatus.Ready;
+
+        /// <summary>
+        /// 物流调度任务开始时间
+        /// </summary>
+        public DateTime StartTime { get; set; } = DateTimeHelper.DefaultTime;
+
+        /// <summary>
+        /// 物流调度任务结束时间
+        /// </summary>
+        public DateTime FinishTime { get; set; } = DateTimeHelper.DefaultTime;
+
+        /// <summary>
+        /// 是否启用
+        /// </summary>
+        public Enabled Enabled { get; set; } = Enabled.Yes;
+
+        /// <summary>
+        /// 关联任务ID
+        /// </summary>
+        public string RefTaskId { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 是否移动
+        /// </summary>
+        public YesOrNo MoveFlag { get; set; } = YesOrNo.Yes;
+
+        /// <summary>
+        /// 分组
+        /// </summary>
+        public string? Group { get; set; }
+
+        /// <summary>
+        /// 分组优先级
+        /// </summary>
+        public int GroupPriority { get; set; }
+
+        /// <summary>
+        /// 优先级
+        /// </summary>
+        public int Priority { get; set; }
+
+        /// <summary>
+        /// 执行优先级
+        /// </summary>
+        public int DoDevice { get; set; }
+
+        /// <summary>
+        /// 起始库位ID
+        /// </summary>
+        public int LocFrom { get; set; }
+
+        /// <summary>
+        /// 目的库位ID
+        /// </summary>
+        public int LocTo { get; set; }
+
+        /// <summary>
+        /// 中间库位ID
+        /// </summary>
+        public string? LocMiddle { get; set; }
+
+        /// <summary>
+        /// 最终目的库位ID
+        /// </summary>
+        public string? LocEnd { get; set; }
+
+        /// <summary>
+        /// 扩展字段1
+        /// </summary>
+        public string? Udf01 { get; set; }
+
+        /// <summary>
+        /// 扩展字段2
+        /// </summary>
+        public string? Udf02 { get; set; }
+
+        /// <summary>
+        /// 扩展字段3
+        /// </summary>
+        public string? Udf03 { get; set; }
+    }
+
+    /// <summary>
+    /// 物流调度任务创建模型
+    /// </summary>
+    public class LogisticsTaskCreateModel
+    {
+        /// <summary>
+        /// 物流调度任务头
+        /// </summary>
+        public LogisticsTaskAddModel LogisticsTaskHeader { get; set; } = new LogisticsTaskAddModel();
+    }
+}

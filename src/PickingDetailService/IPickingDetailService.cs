@@ -1,0 +1,50 @@
+using SysaTro.Lib.Mapper.Abstractions;
+using SysaTro.Module.Wms.Domain.PickingDetail;
+using SysaTro.Module.Wms.Domain.PickingDetail.Models;
+using System.Threading.Tasks;
+using SysaTro.Module.Wms.Application.PickingDetailService.ViewModels;
+using SysaTro.Module.Wms.Domain.Udone;
+
+namespace SysaTro.Module.Wms.Application.PickingDetailService
+{
+    /// <summary>
+    /// Contract for picking detail lines. Delete and Edit take a single long id, and every result
+    /// is wrapped in IResultModel.
+    /// </summary>
+    public interface IPickingDetailService
+    {/// <summary>
+     /// 分页查询
+     /// </summary>
+     /// <param name="model"></param>
+     /// <returns></returns>
+        Task<IResultModel> Query(PickingDetailQueryModel model);
+
+        /// <summary>
+        /// 新增
+        /// </summary>
+        /// <param name="model"></param>
+        /// <returns></returns>
+        Task<IResultModel> Add(PickingDetailAddModel model);
+
+        /// <summary>
+        /// 批量删除
+        /// </summary>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        Task<IResultModel> Delete(long id);
+
+        /// <summary>
+        /// 编辑
+        /// </summary>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        Task<IResultModel> Edit(long id);
+        /// <summary>
+        /// 更新
+        /// </summary>
+        /// <param name="model"></param>
+        /// <returns></returns>
+        Task<IResultModel> Update(PickingDetailUpdateModel model);
+
+    }
+}
