@@ -1,0 +1,51 @@
+using System.ComponentModel;
+
+namespace SysaTro.Module.Wms.Domain.EnumCommon
+{
+    /// <summary>
+    /// 库区类型. Names that the code uses for one kind of area share its value.
+    /// </summary>
+    public enum AreaType
+    {
+        [Description("普通")]
+        Normal = 0,
+
+        [Description("立库存储区")]
+        Location = 1,
+        存储区 = 1,
+        Asrs = 1,
+
+        [Description("平库区")]
+        Shelf = 2,
+        平库区 = 2,
+        Board = 2,
+
+        [Description("AGV区")]
+        AGV = 3,
+
+        [Description("AutoStore区")]
+        AUTO_STORE = 4,
+        AutoStore = 4,
+
+        [Description("穿梭车区")]
+        LiftShuttle = 5,
+
+        [Description("仓库区")]
+        WarehouseArea = 6,
+
+        [Description("生产区")]
+        Producing = 7,
+
+        [Description("入库暂存区")]
+        入库暂存区 = 8,
+        入库区 = 8,
+        Buffer = 8,
+
+        [Description("拣选区")]
+        PickingArea = 9,
+
+        [Description("出入区")]
+        出入区 = 10,
+        ShipmentArea = 10
+    }
+}

@@ -1,0 +1,43 @@
+using System.Text;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using MySqlConnector;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Wms.Tests;
+
+/// <summary>The back end as the program joins it, on a fresh database wms_test of the MariaDB that scripts/mariadb.sh starts.</summary>
+public class WmsApp : WebApplicationFactory<Program>
+{
+    public const string ConnectionString = "Server=127.0.0.1;Port=3307;Database=wms_test;User ID=wms;Password=wms;AllowUserVariables=true;GuidFormat=Char36";
+
+    public WmsApp()
+    {
+        using var connection = new MySqlConnection("Server=127.0.0.1;Port=3307;User ID=wms;Password=wms");
+        connection.Open();
+        using var command = new MySqlCommand("DROP DATABASE IF EXISTS wms_test; CREATE DATABASE wms_test CHARACTER SET utf8mb4;", connection);
+        command.ExecuteNonQuery();
+    }
+
+    protected override void ConfigureWebHost(IWebHostBuilder builder)
+    {
+        builder.UseSetting("ConnectionStrings:Default", ConnectionString);
+    }
+
+    /// <summary>POSTs the arguments to /api/{service}/{method} and returns the reply.</summary>
+    public async Task<JObject> Call(string service, string method, object args = null)
+    {
+        var content = new StringContent(JsonConvert.SerializeObject(args ?? new { }), Encoding.UTF8, "application/json");
+        var response = await CreateClient().PostAsync($"/api/{service}/{method}", content);
+        return JObject.Parse(await response.Content.ReadAsStringAsync());
+    }
+
+    public T Service<T>() => (T)Services.GetService(typeof(T));
+}
+
+[CollectionDefinition("wms")]
+public class WmsCollection : ICollectionFixture<WmsApp>
+{
+}
