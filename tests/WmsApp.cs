@@ -8,16 +8,17 @@ using Xunit;
 
 namespace Wms.Tests;
 
-/// <summary>The back end as the program joins it, on a fresh database wms_test of the MariaDB that scripts/mariadb.sh starts.</summary>
+/// <summary>The back end as the program joins it, on a fresh database (wms_test, or WMS_TEST_DB) of the MariaDB that scripts/mariadb.sh starts.</summary>
 public class WmsApp : WebApplicationFactory<Program>
 {
-    public const string ConnectionString = "Server=127.0.0.1;Port=3307;Database=wms_test;User ID=wms;Password=wms;AllowUserVariables=true;GuidFormat=Char36";
+    private static readonly string Database = Environment.GetEnvironmentVariable("WMS_TEST_DB") ?? "wms_test";
+    public static readonly string ConnectionString = $"Server=127.0.0.1;Port=3307;Database={Database};User ID=wms;Password=wms;AllowUserVariables=true;GuidFormat=Char36";
 
     public WmsApp()
     {
         using var connection = new MySqlConnection("Server=127.0.0.1;Port=3307;User ID=wms;Password=wms");
         connection.Open();
-        using var command = new MySqlCommand("DROP DATABASE IF EXISTS wms_test; CREATE DATABASE wms_test CHARACTER SET utf8mb4;", connection);
+        using var command = new MySqlCommand($"DROP DATABASE IF EXISTS {Database}; CREATE DATABASE {Database} CHARACTER SET utf8mb4;", connection);
         command.ExecuteNonQuery();
     }
 

@@ -46,7 +46,7 @@ namespace SysaTro.Module.Wms.Application.Core
         /// Filters by the caller's data permissions and pages the result; returns the page together
         /// with a count.
         /// </summary>
-        Task<(List<T>, int)> FilterDataPermissions<T>(List<T> sourceList, int pageIndex, int pageSize);
+        Task<(List<T> paginatedData, int totalRecords)> FilterDataPermissions<T>(List<T> sourceList, int pageIndex, int pageSize);
 
         Task<List<OptionResultModel>> GetDict(string dictGroup, string dictCode);
 

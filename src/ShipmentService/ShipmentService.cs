@@ -19,6 +19,7 @@ using SysaTro.Module.Wms.Application.ShipmentDetailService.ViewModels;
 using SysaTro.Module.Wms.Application.ShipmentService.ViewModels;
 using SysaTro.Module.Wms.Application.WmsCore.Abstractions;
 using SysaTro.Module.Wms.Domain;
+using EnumCommon = SysaTro.Module.Wms.Domain.EnumCommon;
 using SysaTro.Module.Wms.Domain.Area;
 using SysaTro.Module.Wms.Domain.BarcodeInfo;
 using SysaTro.Module.Wms.Domain.Container;

@@ -1,5 +1,6 @@
 using SysaTro.Lib.Config.Abstractions;
 using SysaTro.Module.Wms.Domain;
+using EnumCommon = SysaTro.Module.Wms.Domain.EnumCommon;
 using System.ComponentModel.DataAnnotations;
 using SysaTro.Lib.Utils.Core.Helpers;
 using Newtonsoft.Json;

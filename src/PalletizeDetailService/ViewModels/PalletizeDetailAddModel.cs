@@ -1,4 +1,5 @@
 using SysaTro.Module.Wms.Domain;
+using EnumCommon = SysaTro.Module.Wms.Domain.EnumCommon;
 using System.ComponentModel.DataAnnotations;
 
 namespace SysaTro.Module.Wms.Application.PalletizeDetailService.ViewModels

@@ -1,0 +1,9 @@
+namespace SysaTro.Module.Wms.Domain.EnumCommon
+{
+    /// <summary>
+    /// 库存处理类型
+    /// </summary>
+    public enum InvHandleType
+    {
+    }
+}

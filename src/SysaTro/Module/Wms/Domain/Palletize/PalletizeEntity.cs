@@ -1,0 +1,372 @@
+using System;
+using SysaTro.Lib.Data.Core.Entities;
+using SysaTro.Module.Wms.Domain.EnumCommon;
+
+namespace SysaTro.Module.Wms.Domain.Palletize
+{
+    /// <summary>
+    /// 组盘
+    /// </summary>
+    public class PalletizeEntity : EntityBase<long>
+    {
+        /// <summary>
+        /// 上级单据ID
+        /// </summary>
+        public long ParentId { get; set; }
+
+        /// <summary>
+        /// 上级单据类型
+        /// </summary>
+        public string ParentEntity { get; set; }
+
+        /// <summary>
+        /// ASN单号
+        /// </summary>
+        public string ReceiptKey { get; set; }
+
+        /// <summary>
+        /// ASN行号
+        /// </summary>
+        public short? ReceiptLine { get; set; }
+
+        /// <summary>
+        /// 外部行号
+        /// </summary>
+        public string ExternLine { get; set; }
+
+        /// <summary>
+        /// 组盘单号
+        /// </summary>
+        public string PalletizeKey { get; set; }
+
+        /// <summary>
+        /// 入库批次
+        /// </summary>
+        public string ReceiptLot { get; set; }
+
+        /// <summary>
+        /// 关联批次
+        /// </summary>
+        public string RefLot { get; set; }
+
+        /// <summary>
+        /// 关联入库批次
+        /// </summary>
+        public string RefReceiptLot { get; set; }
+
+        /// <summary>
+        /// 仓库ID
+        /// </summary>
+        public int WhseId { get; set; }
+
+        /// <summary>
+        /// 库区ID
+        /// </summary>
+        public int AreaId { get; set; }
+
+        /// <summary>
+        /// 目标巷道
+        /// </summary>
+        public int? ToZone { get; set; }
+
+        /// <summary>
+        /// 目标巷道号
+        /// </summary>
+        public int? ToLane { get; set; }
+
+        /// <summary>
+        /// 目标库位
+        /// </summary>
+        public int? ToLoc { get; set; }
+
+        /// <summary>
+        /// 目标批次
+        /// </summary>
+        public string ToLot { get; set; }
+
+        /// <summary>
+        /// 货主
+        /// </summary>
+        public string StorerKey { get; set; }
+
+        /// <summary>
+        /// 物料编号
+        /// </summary>
+        public string Sku { get; set; }
+
+        /// <summary>
+        /// 物料名称
+        /// </summary>
+        public string SkuName { get; set; }
+
+        /// <summary>
+        /// 客户物料编号
+        /// </summary>
+        public string AltSku { get; set; }
+
+        /// <summary>
+        /// 容器号
+        /// </summary>
+        public string Lpn { get; set; }
+
+        /// <summary>
+        /// 箱号
+        /// </summary>
+        public string Ctn { get; set; }
+
+        /// <summary>
+        /// 条码
+        /// </summary>
+        public string Barcode { get; set; }
+
+        /// <summary>
+        /// 序列号
+        /// </summary>
+        public string Sn { get; set; }
+
+        /// <summary>
+        /// 容器类型
+        /// </summary>
+        public ContainerType ContainerType { get; set; }
+
+        /// <summary>
+        /// 包装编码
+        /// </summary>
+        public string PackKey { get; set; }
+
+        /// <summary>
+        /// 单位
+        /// </summary>
+        public string Uom { get; set; }
+
+        /// <summary>
+        /// 数量
+        /// </summary>
+        public decimal Qty { get; set; }
+
+        /// <summary>
+        /// 检验标识
+        /// </summary>
+        public QcFlag ConditionCode { get; set; }
+
+        /// <summary>
+        /// 批号01
+        /// </summary>
+        public DateTime Lottable01 { get; set; }
+
+        /// <summary>
+        /// 批号02
+        /// </summary>
+        public DateTime Lottable02 { get; set; }
+
+        /// <summary>
+        /// 批号03
+        /// </summary>
+        public string Lottable03 { get; set; }
+
+        /// <summary>
+        /// 批号04
+        /// </summary>
+        public string Lottable04 { get; set; }
+
+        /// <summary>
+        /// 批号05
+        /// </summary>
+        public string Lottable05 { get; set; }
+
+        /// <summary>
+        /// 批号06
+        /// </summary>
+        public string Lottable06 { get; set; }
+
+        /// <summary>
+        /// 批号07
+        /// </summary>
+        public string Lottable07 { get; set; }
+
+        /// <summary>
+        /// 批号08
+        /// </summary>
+        public string Lottable08 { get; set; }
+
+        /// <summary>
+        /// 批号09
+        /// </summary>
+        public string Lottable09 { get; set; }
+
+        /// <summary>
+        /// 批号10
+        /// </summary>
+        public string Lottable10 { get; set; }
+
+        /// <summary>
+        /// PO
+        /// </summary>
+        public string Po { get; set; }
+
+        /// <summary>
+        /// PO行号
+        /// </summary>
+        public string PoLine { get; set; }
+
+        /// <summary>
+        /// MO
+        /// </summary>
+        public string Mo { get; set; }
+
+        /// <summary>
+        /// MO行号
+        /// </summary>
+        public string MoLine { get; set; }
+
+        /// <summary>
+        /// 毛重
+        /// </summary>
+        public decimal Grossweight { get; set; }
+
+        /// <summary>
+        /// 净重
+        /// </summary>
+        public decimal Netweight { get; set; }
+
+        /// <summary>
+        /// 不含税单价
+        /// </summary>
+        public decimal NoTaxUnitPrice { get; set; }
+
+        /// <summary>
+        /// 含税单价
+        /// </summary>
+        public decimal TaxUnitPrice { get; set; }
+
+        /// <summary>
+        /// 单价
+        /// </summary>
+        public decimal? UnitPrice { get; set; }
+
+        /// <summary>
+        /// 税率
+        /// </summary>
+        public decimal? TaxRate { get; set; }
+
+        /// <summary>
+        /// 报文明细ID
+        /// </summary>
+        public long? MessageDetailId { get; set; }
+
+        /// <summary>
+        /// 收货时间
+        /// </summary>
+        public DateTime? ReceivedDate { get; set; }
+
+        /// <summary>
+        /// 库存开始时间
+        /// </summary>
+        public DateTime InventoryStartTime { get; set; }
+
+        /// <summary>
+        /// 静置开始时间
+        /// </summary>
+        public DateTime StandingStartTime { get; set; }
+
+        /// <summary>
+        /// 熟化时长
+        /// </summary>
+        public decimal? InventoryDuration { get; set; }
+
+        /// <summary>
+        /// 起运地
+        /// </summary>
+        public string LocOfLoading { get; set; }
+
+        /// <summary>
+        /// 抵运地
+        /// </summary>
+        public string LocOfDischarge { get; set; }
+
+        /// <summary>
+        /// 交货地
+        /// </summary>
+        public string LocOfDelivery { get; set; }
+
+        /// <summary>
+        /// 执行人
+        /// </summary>
+        public string Executer { get; set; }
+
+        /// <summary>
+        /// 策略
+        /// </summary>
+        public string Tactics { get; set; }
+
+        /// <summary>
+        /// 特殊标识
+        /// </summary>
+        public string SpecialFlag { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remarks { get; set; }
+
+        /// <summary>
+        /// 下发标识
+        /// </summary>
+        public YesOrNo IssueFlag { get; set; }
+
+        /// <summary>
+        /// 下发时间
+        /// </summary>
+        public DateTime? IssueTime { get; set; }
+
+        /// <summary>
+        /// 请求标识
+        /// </summary>
+        public YesOrNo QuestFlag { get; set; }
+
+        /// <summary>
+        /// 请求时间
+        /// </summary>
+        public DateTime? QuestTime { get; set; }
+
+        /// <summary>
+        /// 入库标识
+        /// </summary>
+        public YesOrNo StorageFlag { get; set; }
+
+        /// <summary>
+        /// 入库时间
+        /// </summary>
+        public DateTime? StorageTime { get; set; }
+
+        /// <summary>
+        /// 过账标识
+        /// </summary>
+        public YesOrNo CrossFlag { get; set; }
+
+        /// <summary>
+        /// 过账时间
+        /// </summary>
+        public DateTime? CrossTime { get; set; }
+
+        /// <summary>
+        /// 数据状态
+        /// </summary>
+        public Enabled Enabled { get; set; }
+
+        /// <summary>
+        /// 自定义1
+        /// </summary>
+        public string Udf01 { get; set; }
+
+        /// <summary>
+        /// 自定义2
+        /// </summary>
+        public string Udf02 { get; set; }
+
+        /// <summary>
+        /// 自定义3
+        /// </summary>
+        public string Udf03 { get; set; }
+    }
+}

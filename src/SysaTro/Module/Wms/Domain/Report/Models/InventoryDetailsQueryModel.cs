@@ -1,0 +1,45 @@
+using SysaTro.Lib.Data.Query;
+
+namespace SysaTro.Module.Wms.Domain.Report.Models
+{
+    /// <summary>
+    /// 库存明细查询模型
+    /// </summary>
+    public class InventoryDetailsQueryModel : QueryModel
+    {
+        /// <summary>
+        /// 库区ID
+        /// </summary>
+        public int? AreaId { get; set; }
+
+        /// <summary>
+        /// 货主
+        /// </summary>
+        public string StorerKey { get; set; }
+
+        /// <summary>
+        /// 物料
+        /// </summary>
+        public string Sku { get; set; }
+
+        /// <summary>
+        /// 托盘号
+        /// </summary>
+        public string Lpn { get; set; }
+
+        /// <summary>
+        /// 箱号
+        /// </summary>
+        public string Ctn { get; set; }
+
+        /// <summary>
+        /// 批次
+        /// </summary>
+        public string Lot { get; set; }
+
+        /// <summary>
+        /// 仅可用数量大于0
+        /// </summary>
+        public bool? AvailableQtyMorethanZero { get; set; }
+    }
+}

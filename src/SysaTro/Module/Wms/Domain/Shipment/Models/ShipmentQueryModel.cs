@@ -1,0 +1,15 @@
+using SysaTro.Lib.Data.Query;
+
+namespace SysaTro.Module.Wms.Domain.Shipment.Models
+{
+    /// <summary>
+    /// 出库单查询模型
+    /// </summary>
+    public class ShipmentQueryModel : QueryModel
+    {
+        /// <summary>
+        /// 出库单ID（0 表示不限）
+        /// </summary>
+        public long Id { get; set; }
+    }
+}

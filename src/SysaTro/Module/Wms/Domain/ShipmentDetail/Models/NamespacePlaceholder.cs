@@ -1,0 +1,6 @@
+namespace SysaTro.Module.Wms.Domain.ShipmentDetail.Models
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}

@@ -1,0 +1,28 @@
+namespace SysaTro.Module.Wms.Domain.Wcs.Models
+{
+    /// <summary>
+    /// 堆垛机作业任务下达
+    /// </summary>
+    public class StackerExcuteModel
+    {
+        /// <summary>
+        /// 物流任务ID
+        /// </summary>
+        public long logisticsTaskId { get; set; }
+
+        /// <summary>
+        /// 起始点位ID
+        /// </summary>
+        public int? sourceStationId { get; set; }
+
+        /// <summary>
+        /// 目标点位ID
+        /// </summary>
+        public int? targetStationId { get; set; }
+
+        /// <summary>
+        /// 作业类型 1入库 2出库 3移库
+        /// </summary>
+        public int planeType { get; set; }
+    }
+}
