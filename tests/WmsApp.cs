@@ -1,4 +1,5 @@
 using System.Text;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using MySqlConnector;
@@ -12,7 +13,7 @@ namespace Wms.Tests;
 public class WmsApp : WebApplicationFactory<Program>
 {
     private static readonly string Database = Environment.GetEnvironmentVariable("WMS_TEST_DB") ?? "wms_test";
-    public static readonly string ConnectionString = $"Server=127.0.0.1;Port=3307;Database={Database};User ID=wms;Password=wms;AllowUserVariables=true;GuidFormat=Char36";
+    public static readonly string ConnectionString = $"Server=127.0.0.1;Port=3307;Database={Database};User ID=wms;Password=wms;AllowUserVariables=true;GuidFormat=Char36;IgnoreCommandTransaction=true";
 
     public WmsApp()
     {
@@ -20,6 +21,17 @@ public class WmsApp : WebApplicationFactory<Program>
         connection.Open();
         using var command = new MySqlCommand($"DROP DATABASE IF EXISTS {Database}; CREATE DATABASE {Database} CHARACTER SET utf8mb4;", connection);
         command.ExecuteNonQuery();
+        // The outside systems' stand-in, where the settings' interface URLs point.
+        StandIn = Wcs.StandIn.Build("http://127.0.0.1:5090");
+        StandIn.StartAsync().GetAwaiter().GetResult();
+    }
+
+    public WebApplication StandIn { get; }
+
+    public override async ValueTask DisposeAsync()
+    {
+        await StandIn.StopAsync();
+        await base.DisposeAsync();
     }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
@@ -28,11 +40,19 @@ public class WmsApp : WebApplicationFactory<Program>
     }
 
     /// <summary>POSTs the arguments to /api/{service}/{method} and returns the reply.</summary>
-    public async Task<JObject> Call(string service, string method, object args = null)
+    public async Task<JToken> Call(string service, string method, object args = null)
     {
         var content = new StringContent(JsonConvert.SerializeObject(args ?? new { }), Encoding.UTF8, "application/json");
         var response = await CreateClient().PostAsync($"/api/{service}/{method}", content);
-        return JObject.Parse(await response.Content.ReadAsStringAsync());
+        return JToken.Parse(await response.Content.ReadAsStringAsync());
+    }
+
+    /// <summary>Calls the method, asserts that it succeeded and returns its Data.</summary>
+    public async Task<JToken> Ok(string service, string method, object args = null)
+    {
+        var reply = await Call(service, method, args);
+        Assert.True((bool)reply["Successful"], $"{service}.{method}: {reply["Msg"]}");
+        return reply["Data"];
     }
 
     public T Service<T>() => (T)Services.GetService(typeof(T));

@@ -2,6 +2,7 @@ using SysaTro.Lib.Mapper.Abstractions;
 using SysaTro.Module.Wms.Domain.Location;
 using SysaTro.Module.Wms.Domain.Location.Models;
 using System.Collections.Generic;
+using System.Data;
 using System.Threading.Tasks;
 using SysaTro.Module.Wms.Application.LocationService.ViewModels;
 using SysaTro.Module.Wms.Domain.Udone;
@@ -111,5 +112,15 @@ namespace SysaTro.Module.Wms.Application.LocationService
         /// different locations in different areas.
         /// </summary>
         Task<string> GetLocationErrorByLocationCode(int areaId, string locationCode);
+
+        /// <summary>
+        /// 更新储位状态（在调用方的连接及事务内）
+        /// </summary>
+        Task UpdateLocationStatus(List<int> locationIds, LocationStatus status, IDbConnection connection);
+
+        /// <summary>
+        /// 更新储位状态（在调用方的连接及事务内）
+        /// </summary>
+        Task UpdateLocationStatus(int locationId, LocationStatus status, IDbConnection connection);
     }
 }

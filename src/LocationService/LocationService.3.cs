@@ -18,7 +18,6 @@ using SysaTro.Module.Wms.Domain.SpecialStorage;
 using SysaTro.Module.Wms.Domain.Palletize;
 using SysaTro.Module.Wms.Domain.EnumCommon;
 using SysaTro.Module.Wms.Domain.Zone;
-using SysaTro.Module.Wms.Domain.TU;
 using SysaTro.Module.Wms.Domain.Inventory;
 using SysaTro.Module.Wms.Domain.SkuMasterData;
 using SysaTro.Module.Wms.Domain;
@@ -44,19 +43,19 @@ namespace SysaTro.Module.Wms.Application.LocationService
             // Distinct works on the pair of flag and reserved quantity. A flag with two enabled
             // reserve values is checked once for each value; the final Distinct removes the
             // repeated flag.
-            var specialstorageList = _specialStorageRepository.Find(m => m.Enabled == 1).Select(t => new { t.SpecialFlag, t.ReservedQty }).Distinct().ToList();
+            var specialstorageList = _specialStorageRepository.Find(m => (int)m.Enabled == 1).Select(t => new { t.SpecialFlag, t.ReservedQty }).Distinct().ToList();
             foreach (var item in specialstorageList)
             {
                 var selectLowerSpecialflagList = _repository.Find(m => m.SpecialFlag == item.SpecialFlag
-                    && m.Enabled == 1
+                    && (int)m.Enabled == 1
                     && m.Lpn == ""
-                    && m.TakeUpType == (int)TakeUpType.Target
-                    && m.LocationType == (int)LocationStatisticalType.Ordinary).ToList();
+                    && (int)m.TakeUpType == (int)TakeUpType.Target
+                    && (int)m.LocationType == (int)LocationStatisticalType.Ordinary).ToList();
                 int selectLowerSpecialCount = selectLowerSpecialflagList.Count();
                 int palletizeCount = _repositoryPalletize.Find(m => m.SpecialFlag == item.SpecialFlag
                     && m.ToLane > 0
                     && m.ToLoc == 0
-                    && m.Enabled == 1).Select(t => t.Lpn).Distinct().Count();
+                    && (int)m.Enabled == 1).Select(t => t.Lpn).Distinct().Count();
                 // The free ordinary target locations, less the pallets already routed to a lane
                 // but not yet to a location, are compared with the reserve plus one. For example,
                 // 10 free locations and 3 pending pallets against a reserve of 6 gives 7 <= 7, so
@@ -86,13 +85,13 @@ namespace SysaTro.Module.Wms.Application.LocationService
             IResultModel<List<string>> resultList = new ResultModel<List<string>>();
             List<string> listEntity = new List<string>();
             string specialflag = "";
-            SkuMasterDataEntity skuMaster = await _skuMasterDataRepository.FindOneAsync(t => t.Enabled == 1 && t.Owner == model.Owner && t.SkuNo == model.SkuNo);
+            SkuMasterDataEntity skuMaster = await _skuMasterDataRepository.Find(t => (int)t.Enabled == 1 && t.StorerKey == model.Owner && t.Sku == model.SkuNo).FirstAsync();
             //获取不平等库位
             string specialstr = "";
             List<LocInfo> mergeList = new List<LocInfo>();
             if (skuMaster != null)
             {
-                SpecialStorageEntity specialstorage = await _specialStorageRepository.FindOneAsync(t => t.Enabled == 1 && t.SpecialFlag == skuMaster.GradeFlag);
+                SpecialStorageEntity specialstorage = await _specialStorageRepository.Find(t => (int)t.Enabled == 1 && t.SpecialFlag == skuMaster.GradeFlag).FirstAsync();
 
 
                 // The grade path runs only for products with a grade other than "01" and hand or
@@ -103,8 +102,8 @@ namespace SysaTro.Module.Wms.Application.LocationService
                     // product's grade. Inside locations are ordered by ascending layer and outside
                     // ones by descending layer before the merge, but the sort below replaces that
                     // order.
-                    var locationEntitys1 = (await _repository.FindAsync(t => t.Enabled == 1 && t.Fixed == 1 && t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Inside && t.SpecialFlag.CompareTo(skuMaster.GradeFlag) <= 0)).OrderBy(t => t.Layer).ToList();
-                    var locationEntitys2 = (await _repository.FindAsync(t => t.Enabled == 1 && t.Fixed == 1 && t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Outside && t.SpecialFlag.CompareTo(skuMaster.GradeFlag) <= 0)).OrderByDescending(t => t.Layer).ToList();
+                    var locationEntitys1 = (await _repository.Find(t => (int)t.Enabled == 1 && t.Fixed == 1 && (int)t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Inside && t.SpecialFlag.CompareTo(skuMaster.GradeFlag) <= 0).ToListAsync()).OrderBy(t => t.Layer).ToList();
+                    var locationEntitys2 = (await _repository.Find(t => (int)t.Enabled == 1 && t.Fixed == 1 && (int)t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Outside && t.SpecialFlag.CompareTo(skuMaster.GradeFlag) <= 0).ToListAsync()).OrderByDescending(t => t.Layer).ToList();
                     if (locationEntitys1.Count() <= locationEntitys2.Count())
                     {
                         locationEntitys1.AddRange(locationEntitys2);
@@ -124,7 +123,7 @@ namespace SysaTro.Module.Wms.Application.LocationService
                         // location has no inventory with available quantity.
                         if (locationEntitys1.Where(t => t.Grid == entity.Grid && t.Column == entity.Column && t.Layer == entity.Layer).Count() > 1 &&
                             locationEntitys1.Where(t => t.Grid == entity.Grid && t.Column == entity.Column && t.Layer == entity.Layer && t.Lpn == "").Count() > 0 &&
-                            (await _inventoryRepository.FindAsyncAs(t => t.Enabled == 1 && t.ExLocationCode == entity.ExLocationCode, s => s.ExAvailableQty > 0)).Count() == 0)
+                            (await _inventoryRepository.Find(t => t.LocId == entity.Id).ToListAsync()).Where(s => s.ExAvailableQty > 0).Count() == 0)
                         {
                             continue;
                         }
@@ -132,7 +131,7 @@ namespace SysaTro.Module.Wms.Application.LocationService
                         // The scan stops at the first location that matches the product's grade or
                         // whose flag reserves nothing for this warehouse. Lower-grade locations
                         // collected before that point stay in the returned list.
-                        if (skuMaster.GradeFlag == entity.SpecialFlag || (await _specialStorageRepository.FindOneAsync(t => t.Enabled == 1 && t.SpecialFlag == entity.SpecialFlag && (t.FromWhouse == model.Whouse || t.ToWhouse == model.Whouse))).ReservedQty == 0)
+                        if (skuMaster.GradeFlag == entity.SpecialFlag || (await _specialStorageRepository.Find(t => (int)t.Enabled == 1 && t.SpecialFlag == entity.SpecialFlag && (t.FromWhouse == model.Whouse || t.ToWhouse == model.Whouse)).FirstAsync()).ReservedQty == 0)
                         {
                             resultList.ResultCode = 1;
                             resultList.Data = listEntity;
@@ -147,7 +146,7 @@ namespace SysaTro.Module.Wms.Application.LocationService
 
             // The first enabled flag linked to the warehouse, as either source or target, becomes
             // the flag used for the search. It stays "" when no flag matches.
-            var specialflagList = (await _specialStorageRepository.FindAsync(t => t.Enabled == 1 && (t.FromWhouse == model.Whouse || t.ToWhouse == model.Whouse))).Select(t => new { t.FromWhouse, t.ToWhouse, t.SpecialFlag }).ToList();
+            var specialflagList = (await _specialStorageRepository.Find(t => (int)t.Enabled == 1 && (t.FromWhouse == model.Whouse || t.ToWhouse == model.Whouse)).ToListAsync()).Select(t => new { t.FromWhouse, t.ToWhouse, t.SpecialFlag }).ToList();
             foreach (var specialEntity in specialflagList)
             {
                 if (specialEntity.FromWhouse == model.Whouse || specialEntity.ToWhouse == model.Whouse)
@@ -163,13 +162,13 @@ namespace SysaTro.Module.Wms.Application.LocationService
             {
                 lowerSpecialflagList = GetLowerSpecial();
             }
-            var EnablelocList = (await _repository.FindAsync(t => t.Enabled == 1 && t.Fixed == 1)).Where(x => lowerSpecialflagList.Any(z => x.SpecialFlag != z));
+            var EnablelocList = (await _repository.Find(t => (int)t.Enabled == 1 && t.Fixed == 1).ToListAsync()).Where(x => lowerSpecialflagList.Any(z => x.SpecialFlag != z));
 
 
             // Unlike the grade path, this path matches the flag exactly, and both inside and
             // outside locations are ordered by ascending layer.
-            List<LocationEntity> locationEntitys_1 = (await _repository.FindAsync(t => t.Enabled == 1 && t.Fixed == 1 && t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Inside && t.SpecialFlag == specialflag)).OrderBy(t => t.Layer).ToList();
-            List<LocationEntity> locationEntitys_2 = (await _repository.FindAsync(t => t.Enabled == 1 && t.Fixed == 1 && t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Outside && t.SpecialFlag == specialflag)).OrderBy(t => t.Layer).ToList();
+            List<LocationEntity> locationEntitys_1 = (await _repository.Find(t => (int)t.Enabled == 1 && t.Fixed == 1 && (int)t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Inside && t.SpecialFlag == specialflag).ToListAsync()).OrderBy(t => t.Layer).ToList();
+            List<LocationEntity> locationEntitys_2 = (await _repository.Find(t => (int)t.Enabled == 1 && t.Fixed == 1 && (int)t.LocationType == (int)LocationStatisticalType.Ordinary && t.InsideOrOutside == InsideOrOutside.Outside && t.SpecialFlag == specialflag).ToListAsync()).OrderBy(t => t.Layer).ToList();
             if (locationEntitys_1.Count() <= locationEntitys_2.Count())
             {
                 locationEntitys_1.AddRange(locationEntitys_2);
@@ -188,14 +187,14 @@ namespace SysaTro.Module.Wms.Application.LocationService
             {
                 if (locationEntitys.Where(t => t.Grid == entity.Grid && t.Column == entity.Column && t.Layer == entity.Layer).Count() > 1 &&
                     locationEntitys.Where(t => t.Grid == entity.Grid && t.Column == entity.Column && t.Layer == entity.Layer && t.Lpn == "").Count() > 0 &&
-                    (await _inventoryRepository.FindAsyncAs(t => t.Enabled == 1 && t.ExLocationCode == entity.ExLocationCode, s => s.ExAvailableQty > 0)).Count() == 0)
+                    (await _inventoryRepository.Find(t => t.LocId == entity.Id).ToListAsync()).Where(s => s.ExAvailableQty > 0).Count() == 0)
                 {
                     continue;
                 }
                 listEntity.Add(entity.ExLocationCode);
                 // This stops on the same rule as the grade path, but it compares against the
                 // warehouse flag instead of the product's grade.
-                if (specialflag == entity.SpecialFlag || (await _specialStorageRepository.FindOneAsync(t => t.Enabled == 1 && t.SpecialFlag == entity.SpecialFlag && (t.FromWhouse == model.Whouse || t.ToWhouse == model.Whouse))).ReservedQty == 0)
+                if (specialflag == entity.SpecialFlag || (await _specialStorageRepository.Find(t => (int)t.Enabled == 1 && t.SpecialFlag == entity.SpecialFlag && (t.FromWhouse == model.Whouse || t.ToWhouse == model.Whouse)).FirstAsync()).ReservedQty == 0)
                 {
                     resultList.ResultCode = 1;
                     resultList.Data = listEntity;

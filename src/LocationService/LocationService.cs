@@ -14,6 +14,7 @@ using SysaTro.Module.Wms.Domain.Area;
 using SysaTro.Module.Wms.Domain.Palletize;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using SysaTro.Lib.Excel.Abstractions;
@@ -200,6 +201,49 @@ namespace SysaTro.Module.Wms.Application.LocationService
         {
             var result = _repository.QueryEmptyLocation(model);
             return result;
+        }
+
+        public async Task<IResultModel<LocationEntity>> GetEmptyLocation(LocationQueryModel model)
+        {
+            return ResultModel.Success(await QueryEmpty(model));
+        }
+
+        /// <summary>
+        /// 更新储位状态：Free置为未占用的空储位，Occupy置为占用，Error置为占用直到异常处理完成。
+        /// 在调用方的连接上执行，随调用方的事务提交或回滚。
+        /// </summary>
+        public async Task UpdateLocationStatus(List<int> locationIds, LocationStatus status, IDbConnection connection)
+        {
+            if (locationIds == null || locationIds.Count == 0)
+            {
+                return;
+            }
+            TakeUpType takeUpType;
+            YesOrNo? isEmpty;
+            switch (status)
+            {
+                case LocationStatus.Free:
+                    takeUpType = TakeUpType.Free;
+                    isEmpty = YesOrNo.Yes;
+                    break;
+                case LocationStatus.Occupy:
+                    takeUpType = TakeUpType.Occupied;
+                    isEmpty = YesOrNo.No;
+                    break;
+                case LocationStatus.Error:
+                    takeUpType = TakeUpType.Occupied;
+                    isEmpty = null;
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(status), status, "不支持更新的储位状态");
+            }
+            await connection.ExecuteAsync("UPDATE Location SET TakeUpType = @TakeUpType, IsEmpty = COALESCE(@IsEmpty, IsEmpty) WHERE Id IN @Ids",
+                new { TakeUpType = (int)takeUpType, IsEmpty = (int?)isEmpty, Ids = locationIds });
+        }
+
+        public Task UpdateLocationStatus(int locationId, LocationStatus status, IDbConnection connection)
+        {
+            return UpdateLocationStatus(new List<int> { locationId }, status, connection);
         }
 
         public async Task<IResultModel> LocationVisualQuery(LocationQueryModel model)

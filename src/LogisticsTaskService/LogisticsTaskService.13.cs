@@ -4,9 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using SysaTro.Module.Wms.Domain.LogisticsTask;
-using SysaTro.Module.Common.Domain.CmsCore.Repository;
-using SysaTro.Module.Common.Domain.CmsCore.Entities;
-using SysaTro.Module.Wms.Domain.WmsCore.Repository;
 using SysaTro.Module.Wms.Domain.Receipt;
 using System.Linq.Expressions;
 using SysaTro.Module.Wms.Domain.Location;
@@ -37,7 +34,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
         /// 移库手动生成任务
         /// </summary>
         /// <returns></returns>
-        public async Task<IResultModel> CreateManualMoveTask(ManualMoveModel model)
+        public async Task<IResultModel> STDManualMoveTask(ManualMoveModel model)
         {
             #region 参数校验
             if (model == null)
@@ -62,7 +59,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 #region 验证起始储位有无库存
                 // Both slots are looked up by area, layer and code, excluding area type 2 and
                 // keeping only location size 1.
-                LocationEntity locationFrom = await _repositoryLocation.Find(m => m.AreaId == model.AreaId && m.Layer == model.Layer && m.LocationCode == model.LocFrom && m.AreaType != 2 && m.LocationSize == 1).FirstAsync();
+                LocationEntity locationFrom = await _repositoryLocation.Find(m => m.AreaId == model.AreaId && m.Layer == model.Layer && m.LocationCode == model.LocFrom && (int)m.AreaType != 2 && (int)m.LocationSize == 1).FirstAsync();
                 if (locationFrom == null)
                     return ResultModel.Failed(string.Format("起始储位【{0}】找不到有效储位数据", model.LocFrom));
                 // An empty Lpn marks a slot with no pallet.
@@ -81,7 +78,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                     return ResultModel.Failed(string.Format("起始储位【{0}】找不到有效库存数据", model.LocFrom));
                 #endregion
                 #region 验证目标储位无货可用
-                LocationEntity locationTo = await _repositoryLocation.Find(m => m.AreaId == model.AreaId && m.Layer == model.Layer && m.LocationCode == model.LocTo && m.AreaType != 2 && m.LocationSize == 1).FirstAsync();
+                LocationEntity locationTo = await _repositoryLocation.Find(m => m.AreaId == model.AreaId && m.Layer == model.Layer && m.LocationCode == model.LocTo && (int)m.AreaType != 2 && (int)m.LocationSize == 1).FirstAsync();
                 if (locationTo == null)
                     return ResultModel.Failed(string.Format("目标储位【{0}】找不到有效储位数据", model.LocTo));
                 // A target that is an inbound port is rejected even when it is empty.

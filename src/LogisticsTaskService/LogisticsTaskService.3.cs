@@ -21,16 +21,7 @@ using SysaTro.Module.Wms.Domain.Wcs.Enums;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Logging;
 using SysaTro.Module.Wms.Application.LogisticsTaskService.ViewModels;
-using SysaTro.Module.Wms.Domain.GuideStrategy;
-using SysaTro.Module.Wms.Domain.Wcs.Models.ViewModels;
 using SysaTro.Lib.Data.Abstractions;
-using SysaTro.Module.Common.Domain.FileInfo;
-using SysaTro.Module.Wms.Domain.StockTakingSummary;
-using SysaTro.Module.Wms.Domain.EquipmentInfo;
-using SysaTro.Module.Wms.Infrastructure.Models;
-using SysaTro.Module.Wms.Domain.Goods;
-using SysaTro.Module.Wms.Domain.StockTakingPlan;
-using SysaTro.Module.Wms.Domain.StackerTask;
 
 namespace SysaTro.Module.Wms.Application.LogisticsTaskService
 {
@@ -66,17 +57,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             if (logisticsTask.LogisticsType != LogisticsType.OutBound && model.planeType == 2) return ResultModel.Failed("任务下发和当前设备的出库状态不符");
             if (logisticsTask.LogisticsType != LogisticsType.Move && model.planeType == 3) return ResultModel.Failed("任务下发和当前设备的移库状态不符");
 
-            // Only filled in by the inbound, outbound and move calls below; the cancel paths call
-            // IssueStackerToWCS without it.
-            StackerTaskEntity stackerTaskEntity = new StackerTaskEntity();
             // The three type blocks are independent ifs, but a task has one LogisticsType, so at
             // most one WCS call is made. A type outside InBound, OutBound and Move reaches the
             // final Success without contacting the WCS.
             if (logisticsTask.LogisticsType == LogisticsType.InBound)
             {
                 TaskType taskType = TaskType.In;
-                WcsResponseModel result = await IssueStackerToWCS(logisticsTask, TaskState.issue, sourceLocation.LocationCode, targetLocation.LocationCode, taskType,
-                    sourceStation, targetStation, stackerTaskEntity);
+                WcsResponseModel result = await IssueStackerToWCS(logisticsTask, TaskState.issue, sourceLocation.LocationCode, targetLocation.LocationCode, taskType);
 
                 // Only the string "1" counts as accepted. Any other code returns a failure with
                 // the WCS message, and nothing in the database is changed.
@@ -116,8 +103,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             if (logisticsTask.LogisticsType == LogisticsType.OutBound)
             {
                 TaskType taskType = TaskType.Out;
-                WcsResponseModel result = await IssueStackerToWCS(logisticsTask, TaskState.issue, sourceLocation.LocationCode, targetLocation.LocationCode, taskType,
-                    sourceStation, targetStation, stackerTaskEntity);
+                WcsResponseModel result = await IssueStackerToWCS(logisticsTask, TaskState.issue, sourceLocation.LocationCode, targetLocation.LocationCode, taskType);
                 if (result.code == "1")
                 {
                     ///下发任务后更新入库状态
@@ -138,8 +124,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             if (logisticsTask.LogisticsType == LogisticsType.Move)
             {
                 TaskType taskType = TaskType.Move;
-                WcsResponseModel result = await IssueStackerToWCS(logisticsTask, TaskState.issue, sourceLocation.LocationCode, targetLocation.LocationCode, taskType,
-                    sourceStation, targetStation, stackerTaskEntity);
+                WcsResponseModel result = await IssueStackerToWCS(logisticsTask, TaskState.issue, sourceLocation.LocationCode, targetLocation.LocationCode, taskType);
                 if (result.code == "1")
                 {
                     ///下发任务后更新入库状态

@@ -603,7 +603,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 {
                     result = await ExceptionHandle2(taskNo, Convert.ToInt64(model.errorCode), alarmMsg, uow);
                     if (result.Successful)
-                        await _locationService.UpdateLocationStatus(((IEnumerable<LogisticsTaskEntity>)result.Data).Select(m => m.LocTo).ToList(), LocationStatus.Error, uow.Connection);
+                        await _locationService.UpdateLocationStatus(new[] { result.Data }.Select(m => m.LocTo).ToList(), LocationStatus.Error, uow.Connection);
                     else
                         await _messageLogger.MessageLog("输送线系统异常上报执行异常=>", MethodBase.GetCurrentMethod(), String.Empty, taskNo.ToString(), "异常任务原因转继常任务失败：" + result.Msg);
 

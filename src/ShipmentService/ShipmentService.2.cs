@@ -3,33 +3,21 @@ using SysaTro.Lib.Config.Abstractions;
 using SysaTro.Lib.Data.Abstractions;
 using SysaTro.Lib.Utils.Core;
 using SysaTro.Lib.Utils.Core.Helpers;
-using SysaTro.Module.Cms.Application.AreaService;
-using SysaTro.Module.Common.Application.ViewModels;
 using SysaTro.Module.Wms.Application.Abstractions;
-using SysaTro.Module.Wms.Application.AllocateService.ViewModels;
 using SysaTro.Module.Wms.Application.Core;
 using SysaTro.Module.Wms.Application.ShipmentDetailService.ViewModels;
 using SysaTro.Module.Wms.Application.ShipmentService.ViewModels;
-using SysaTro.Module.Wms.Domain.Allocation;
-using SysaTro.Module.Wms.Domain.AllocationDetail;
 using SysaTro.Module.Wms.Domain.Area;
 using SysaTro.Module.Wms.Domain.EnumCommon;
-using SysaTro.Module.Wms.Domain.EnumCommon.ProcessorModel;
-using SysaTro.Module.Wms.Domain.EnumCommon.RuleModel;
-using SysaTro.Module.Wms.Domain.EnumCommon.ViewModels;
 using SysaTro.Module.Wms.Domain.Inventory;
 using SysaTro.Module.Wms.Domain.Location;
 using SysaTro.Module.Wms.Domain.Location.Models;
-using SysaTro.Module.Wms.Domain.Pack;
 using SysaTro.Module.Wms.Domain.Shipment;
 using SysaTro.Module.Wms.Domain.ShipmentDetail;
 using SysaTro.Module.Wms.Domain.ShipmentDetail.Models;
-using SysaTro.Module.Wms.Domain.Stock;
 using SysaTro.Module.Wms.Domain.Transfer;
-using SysaTro.Module.Wms.Domain.Whse;
 using SysaTro.Module.Wms.Infrastructure;
 using SysaTro.Module.Wms.Infrastructure.Repositories;
-using SysaTro.Module.Wms.Infrastructure.Services;
 using SysaTro.Lib.Data.Query;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
@@ -375,7 +363,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
               var stdallocate = await STDAllocate(new ShipmnetAllocateModel { ShipmentId = header.Id, SourceOrderType = model.ShipmentHeader.SourceOrderType }, null);
               if (!stdallocate.Successful)
               {
-                await _messageLogger.MessageLog("出库单创建执行异常=>" + stdallocate.Msg, MethodBase.GetCurrentMethod(), header.ShipmentKey, header.Id.ToString());
+                await _messageLogger.MessageLog("出库单创建执行异常=>" + stdallocate.Msg, MethodBase.GetCurrentMethod(), header.ShipmentKey, header.Id.ToString(), null);
                 return resultModel.Failed("出库单创建执行异常=>" + stdallocate.Msg);
               }
             }

@@ -15,11 +15,8 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
     /// <summary>
     /// 出库服务
     /// </summary>
-    public class ShipmentService : IShipmentService
+    public partial class ShipmentService : IShipmentService
     {
-        private readonly ILocationRepository _locationRepository;
-        private readonly IPathRoute _pathRoute;
-
         /// <summary>
         /// 规划出库路线
         /// </summary>
@@ -84,7 +81,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                 // The template key is the loading and discharge codes joined by a hyphen, so
                 // loading "A1" and discharge "B2" look up the template "A1-B2"; both codes must
                 // match how templates are stored.
-                var routesResult = await _pathRoute.ResolvePathTemplate(root: model.PlaceOfLoading + "-" + model.PlaceOfDischarge, pathType: pathType);
+                var routesResult = await _pathRoute.ResolvePathTemplate(path: model.PlaceOfLoading + "-" + model.PlaceOfDischarge, pathType: pathType);
                 // A failed template lookup passes its message through; a successful lookup with no
                 // data is treated as a failure too, so callers never receive a null route.
                 if (routesResult.Successful)

@@ -3,7 +3,6 @@ using SysaTro.Lib.Data.Abstractions;
 using SysaTro.Lib.Utils.Core.Helpers;
 using SysaTro.Module.Wms.Application.Abstractions;
 using SysaTro.Module.Wms.Application.Core;
-using SysaTro.Module.Wms.Application.Core.WmsContracts.ShipmentContracts;
 using SysaTro.Module.Wms.Application.LogisticsTaskService.ViewModels;
 using SysaTro.Module.Wms.Application.WmsCore.Abstractions;
 using SysaTro.Module.Wms.Domain.Location;

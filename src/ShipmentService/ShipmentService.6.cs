@@ -6,60 +6,33 @@ using SysaTro.Lib.OSS.Abstractions;
 using SysaTro.Lib.Utils.Core.Extensions;
 using SysaTro.Lib.Utils.Core.Helpers;
 using SysaTro.Module.Wms.Application.Abstractions;
-using SysaTro.Module.Wms.Application.Common.Extensions;
 using SysaTro.Module.Wms.Application.Core;
-using SysaTro.Module.Wms.Application.DeliveryDetailService;
-using SysaTro.Module.Wms.Application.KNAPPService.KnappCore;
-using SysaTro.Module.Wms.Application.Services.ViewModes;
 using SysaTro.Module.Wms.Application.ShipmentService.ViewModels;
-using SysaTro.Module.Wms.Application.ShipmentService.ViewModels.ShipmentAllocationModes;
 using SysaTro.Module.Wms.Application.WmsCore.Abstractions;
 using SysaTro.Module.Wms.Domain.Area;
 using SysaTro.Module.Wms.Domain.BarcodeInfo;
 using SysaTro.Module.Wms.Domain.BarcodeInfo.Models;
-using SysaTro.Module.Wms.Domain.BarcodeRule;
-using SysaTro.Module.Wms.Domain.BarcodeRule.Models;
-using SysaTro.Module.Wms.Domain.DeliveryDetail;
-using SysaTro.Module.Wms.Domain.Driver.Models;
 using SysaTro.Module.Wms.Domain.EnumCommon;
 using SysaTro.Module.Wms.Domain.Facility;
 using SysaTro.Module.Wms.Domain.Facility.Models;
-using SysaTro.Module.Wms.Domain.IdRule.Enums;
-using SysaTro.Module.Wms.Domain.IdRule.Models;
 using SysaTro.Module.Wms.Domain.Inventory;
 using SysaTro.Module.Wms.Domain.Inventory.Models;
 using SysaTro.Module.Wms.Domain.Location;
 using SysaTro.Module.Wms.Domain.Location.Models;
 using SysaTro.Module.Wms.Domain.LogisticsTask;
 using SysaTro.Module.Wms.Domain.LogisticsTask.Models;
-using SysaTro.Module.Wms.Domain.Modes.Entitys;
 using SysaTro.Module.Wms.Domain.Picking;
 using SysaTro.Module.Wms.Domain.Picking.Models;
-using SysaTro.Module.Wms.Domain.RefData;
-using SysaTro.Module.Wms.Domain.Sequence;
 using SysaTro.Module.Wms.Domain.Shipment;
-using SysaTro.Module.Wms.Domain.Shipment.Entities;
 using SysaTro.Module.Wms.Domain.Shipment.Models;
 using SysaTro.Module.Wms.Domain.ShipmentDetail;
 using SysaTro.Module.Wms.Domain.ShipmentDetail.Models;
 using SysaTro.Module.Wms.Domain.SkuMasterData;
 using SysaTro.Module.Wms.Domain.SkuMasterData.Models;
-using SysaTro.Module.Wms.Domain.SortingTask;
-using SysaTro.Module.Wms.Domain.Station;
-using SysaTro.Module.Wms.Domain.Station.Models;
-using SysaTro.Module.Wms.Domain.StorerMaster.AggregateRoot;
-using SysaTro.Module.Wms.Domain.StorerMaster.Models;
-using SysaTro.Module.Wms.Domain.TargetBox;
-using SysaTro.Module.Wms.Domain.TargetBox.Models;
 using SysaTro.Module.Wms.Domain.Transfer;
 using SysaTro.Module.Wms.Domain.Transfer.Models;
 using SysaTro.Module.Wms.Domain.TransferDetail;
-using SysaTro.Module.Wms.Domain.Wave;
-using SysaTro.Module.Wms.Domain.Wave.Models;
 using SysaTro.Module.Wms.Infrastructure;
-using SysaTro.Module.Wms.Infrastructure.Workflow;
-using SysaTro.Module.Wms.Infrastructure.Workflow.Core;
-using SysaTro.Module.Wms.Infrastructure.Workflow.WMS;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -80,7 +53,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
         /// <param name="model">出库单信息</param>
         /// <param name="uow"></param>
         /// <returns></returns>
-        public async Task<IResultModel> StdAllocate(ShipmentStdAllocateModel model, IUnitOfWork uow = null)
+        public async Task<IResultModel> STDAllocate(ShipmnetAllocateModel model, IUnitOfWork uow = null)
         {
             //出库分配
             var IResult = true;
@@ -190,22 +163,22 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                 var tactics4013 = tactics.Exists(m => m.Equals(WorkflowTactics.StorageToOneStepMove))
                                     || configModel.TacticsConfig.Exists(m =>
                                             m.WorkflowStep == WorkflowStep.ShipmentAllocate
-                                            && m.StepTactics == 4013
+                                            && (int)m.StepTactics == 4013
                                             && m.Enabled == Enabled.Yes); //从储位到一步位整板
                 var tactics4040 = tactics.Exists(m => m.Equals(WorkflowTactics.StockCreateEmptyBox))
                                     || configModel.TacticsConfig.Exists(m =>
                                             m.WorkflowStep == WorkflowStep.ShipmentAllocate
-                                            && m.StepTactics == 4040
+                                            && (int)m.StepTactics == 4040
                                             && m.Enabled == Enabled.Yes); //缺量生成空箱
                 var tactics4010 = tactics.Exists(m => m.Equals(WorkflowTactics.OnlyMaterial))
                                     || configModel.TacticsConfig.Exists(m =>
                                             m.WorkflowStep == WorkflowStep.ShipmentAllocate
-                                            && m.StepTactics == 4010
+                                            && (int)m.StepTactics == 4010
                                             && m.Enabled == Enabled.Yes); //只发材料
                 var tactics4080 = tactics.Exists(m => m.Equals(WorkflowTactics.AllocScanCode))
                                     || configModel.TacticsConfig.Exists(m =>
                                             m.WorkflowStep == WorkflowStep.ShipmentAllocate
-                                            && m.StepTactics == 4080
+                                            && (int)m.StepTactics == 4080
                                             && m.Enabled == Enabled.Yes); //扫码分配
                 // The cast requires the mapper to return a List.
                 var shipmentDetails = (List<ShipmentDetailEntity>)_mapper.Map<IEnumerable<ShipmentDetailEntity>>(shipmentList);
@@ -339,7 +312,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                             // The first enabled 4080 config entry supplies the sort rule when the
                             // line has none of its own.
                             var sort = configModel.TacticsConfig.Where(m => m.WorkflowStep == WorkflowStep.ShipmentAllocate
-                                && m.StepTactics == 4080
+                                && (int)m.StepTactics == 4080
                                 && m.Enabled == Enabled.Yes).FirstOrDefault();
                             if (sort != null)
                             {
@@ -424,7 +397,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                 {
                                     //找对应库位上相应出库口的所有待结束任务
                                     LogisticsTaskOuts = (List<LogisticsTaskEntity>)await _logisticsTaskRepository
-                                        .Find(m => m.LocTo == stockOutPort.Id && (m.LogisticsStatus == 10 || m.LogisticsStatus == 20 || m.LogisticsStatus == 30) && m.Enabled == Enabled.Yes).ToListAsync();
+                                        .Find(m => m.LocTo == stockOutPort.Id && ((int)m.LogisticsStatus == 10 || (int)m.LogisticsStatus == 20 || (int)m.LogisticsStatus == 30) && m.Enabled == Enabled.Yes).ToListAsync();
                                     var logisticsTaskWays = (List<Application.WmsCore.Abstractions.LogisticsTaskWay>)_mapper.Map<IEnumerable<Application.WmsCore.Abstractions.LogisticsTaskWay>>(LogisticsTaskOuts);
                                     int mathcLogisticsTask = LogisticsTaskOuts.Count();
                                     if (_logisticsTaskWays.Count > 0)
@@ -469,7 +442,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                 {
                                     //找对应库位上相应拣货口的所有待结束任务
                                     LogisticsTaskPickStations = (List<LogisticsTaskEntity>)await _logisticsTaskRepository
-                                        .Find(m => m.LocTo == pickstation.Id && (m.LogisticsStatus == 10 || m.LogisticsStatus == 20 || m.LogisticsStatus == 30) && m.Enabled == Enabled.Yes).ToListAsync();
+                                        .Find(m => m.LocTo == pickstation.Id && ((int)m.LogisticsStatus == 10 || (int)m.LogisticsStatus == 20 || (int)m.LogisticsStatus == 30) && m.Enabled == Enabled.Yes).ToListAsync();
                                     var logisticsTaskWays = (List<Application.WmsCore.Abstractions.LogisticsTaskWay>)_mapper.Map<IEnumerable<Application.WmsCore.Abstractions.LogisticsTaskWay>>(LogisticsTaskPickStations);
                                     int mathcLogisticsTask = LogisticsTaskPickStations.Count();
                                     if (_logisticsTaskWays.Count > 0)
@@ -860,7 +833,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
 
                         if (locationlogic.Count > 0)
                         {
-                            var shipmentEntitylogic = locationlogic.Where(t => t.LogisticsDevice == 10).FirstOrDefault();
+                            var shipmentEntitylogic = locationlogic.Where(t => (int)t.LogisticsDevice == 10).FirstOrDefault();
                             if (shipmentEntitylogic != null)
                             {
                                 IResult = false;

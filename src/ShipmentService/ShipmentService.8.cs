@@ -9,12 +9,12 @@ using SysaTro.Lib.Utils.Core;
 using SysaTro.Lib.Utils.Core.Extensions;
 using SysaTro.Lib.Utils.Core.Helpers;
 using SysaTro.Module.Wms.Application.Core;
+using SysaTro.Module.Wms.Application.ShipmentService.ViewModels;
 using SysaTro.Module.Wms.Application.WmsCore.Abstractions;
 using SysaTro.Module.Wms.Domain.EnumCommon;
 using SysaTro.Module.Wms.Domain.Inventory;
 using SysaTro.Module.Wms.Domain.Inventory.Models;
 using SysaTro.Module.Wms.Domain.Container;
-using SysaTro.Module.Wms.Domain.LotAtt;
 using SysaTro.Module.Wms.Domain.ShipmentDetail.Models;
 using SysaTro.Module.Wms.Domain.Location;
 using SysaTro.Module.Wms.Domain.LogisticsTask;
@@ -33,7 +33,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
         /// set back to Free on any failure. Stock and line changes are committed in one unit of
         /// work, and only when every step reported success.
         /// </summary>
-        public async Task<IResultModel> STDAllocate(WmsApiStdAllocateRequestModel model)
+        public async Task<IResultModel> STDPreAllocate(ShipmnetAllocateModel model, IUnitOfWork uow = null)
         {
             List<LogisticsTaskWay> taskWays = new List<LogisticsTaskWay>();
             bool status = true;
@@ -111,7 +111,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
 
                     // Each tactic below is on if the shipment lists it or if an enabled
                     // INVENTORY_ALLOCATE entry for it exists in the configuration.
-                    List<string> Tactics = _utils.ResolveTactics(currShipment.Tactics);
+                    List<WorkflowTactics> Tactics = _utils.ResolveTactics(currShipment.Tactics);
                     //是否追加分配
                     bool IsAppendAllocate = Tactics.Exists(m => m.Equals(WorkflowTactics.DS_ALLOC_0001)) ||
                         wmsConfig.TacticsConfig.Exists(m => m.WorkflowStep == WorkflowStep.INVENTORY_ALLOCATE && m.StepTactics == WorkflowTactics.DS_ALLOC_0001 && m.Enabled == Enabled.Enabled);

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using SysaTro.Module.Wms.Application.LogisticsTaskService.ViewModels;
-using SysaTro.Module.Wms.Application.StocktakeDifferenceService.Interfaces;
 using SysaTro.Module.Wms.Application.StocktakeDifferenceService.ViewModels;
 using SysaTro.Module.Wms.Application.StocktakeService.ViewModels;
 using SysaTro.Module.Wms.Domain.EnumCommon;

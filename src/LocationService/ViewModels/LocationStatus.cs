@@ -44,5 +44,11 @@ namespace SysaTro.Module.Wms.Application.LocationService.ViewModels
         /// </summary>
         [Description("容器占用")]
         Container = 9,
+        /// <summary>
+        /// Names the task flow uses for the states above: Occupy is Full, Free is Empty, Error is Warning.
+        /// </summary>
+        Occupy = Full,
+        Free = Empty,
+        Error = Warning,
     }
 }

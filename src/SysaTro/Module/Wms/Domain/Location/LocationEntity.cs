@@ -169,6 +169,16 @@ namespace SysaTro.Module.Wms.Domain.Location
         public Abc Abc { get; set; } = Abc.B;
 
         /// <summary>
+        /// 固定储位 1：是
+        /// </summary>
+        public int Fixed { get; set; }
+
+        /// <summary>
+        /// 储位编码（与库存的ExLocationCode同义）
+        /// </summary>
+        public string ExLocationCode => LocationCode;
+
+        /// <summary>
         /// 启用
         /// </summary>
         public Enabled Enabled { get; set; }

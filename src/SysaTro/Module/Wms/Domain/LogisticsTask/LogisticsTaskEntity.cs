@@ -87,7 +87,7 @@ namespace SysaTro.Module.Wms.Domain.LogisticsTask
         /// <summary>
         /// 分组优先级
         /// </summary>
-        public int GroupPriority { get; set; }
+        public int? GroupPriority { get; set; }
 
         /// <summary>
         /// 优先级

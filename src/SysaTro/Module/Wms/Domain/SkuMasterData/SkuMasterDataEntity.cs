@@ -183,5 +183,10 @@ namespace SysaTro.Module.Wms.Domain.SkuMasterData
         /// 混放物料
         /// </summary>
         public YesOrNo CommingleSku { get; set; }
+
+        /// <summary>
+        /// 等级标记（与存储标记比较，"01"为最高等级）
+        /// </summary>
+        public string GradeFlag { get; set; }
     }
 }

@@ -49,6 +49,16 @@ namespace SysaTro.Module.Wms.Domain.SpecialStorage
         public YesOrNo AllowConsolidation { get; set; }
 
         /// <summary>
+        /// 来源仓库
+        /// </summary>
+        public string FromWhouse { get; set; }
+
+        /// <summary>
+        /// 目标仓库
+        /// </summary>
+        public string ToWhouse { get; set; }
+
+        /// <summary>
         /// 启用
         /// </summary>
         public Enabled Enabled { get; set; }

@@ -1,4 +1,5 @@
 using SysaTro.Lib.Data.Query;
+using SysaTro.Module.Wms.Domain.EnumCommon;
 
 namespace SysaTro.Module.Wms.Domain.Location.Models
 {
@@ -7,5 +8,24 @@ namespace SysaTro.Module.Wms.Domain.Location.Models
     /// </summary>
     public class FlatLocationQueryModel : QueryModel
     {
+        /// <summary>
+        /// 货主
+        /// </summary>
+        public string Owner { get; set; }
+
+        /// <summary>
+        /// 物料编码
+        /// </summary>
+        public string SkuNo { get; set; }
+
+        /// <summary>
+        /// 仓库
+        /// </summary>
+        public string Whouse { get; set; }
+
+        /// <summary>
+        /// 上架方式
+        /// </summary>
+        public PutawayType PutawayType { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using SysaTro.Module.Wms.Domain.EnumCommon;
 
 namespace SysaTro.Module.Wms.Domain.Wcs.Models
@@ -13,9 +14,9 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Models
         public string RefTaskId { get; set; }
 
         /// <summary>
-        /// 状态报文(JSON)
+        /// 状态报文(JSON对象)
         /// </summary>
-        public string ConveyorModelMessage { get; set; }
+        public JToken ConveyorModelMessage { get; set; }
 
         /// <summary>
         /// WCS任务号

@@ -1,3 +1,5 @@
+using Newtonsoft.Json.Linq;
+
 namespace SysaTro.Module.Wms.Domain.Wcs.Models
 {
     /// <summary>
@@ -6,8 +8,8 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Models
     public class StackerModel
     {
         /// <summary>
-        /// 状态报文(JSON)
+        /// 状态报文(JSON对象)
         /// </summary>
-        public string StackerModelMessage { get; set; }
+        public JToken StackerModelMessage { get; set; }
     }
 }
