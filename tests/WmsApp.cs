@@ -2,6 +2,7 @@ using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
 using MySqlConnector;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,6 +13,7 @@ namespace Wms.Tests;
 /// <summary>The back end as the program joins it, on a fresh database (wms_test, or WMS_TEST_DB) of the MariaDB that scripts/mariadb.sh starts.</summary>
 public class WmsApp : WebApplicationFactory<Program>
 {
+    private static readonly string StandInPort = Environment.GetEnvironmentVariable("WMS_STANDIN_PORT") ?? "5090";
     private static readonly string Database = Environment.GetEnvironmentVariable("WMS_TEST_DB") ?? "wms_test";
     public static readonly string ConnectionString = $"Server=127.0.0.1;Port=3307;Database={Database};User ID=wms;Password=wms;AllowUserVariables=true;GuidFormat=Char36;IgnoreCommandTransaction=true";
 
@@ -22,7 +24,7 @@ public class WmsApp : WebApplicationFactory<Program>
         using var command = new MySqlCommand($"DROP DATABASE IF EXISTS {Database}; CREATE DATABASE {Database} CHARACTER SET utf8mb4;", connection);
         command.ExecuteNonQuery();
         // The outside systems' stand-in, where the settings' interface URLs point.
-        StandIn = Wcs.StandIn.Build("http://127.0.0.1:5090");
+        StandIn = Wcs.StandIn.Build($"http://127.0.0.1:{StandInPort}");
         StandIn.StartAsync().GetAwaiter().GetResult();
     }
 
@@ -37,6 +39,11 @@ public class WmsApp : WebApplicationFactory<Program>
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         builder.UseSetting("ConnectionStrings:Default", ConnectionString);
+        builder.ConfigureAppConfiguration((_, config) =>
+        {
+            var urls = config.Build().AsEnumerable().Where(s => s.Key.EndsWith(":Url") && s.Value != null && s.Value.Contains(":5090/"));
+            config.AddInMemoryCollection(urls.ToDictionary(s => s.Key, s => s.Value.Replace(":5090/", $":{StandInPort}/")));
+        });
     }
 
     /// <summary>POSTs the arguments to /api/{service}/{method} and returns the reply.</summary>
