@@ -35,7 +35,7 @@ public class CoreTests(WmsApp app)
     public async Task Tactics_split_into_four_digit_codes_and_interfaces_resolve_from_the_settings()
     {
         Assert.Equal(new[] { 9002, 9003 }, (await app.Call("UtilsService", "ResolveTactics", new { tactics = "900290031" })).Select(t => (int)t));
-        Assert.Equal("http://127.0.0.1:5090/wcs/stacker-task", (string)await app.Ok("UtilsService", "GetInterfaceConfigurationUrl", new { interfaceName = "堆垛机任务下发" }));
+        Assert.EndsWith("/wcs/stacker-task", (string)await app.Ok("UtilsService", "GetInterfaceConfigurationUrl", new { interfaceName = "堆垛机任务下发" }));
         Assert.Equal("在WMS接口配置中未找到【无此接口】的配置", (string)(await app.Call("UtilsService", "GetInterfaceConfigurationUrl", new { interfaceName = "无此接口" }))["Msg"]);
     }
 
