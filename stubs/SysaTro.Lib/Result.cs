@@ -34,7 +34,8 @@ namespace SysaTro.Lib.Utils.Core.Result
         public bool Successful { get; set; }
         public string Msg { get; set; }
         public T Data { get; set; }
-        public int ResultCode { get; set; }
+        /// <summary>The older API's status (1 = success): setting it sets Successful.</summary>
+        public int ResultCode { get => Successful ? 1 : 0; set => Successful = value == 1; }
 
         public IResultModel<T> Success(T data, string msg = "success")
         {
