@@ -40,7 +40,6 @@ namespace SysaTro.Lib.Utils.Core.Result
         public IResultModel<T> Success(T data, string msg = "success")
         {
             Successful = true;
-            ResultCode = 1;
             Data = data;
             Msg = msg;
             return this;
@@ -49,7 +48,6 @@ namespace SysaTro.Lib.Utils.Core.Result
         public IResultModel<T> Failed(string msg)
         {
             Successful = false;
-            ResultCode = 0;
             Msg = msg;
             return this;
         }
