@@ -1,0 +1,125 @@
+using System.Data;
+using Dapper;
+using Newtonsoft.Json.Linq;
+using SysaTro.Module.Wms.Infrastructure.Repositories;
+using Xunit;
+
+namespace Wms.Tests;
+
+/// <summary>Transfers (J62-J65) through the route: orders and lines, creation into a shipment and a receipt, execution into stock.</summary>
+[Collection("wms")]
+public class TransferTests(WmsApp app)
+{
+    private T One<T>(string sql, object args = null)
+    {
+        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
+        return db.QueryFirstOrDefault<T>(sql, args);
+    }
+
+    /// <summary>A flat area (no stations needed for its shipments) with one initialised zone; returns the area and a location id.</summary>
+    private async Task<(int area, int loc)> FlatArea(string code)
+    {
+        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = code, AreaName = code, AreaType = 2 } });
+        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
+        await app.Ok("ZoneService", "Add", new { model = new { AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-1", Layers = "1,2", Enabled = 1 } });
+        var zone = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code)["Id"];
+        await app.Ok("ZoneService", "ZoneInit", new
+        {
+            model = new
+            {
+                Id = zone, AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-1", Layers = "1,2", Enabled = 1,
+                LocationType = 1, LocInGrid = 1, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
+            }
+        });
+        return (area, One<int>("SELECT MIN(Id) FROM Location WHERE ZoneId = @zone", new { zone }));
+    }
+
+    private Task<JToken> Stock(int area, int loc, string lot, decimal qty) =>
+        app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, Lot = lot, Lpn = "P-" + lot, Sku = "SKU-T", StorerKey = "ST-T", Qty = qty } });
+
+    private async Task<long> NewTransfer(int from, int to, string type = "1")
+    {
+        await app.Ok("TransferService", "Add", new { model = new { FromAreaId = from, ToAreaId = to, TransferType = type } });
+        return (long)(await app.Ok("TransferService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last["Id"];
+    }
+
+    private Task<JToken> Lines(long id, string lot, decimal qty) =>
+        app.Ok("TransferService", "STDBatchAddDetail", new { model = new { TransferDetailList = new[] { new { ParentId = id, RefLot = lot, Qty = qty, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } });
+
+    [Fact]
+    public async Task Transfer_orders_take_batch_lines_are_edited_and_deleted_and_ask_the_rule_check()
+    {
+        var (area, _) = await FlatArea("TA1");
+        var id = await NewTransfer(area, area);
+        var edit = await app.Ok("TransferService", "Edit", new { id });
+        Assert.Equal(10, (int)edit["TransferStatus"]);
+        await Lines(id, "L-TA1", 3);
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransferDetail WHERE ParentId = @id AND TransferLine = 1", new { id }));
+        edit["Remarks"] = "edited";
+        await app.Ok("TransferService", "Update", new { model = edit });
+        Assert.Equal("edited", (string)(await app.Ok("TransferService", "Edit", new { id }))["Remarks"]);
+        Assert.NotNull(await app.Ok("TransferService", "GetModelBusConfig", new { model = new { BusType = "Transfer", BusCode = "TA1" } }));
+        await app.Ok("TransferService", "Delete", new { id });
+        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM TransferDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
+        Assert.StartsWith("调拨单创建异常", (string)(await app.Call("TransferService", "Add", new { model = new { FromAreaId = 999999, ToAreaId = area } }))["Msg"]);
+        Assert.Equal("找不到调拨单头信息", (string)(await app.Call("TransferService", "STDBatchAddDetail", new { model = new { TransferDetailList = new[] { new { ParentId = 999999 } } } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task Transfer_lines_are_numbered_under_their_order()
+    {
+        var (area, _) = await FlatArea("TA2");
+        var id = await NewTransfer(area, area);
+        await app.Ok("TransferDetailService", "Add", new { model = new { ParentId = id, Qty = 1, FromSku = "SKU-T" } });
+        await app.Ok("TransferDetailService", "Add", new { model = new { ParentId = id, Qty = 2, FromSku = "SKU-T" } });
+        var rows = (await app.Ok("TransferDetailService", "Query", new { model = new { IsPaging = false } }))["Rows"].Where(r => (long)r["ParentId"] == id).ToList();
+        Assert.Equal(new[] { 1, 2 }, rows.Select(r => (int)r["TransferLine"]));
+        var line = await app.Ok("TransferDetailService", "Edit", new { id = (long)rows[1]["Id"] });
+        line["Qty"] = 5;
+        await app.Ok("TransferDetailService", "Update", new { model = line });
+        Assert.Equal(5m, (decimal)(await app.Ok("TransferDetailService", "Edit", new { id = (long)rows[1]["Id"] }))["Qty"]);
+        await app.Ok("TransferDetailService", "Delete", new { id = (long)rows[1]["Id"] });
+        Assert.False((bool)(await app.Call("TransferDetailService", "Add", new { model = new { ParentId = 999999 } }))["Successful"]);
+    }
+
+    [Fact]
+    public async Task A_transfer_is_created_into_a_shipment_and_a_receipt_and_executed_into_stock()
+    {
+        var (area, loc) = await FlatArea("TA3");
+        var create = new { model = new { TransferHeader = new { ExternKey = "EXT-TA3", FromAreaId = area, ToAreaId = area, Details = new[] { new { Qty = 4, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } } };
+        await app.Ok("TransferService", "Create", create);
+        var key = One<string>("SELECT TransferKey FROM Transfer WHERE ExternKey = 'EXT-TA3'");
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM Shipment WHERE ExternShipmentKey = @key", new { key }));
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
+        Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.HasExists.Msg, (string)(await app.Call("TransferService", "Create", create))["Msg"]);
+
+        var lot = One<string>("SELECT RefLot FROM TransferDetail WHERE TransferKey = @key", new { key });
+        await Stock(area, loc, lot, 10);
+        var id = One<long>("SELECT Id FROM Transfer WHERE TransferKey = @key", new { key });
+        await app.Ok("TransferService", "TransferExecute", new { model = new { Id = id } });
+        Assert.Equal(4m, One<decimal>("SELECT QtyTransfer FROM Inventory WHERE Lot = @lot", new { lot }));
+        Assert.Equal(4m, One<decimal>("SELECT Qty FROM Inventory WHERE SourceOrder = @src", new { src = key + "-1" }));
+        Assert.Equal(20, One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key", new { key }));
+    }
+
+    [Fact]
+    public async Task Execution_refuses_stocktransfers_cross_area_orders_reserved_stock_and_a_second_run()
+    {
+        var (area, loc) = await FlatArea("TA4");
+        var (other, _) = await FlatArea("TA4b");
+        await Stock(area, loc, "L-TA4", 5);
+        var cross = await NewTransfer(area, other);
+        Assert.StartsWith("调拨执行异常=>跨库区调拨单", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = cross } }))["Msg"]);
+        var move = await NewTransfer(area, area, "0");
+        Assert.EndsWith("不可手动执行", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = move } }))["Msg"]);
+
+        var first = await NewTransfer(area, area);
+        await Lines(first, "L-TA4", 5);
+        await app.Ok("TransferService", "TransferExecute", new { model = new { Id = first } });
+        Assert.Contains("新建状态明细", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = first } }))["Msg"]);
+        var second = await NewTransfer(area, area);
+        await Lines(second, "L-TA4", 1);
+        Assert.EndsWith("的库存数据", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = second } }))["Msg"]);
+    }
+}
