@@ -122,4 +122,35 @@ public class TransferTests(WmsApp app)
         await Lines(second, "L-TA4", 1);
         Assert.EndsWith("的库存数据", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = second } }))["Msg"]);
     }
+    
+    [Fact]
+    public async Task An_executed_transfer_is_redirected_to_a_station_and_palletized_in()
+    {
+        var (area, loc) = await FlatArea("TA5");
+        await app.Ok("TransferService", "Create", new { model = new { TransferHeader = new { ExternKey = "EXT-TA5", FromAreaId = area, ToAreaId = area, Details = new[] { new { Qty = 2, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } } });
+        var (id, key, lot) = One<(long, string, string)>("SELECT t.Id, t.TransferKey, d.RefLot FROM Transfer t JOIN TransferDetail d ON d.ParentId = t.Id WHERE t.ExternKey = 'EXT-TA5'");
+        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, Lot = lot, ReceiptLot = "RL-TA5", Lpn = "P-TA5", Sku = "SKU-T", StorerKey = "ST-T", Qty = 2 } });
+        Assert.StartsWith("修改调拨单目标站点执行异常=>调拨状态", (string)(await app.Call("TransferService", "UpdatePlaceOfDischarge", new { model = new { Id = id, PlaceOfDischarge = "501" } }))["Msg"]);
+        await app.Ok("TransferService", "TransferExecute", new { model = new { Id = id } });
+
+        await app.Ok("PickingService", "Add", new { model = new { WhseId = 1, AreaId = area, Lot = lot, RefLot = lot, ReceiptLot = "RL-TA5", Lpn = "P-TA5", Sku = "SKU-T", QtyAllocated = 2, PickingStatus = 20, Enabled = 1 } });
+        await app.Ok("LogisticsTaskService", "Add", new { model = new { WhseId = 1, AreaId = area, Lpn = "P-TA5", ReceiptLot = "RL-TA5", LogisticsType = 10, LocFrom = loc, LocTo = loc + 1, GroupPriority = 1 } });
+        var task = One<int>("SELECT Id FROM LogisticsTask WHERE ReceiptLot = 'RL-TA5'");
+        Assert.Contains("没有中间站点", (string)await app.Ok("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-TA5" } }));
+        Assert.Contains("拣货数据", (string)(await app.Call("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-NONE" } }))["Msg"]);
+
+        var station = await app.Ok("LocationService", "Edit", new { id = loc + 1 });
+        station["StationCode"] = "501";
+        station["LocationType"] = 2;
+        await app.Ok("LocationService", "Update", new { model = station });
+        await app.Ok("TransferService", "UpdatePlaceOfDischarge", new { model = new { Id = id, PlaceOfDischarge = "501", LogisticsTaskId = task } });
+        Assert.Equal(30, One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
+        Assert.Equal("501", One<string>("SELECT PlaceOfLoading FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
+        Assert.Equal(30, One<int>("SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @task", new { task }));
+
+        await app.Ok("TransferService", "TransferInPalletize", new { model = new { ReceiptLot = "RL-TA5" } });
+        Assert.Equal(40, One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
+        Assert.Equal(30, One<int>("SELECT TransferDetailStatus FROM TransferDetail WHERE RefLot = @lot", new { lot }));
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM Palletize WHERE LocOfLoading = '501'"));
+    }
 }
