@@ -22,8 +22,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("盘点冻结")]
         StockTake = 2,
-
-        [Description("盘点调整")]
-        IS_ADJUST_TAKE = 3
+        IS_ADJUST_TAKE = 2
     }
 }
