@@ -1,6 +1,10 @@
 using System.Data;
 using Dapper;
+using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
+using SysaTro.Lib.Config.Abstractions;
+using SysaTro.Module.Wms.Domain.EnumCommon;
+using SysaTro.Module.Wms.Infrastructure;
 using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
@@ -51,6 +55,129 @@ public class OutboundTests(WmsApp app)
             model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = "OUT-" + sku, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
         });
         return (long)created["ShipmentHeader"]["Id"];
+    }
+
+    private async Task<string> Key(long shipment) => (string)(await app.Ok("ShipmentService", "Edit", new { id = shipment }))["ShipmentKey"];
+
+    private async Task OpenTask(string sourceOrder, string lpn, int from) =>
+        await app.Ok("LogisticsTaskService", "Add", new { model = new { SourceOrder = sourceOrder, Lpn = lpn, LocFrom = from, LocTo = from + 1, LogisticsType = 1, LogisticsDevice = 1 } });
+
+    /// <summary>Runs the body with a global tactic switched on.</summary>
+    private async Task WithTactic(WorkflowStep step, int tactic, Func<Task> body)
+    {
+        var config = app.Service<IConfigProvider>().Get<WmsConfig>();
+        var entry = new TacticsConfiguration { WorkflowStep = step, StepTactics = (WorkflowTactics)tactic, Enabled = Enabled.Enable };
+        config.TacticsConfig.Add(entry);
+        try { await body(); }
+        finally { config.TacticsConfig.Remove(entry); }
+    }
+
+    [Fact]
+    public async Task Shipments_are_maintained_with_batch_lines_and_deleted_with_their_lines()
+    {
+        var (area, _) = await FlatStore("OB2");
+        await app.Ok("ShipmentService", "Add", new { model = new { AreaId = area, StorerKey = "OWN", ExternShipmentKey = "EXT-OB2" } });
+        var id = (long)(await app.Ok("ShipmentService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["ExternShipmentKey"] == "EXT-OB2")["Id"];
+        var edit = await app.Ok("ShipmentService", "Edit", new { id });
+        Assert.Equal(1, (int)edit["WhseId"]);
+        edit["Remarks"] = "changed";
+        await app.Ok("ShipmentService", "Update", new { model = edit });
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key AND EventName = 'Creating'", new { key = (string)edit["ShipmentKey"] }));
+
+        await app.Ok("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = new[] { new { ParentId = id, Sku = "A", OriginalQty = 1 }, new { ParentId = 0L, Sku = "B", OriginalQty = 2 } } } });
+        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND ShipmentLine IN (1, 2)", new { id }));
+        Assert.Equal("参数为空", (string)(await app.Call("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = Array.Empty<object>() } }))["Msg"]);
+        Assert.Equal("找不到出库单头信息", (string)(await app.Call("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = new[] { new { ParentId = 999999L, Sku = "A" } } } }))["Msg"]);
+        Assert.Equal("未找到仓库", (string)(await app.Call("ShipmentService", "Add", new { model = new { AreaId = 999999 } }))["Msg"]);
+
+        await app.Ok("ShipmentService", "Delete", new { id });
+        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
+    }
+
+    [Fact]
+    public async Task A_shipment_or_picking_with_an_open_logistics_task_is_not_deleted()
+    {
+        var (area, loc) = await FlatStore("OB3");
+        await Stock(area, loc, "SKU-OB3", 5);
+        var shipment = await Shipment(area, "SKU-OB3", 5);
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
+        await OpenTask(await Key(shipment), "LPN-SKU-OB3", 7000);
+        Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("ShipmentService", "Delete", new { id = shipment }))["Msg"]);
+        var picking = One<long>("SELECT Id FROM Picking WHERE Lot = 'LOT-SKU-OB3'");
+        Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("PickingService", "Delete", new { id = picking }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task The_header_check_is_asked_of_the_rule_service_when_the_tactic_is_on()
+    {
+        var (area, _) = await FlatStore("OB4");
+        await WithTactic(WorkflowStep.NodePoint, 9002, async () =>
+        {
+            Assert.Equal("货主不能为空", (string)(await app.Call("ShipmentService", "Add", new { model = new { AreaId = area, StorerKey = "" } }))["Msg"]);
+            await app.Ok("ShipmentService", "Add", new { model = new { AreaId = area, StorerKey = "OWN" } });
+        });
+    }
+
+    [Fact]
+    public async Task A_duplicate_external_key_or_an_unknown_pick_station_is_refused_and_a_sheet_is_imported()
+    {
+        var (area, _) = await FlatStore("OB5");
+        await Shipment(area, "SKU-OB5", 1, "EXT-OB5");
+        Assert.Equal("出库单【EXT-OB5】已存在!", (string)(await app.Call("ShipmentService", "Create", new { model = new { ShipmentHeader = new { AreaId = area, ExternShipmentKey = "EXT-OB5", Details = new[] { new { Sku = "X", OriginalQty = 1 } } } } }))["Msg"]);
+        var (asrs, _) = await FlatStore("OB5A", 1);
+        Assert.EndsWith("找不到输送组、层", (string)(await app.Call("ShipmentService", "Create", new { model = new { ShipmentHeader = new { AreaId = asrs, PlaceOfLoading = "NO-SUCH", Details = new[] { new { Sku = "X", OriginalQty = 1 } } } } }))["Msg"]);
+
+        var path = Path.Combine(Path.GetTempPath(), $"shipments-{Guid.NewGuid():N}.xlsx");
+        var rows = new List<Dictionary<string, object>>
+        {
+            new() { ["A"] = "出库单", ["B"] = "", ["C"] = "", ["D"] = "", ["E"] = "" },
+            new() { ["A"] = "库区", ["B"] = "外部单号", ["C"] = "货主", ["D"] = "物料", ["E"] = "数量" },
+            new() { ["A"] = "AreaId", ["B"] = "ExternShipmentKey", ["C"] = "StorerKey", ["D"] = "Sku", ["E"] = "OriginalQty" },
+            new() { ["A"] = area, ["B"] = "EXT-XLS", ["C"] = "OWN", ["D"] = "S1", ["E"] = 3 },
+            new() { ["A"] = area, ["B"] = "EXT-XLS", ["C"] = "OWN", ["D"] = "S2", ["E"] = 4 }
+        };
+        MiniExcel.SaveAs(path, rows, printHeader: false);
+        await app.Ok("ShipmentService", "ExcelImport", new { model = new { FilePath = path } });
+        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM ShipmentDetail d JOIN Shipment s ON s.Id = d.ParentId WHERE s.ExternShipmentKey = 'EXT-XLS'"));
+    }
+
+    [Fact]
+    public async Task Held_or_short_stock_is_not_allocated()
+    {
+        var (area, loc) = await FlatStore("OB6");
+        await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 1);
+        await Stock(area, loc, "SKU-OB6S", 2);
+        foreach (var sku in new[] { "SKU-OB6H", "SKU-OB6S" })
+        {
+            var shipment = await Shipment(area, sku, 4);
+            Assert.EndsWith("可用库存不足", (string)(await app.Call("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } }))["Msg"]);
+            Assert.Equal(0, One<int>("SELECT COUNT(*) FROM Picking WHERE ShipmentKey = @key", new { key = await Key(shipment) }));
+        }
+    }
+
+    [Fact]
+    public async Task Pre_allocation_reserves_a_split_of_the_stock()
+    {
+        var (area, loc) = await FlatStore("OB7");
+        var inventory = await Stock(area, loc, "SKU-OB7", 10);
+        var shipment = await Shipment(area, "SKU-OB7", 4);
+        await app.Ok("ShipmentService", "STDPreAllocate", new { model = new { ShipmentId = shipment } });
+        Assert.Equal(6m, One<decimal>("SELECT Qty FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal(4m, One<decimal>("SELECT QtyExpected FROM Inventory WHERE Sku = 'SKU-OB7' AND Id <> @inventory", new { inventory }));
+        Assert.Equal(4m, One<decimal>("SELECT QtypreAllocated FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
+    }
+
+    [Fact]
+    public async Task Batch_and_task_allocation_allocate_every_open_order()
+    {
+        var (area, loc) = await FlatStore("OB8");
+        foreach (var sku in new[] { "SKU-OB8A", "SKU-OB8B", "SKU-OB8C" }) await Stock(area, loc, sku, 5);
+        await Shipment(area, "SKU-OB8A", 3);
+        await Shipment(area, "SKU-OB8B", 3);
+        await app.Ok("ShipmentService", "STDBatchAllocate");
+        var third = await Shipment(area, "SKU-OB8C", 3);
+        await app.Ok("ShipmentService", "STDAutoAllocateTask", new { shipmentKey = $"{third}" });
+        Assert.Equal(9m, One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku LIKE 'SKU-OB8_'"));
     }
 
     [Fact]
