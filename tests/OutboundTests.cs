@@ -180,6 +180,86 @@ public class OutboundTests(WmsApp app)
         Assert.Equal(9m, One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku LIKE 'SKU-OB8_'"));
     }
 
+    [Theory]
+    [InlineData("PickingDetailService", "Barcode")]
+    [InlineData("PickingService", "Lot")]
+    public async Task Picking_records_are_added_listed_updated_and_deleted(string service, string codeField)
+    {
+        await app.Ok(service, "Add", new { model = new Dictionary<string, object> { ["ParentId"] = 1, [codeField] = service + "-1" } });
+        var id = (long)(await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r[codeField] == service + "-1")["Id"];
+        var edit = await app.Ok(service, "Edit", new { id });
+        edit[codeField] = service + "-2";
+        await app.Ok(service, "Update", new { model = edit });
+        Assert.Equal(service + "-2", (string)(await app.Ok(service, "Edit", new { id }))[codeField]);
+        await app.Ok(service, "Delete", new { id });
+        Assert.False((bool)(await app.Call(service, "Edit", new { id }))["Successful"]);
+    }
+
+    [Fact]
+    public async Task A_picking_order_is_created_with_its_lines_and_needs_a_source()
+    {
+        await app.Ok("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 5, Lot = "PK-CREATE" }, Details = new[] { new { Barcode = "PK-B1" }, new { Barcode = "PK-B2" } } } });
+        var key = One<string>("SELECT PickingKey FROM Picking WHERE Lot = 'PK-CREATE'");
+        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM PickingDetail WHERE PickingKey = @key", new { key }));
+        Assert.Equal("必须要传入拣货来源Id", (string)(await app.Call("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 0 } } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task Shipment_lines_are_numbered_on_from_the_order_and_need_it()
+    {
+        var (area, _) = await FlatStore("OB9");
+        var shipment = await Shipment(area, "SKU-OB9", 1);
+        await app.Ok("ShipmentDetailService", "Add", new { model = new { ParentId = shipment, Sku = "SKU-OB9B", OriginalQty = 2 } });
+        var line = (await app.Ok("ShipmentDetailService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["Sku"] == "SKU-OB9B");
+        Assert.Equal((2, "OWN"), ((int)line["ShipmentLine"], (string)line["StorerKey"]));
+        var id = (long)line["Id"];
+        var edit = await app.Ok("ShipmentDetailService", "Edit", new { id });
+        edit["OriginalQty"] = 5;
+        await app.Ok("ShipmentDetailService", "Update", new { model = edit });
+        Assert.Equal(5m, (decimal)(await app.Ok("ShipmentDetailService", "Edit", new { id }))["OriginalQty"]);
+        await app.Ok("ShipmentDetailService", "Delete", new { id });
+        Assert.False((bool)(await app.Call("ShipmentDetailService", "Add", new { model = new { ParentId = 999999, Sku = "X" } }))["Successful"]);
+    }
+
+    /// <summary>A storage location with an out port in its lane and a matching port of the same group and layer in an inbound area.</summary>
+    private async Task<(int area, int loc, int port)> WithOutPorts(string code)
+    {
+        var (area, loc) = await FlatStore(code);
+        var zone = One<int>("SELECT ZoneId FROM Location WHERE Id = @loc", new { loc });
+        var (inbound, inLoc) = await FlatStore(code + "I", 8);
+        var inZone = One<int>("SELECT ZoneId FROM Location WHERE Id = @inLoc", new { inLoc });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code + "-OUT", StationCode = code + "-OUT", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = inZone, LocationCode = code + "-IN", StationCode = code + "-IN", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
+        return (area, loc, One<int>("SELECT Id FROM Location WHERE LocationCode = @c", new { c = code + "-IN" }));
+    }
+
+    [Fact]
+    public async Task Stock_out_ports_are_found_in_the_lane_and_the_form_config_comes_from_the_rule_service()
+    {
+        var (_, loc, port) = await WithOutPorts("OB10");
+        Assert.Equal(port, (int)(await app.Ok("ShipmentService", "GetStockOutPorts", new { inventoryLocId = loc })).Single()["Id"]);
+        var (_, bare) = await FlatStore("OB10B");
+        Assert.Equal("库存所在巷道【1】没有配置立库出库口", (string)(await app.Call("ShipmentService", "GetStockOutPorts", new { inventoryLocId = bare }))["Msg"]);
+
+        Assert.Equal(0, (int)(await app.Ok("ShipmentService", "GetModelBusConfig", new { model = new { BusType = "SO", BusCode = "10", BusInterfaceName = "出库单表单配置" } }))["InventoryFilter"]);
+        await WithTactic(WorkflowStep.NodePoint, 9003, async () =>
+            Assert.Equal(2, (int)(await app.Ok("ShipmentService", "GetModelBusConfig", new { model = new { BusType = "SO", BusCode = "10", BusInterfaceName = "出库单表单配置" } }))["InventoryFilter"]));
+    }
+
+    [Fact]
+    public async Task An_inventory_row_is_stocked_out_through_a_chosen_port_unless_frozen()
+    {
+        var (area, loc, port) = await WithOutPorts("OB11");
+        var inventory = await Stock(area, loc, "SKU-OB11", 3);
+        Assert.Equal("OB11-IN", (string)(await app.Ok("InventoryService", "GetOutStation", new { inventoryId = inventory })).Single()["Label"]);
+        await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = inventory, StationId = port } });
+        Assert.Equal(("20", "OB11-IN"), One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
+
+        var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 1);
+        Assert.EndsWith("对应的库存已冻结", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = frozen, StationId = port } }))["Msg"]);
+        Assert.Equal("无效的库存ID", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = 0 } }))["Msg"]);
+    }
+
     [Fact]
     public async Task One_order_is_allocated_against_stock_and_picked()
     {
