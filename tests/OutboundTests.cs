@@ -1,0 +1,282 @@
+using System.Data;
+using Dapper;
+using MiniExcelLibs;
+using Newtonsoft.Json.Linq;
+using SysaTro.Lib.Config.Abstractions;
+using SysaTro.Module.Wms.Domain.EnumCommon;
+using SysaTro.Module.Wms.Infrastructure;
+using SysaTro.Module.Wms.Infrastructure.Repositories;
+using Xunit;
+
+namespace Wms.Tests;
+
+/// <summary>Outbound through the route: shipments, allocation against stock, picking.</summary>
+[Collection("wms")]
+public class OutboundTests(WmsApp app)
+{
+    private T One<T>(string sql, object args = null)
+    {
+        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
+        return db.QueryFirst<T>(sql, args);
+    }
+
+    /// <summary>A flat area with one initialised zone; returns the area id and the first location id.</summary>
+    private async Task<(int area, int loc)> FlatStore(string code, int areaType = 2)
+    {
+        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = code, AreaName = code, AreaType = areaType } });
+        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
+        var zone = new { AreaId = area, ZoneCode = code + "Z", ZoneName = code + "Z", ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-2", Layers = "1,2", Enabled = 1 };
+        await app.Ok("ZoneService", "Add", new { model = zone });
+        var zoneId = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code + "Z")["Id"];
+        await app.Ok("ZoneService", "ZoneInit", new
+        {
+            model = new
+            {
+                Id = zoneId, zone.AreaId, zone.ZoneCode, zone.ZoneName, zone.ZoneType, zone.Lane, zone.Rows, zone.Columns, zone.Layers, zone.Enabled,
+                LocationType = 1, LocInGrid = 2, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
+            }
+        });
+        return (area, One<int>("SELECT MIN(Id) FROM Location WHERE ZoneId = @zoneId", new { zoneId }));
+    }
+
+    /// <summary>Stock of a SKU on a location, with one barcode row of the same lot.</summary>
+    private async Task<long> Stock(int area, int loc, string sku, decimal qty, int holdFlag = 0)
+    {
+        var lot = "LOT-" + sku;
+        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "OWN", Sku = sku, SkuName = sku, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + sku, Qty = qty, HoldFlag = holdFlag, QcFlag = 1 } });
+        await app.Ok("InventoryDetailService", "Add", new { model = new { InventoryLot = lot, Sku = sku, Barcode = "BC-" + sku, Qty = qty, Enabled = 1 } });
+        return One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
+    }
+
+    private async Task<long> Shipment(int area, string sku, decimal qty, string extern_ = "")
+    {
+        var created = await app.Ok("ShipmentService", "Create", new
+        {
+            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = "OUT-" + sku, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
+        });
+        return (long)created["ShipmentHeader"]["Id"];
+    }
+
+    private async Task<string> Key(long shipment) => (string)(await app.Ok("ShipmentService", "Edit", new { id = shipment }))["ShipmentKey"];
+
+    private async Task OpenTask(string sourceOrder, string lpn, int from) =>
+        await app.Ok("LogisticsTaskService", "Add", new { model = new { SourceOrder = sourceOrder, Lpn = lpn, LocFrom = from, LocTo = from + 1, LogisticsType = 1, LogisticsDevice = 1 } });
+
+    /// <summary>Runs the body with a global tactic switched on.</summary>
+    private async Task WithTactic(WorkflowStep step, int tactic, Func<Task> body)
+    {
+        var config = app.Service<IConfigProvider>().Get<WmsConfig>();
+        var entry = new TacticsConfiguration { WorkflowStep = step, StepTactics = (WorkflowTactics)tactic, Enabled = Enabled.Enable };
+        config.TacticsConfig.Add(entry);
+        try { await body(); }
+        finally { config.TacticsConfig.Remove(entry); }
+    }
+
+    [Fact]
+    public async Task Shipments_are_maintained_with_batch_lines_and_deleted_with_their_lines()
+    {
+        var (area, _) = await FlatStore("OB2");
+        await app.Ok("ShipmentService", "Add", new { model = new { AreaId = area, StorerKey = "OWN", ExternShipmentKey = "EXT-OB2" } });
+        var id = (long)(await app.Ok("ShipmentService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["ExternShipmentKey"] == "EXT-OB2")["Id"];
+        var edit = await app.Ok("ShipmentService", "Edit", new { id });
+        Assert.Equal(1, (int)edit["WhseId"]);
+        edit["Remarks"] = "changed";
+        await app.Ok("ShipmentService", "Update", new { model = edit });
+        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key AND EventName = 'Creating'", new { key = (string)edit["ShipmentKey"] }));
+
+        await app.Ok("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = new[] { new { ParentId = id, Sku = "A", OriginalQty = 1 }, new { ParentId = 0L, Sku = "B", OriginalQty = 2 } } } });
+        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND ShipmentLine IN (1, 2)", new { id }));
+        Assert.Equal("参数为空", (string)(await app.Call("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = Array.Empty<object>() } }))["Msg"]);
+        Assert.Equal("找不到出库单头信息", (string)(await app.Call("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = new[] { new { ParentId = 999999L, Sku = "A" } } } }))["Msg"]);
+        Assert.Equal("未找到仓库", (string)(await app.Call("ShipmentService", "Add", new { model = new { AreaId = 999999 } }))["Msg"]);
+
+        await app.Ok("ShipmentService", "Delete", new { id });
+        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
+    }
+
+    [Fact]
+    public async Task A_shipment_or_picking_with_an_open_logistics_task_is_not_deleted()
+    {
+        var (area, loc) = await FlatStore("OB3");
+        await Stock(area, loc, "SKU-OB3", 5);
+        var shipment = await Shipment(area, "SKU-OB3", 5);
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
+        await OpenTask(await Key(shipment), "LPN-SKU-OB3", 7000);
+        Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("ShipmentService", "Delete", new { id = shipment }))["Msg"]);
+        var picking = One<long>("SELECT Id FROM Picking WHERE Lot = 'LOT-SKU-OB3'");
+        Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("PickingService", "Delete", new { id = picking }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task The_header_check_is_asked_of_the_rule_service_when_the_tactic_is_on()
+    {
+        var (area, _) = await FlatStore("OB4");
+        await WithTactic(WorkflowStep.NodePoint, 9002, async () =>
+        {
+            Assert.Equal("货主不能为空", (string)(await app.Call("ShipmentService", "Add", new { model = new { AreaId = area, StorerKey = "" } }))["Msg"]);
+            await app.Ok("ShipmentService", "Add", new { model = new { AreaId = area, StorerKey = "OWN" } });
+        });
+    }
+
+    [Fact]
+    public async Task A_duplicate_external_key_or_an_unknown_pick_station_is_refused_and_a_sheet_is_imported()
+    {
+        var (area, _) = await FlatStore("OB5");
+        await Shipment(area, "SKU-OB5", 1, "EXT-OB5");
+        Assert.Equal("出库单【EXT-OB5】已存在!", (string)(await app.Call("ShipmentService", "Create", new { model = new { ShipmentHeader = new { AreaId = area, ExternShipmentKey = "EXT-OB5", Details = new[] { new { Sku = "X", OriginalQty = 1 } } } } }))["Msg"]);
+        var (asrs, _) = await FlatStore("OB5A", 1);
+        Assert.EndsWith("找不到输送组、层", (string)(await app.Call("ShipmentService", "Create", new { model = new { ShipmentHeader = new { AreaId = asrs, PlaceOfLoading = "NO-SUCH", Details = new[] { new { Sku = "X", OriginalQty = 1 } } } } }))["Msg"]);
+
+        var path = Path.Combine(Path.GetTempPath(), $"shipments-{Guid.NewGuid():N}.xlsx");
+        var rows = new List<Dictionary<string, object>>
+        {
+            new() { ["A"] = "出库单", ["B"] = "", ["C"] = "", ["D"] = "", ["E"] = "" },
+            new() { ["A"] = "库区", ["B"] = "外部单号", ["C"] = "货主", ["D"] = "物料", ["E"] = "数量" },
+            new() { ["A"] = "AreaId", ["B"] = "ExternShipmentKey", ["C"] = "StorerKey", ["D"] = "Sku", ["E"] = "OriginalQty" },
+            new() { ["A"] = area, ["B"] = "EXT-XLS", ["C"] = "OWN", ["D"] = "S1", ["E"] = 3 },
+            new() { ["A"] = area, ["B"] = "EXT-XLS", ["C"] = "OWN", ["D"] = "S2", ["E"] = 4 }
+        };
+        MiniExcel.SaveAs(path, rows, printHeader: false);
+        await app.Ok("ShipmentService", "ExcelImport", new { model = new { FilePath = path } });
+        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM ShipmentDetail d JOIN Shipment s ON s.Id = d.ParentId WHERE s.ExternShipmentKey = 'EXT-XLS'"));
+    }
+
+    [Fact]
+    public async Task Held_or_short_stock_is_not_allocated()
+    {
+        var (area, loc) = await FlatStore("OB6");
+        await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 1);
+        await Stock(area, loc, "SKU-OB6S", 2);
+        foreach (var sku in new[] { "SKU-OB6H", "SKU-OB6S" })
+        {
+            var shipment = await Shipment(area, sku, 4);
+            Assert.EndsWith("可用库存不足", (string)(await app.Call("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } }))["Msg"]);
+            Assert.Equal(0, One<int>("SELECT COUNT(*) FROM Picking WHERE ShipmentKey = @key", new { key = await Key(shipment) }));
+        }
+    }
+
+    [Fact]
+    public async Task Pre_allocation_reserves_a_split_of_the_stock()
+    {
+        var (area, loc) = await FlatStore("OB7");
+        var inventory = await Stock(area, loc, "SKU-OB7", 10);
+        var shipment = await Shipment(area, "SKU-OB7", 4);
+        await app.Ok("ShipmentService", "STDPreAllocate", new { model = new { ShipmentId = shipment } });
+        Assert.Equal(6m, One<decimal>("SELECT Qty FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal(4m, One<decimal>("SELECT QtyExpected FROM Inventory WHERE Sku = 'SKU-OB7' AND Id <> @inventory", new { inventory }));
+        Assert.Equal(4m, One<decimal>("SELECT QtypreAllocated FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
+    }
+
+    [Fact]
+    public async Task Batch_and_task_allocation_allocate_every_open_order()
+    {
+        var (area, loc) = await FlatStore("OB8");
+        foreach (var sku in new[] { "SKU-OB8A", "SKU-OB8B", "SKU-OB8C" }) await Stock(area, loc, sku, 5);
+        await Shipment(area, "SKU-OB8A", 3);
+        await Shipment(area, "SKU-OB8B", 3);
+        await app.Ok("ShipmentService", "STDBatchAllocate");
+        var third = await Shipment(area, "SKU-OB8C", 3);
+        await app.Ok("ShipmentService", "STDAutoAllocateTask", new { shipmentKey = $"{third}" });
+        Assert.Equal(9m, One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku LIKE 'SKU-OB8_'"));
+    }
+
+    [Theory]
+    [InlineData("PickingDetailService", "Barcode")]
+    [InlineData("PickingService", "Lot")]
+    public async Task Picking_records_are_added_listed_updated_and_deleted(string service, string codeField)
+    {
+        await app.Ok(service, "Add", new { model = new Dictionary<string, object> { ["ParentId"] = 1, [codeField] = service + "-1" } });
+        var id = (long)(await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r[codeField] == service + "-1")["Id"];
+        var edit = await app.Ok(service, "Edit", new { id });
+        edit[codeField] = service + "-2";
+        await app.Ok(service, "Update", new { model = edit });
+        Assert.Equal(service + "-2", (string)(await app.Ok(service, "Edit", new { id }))[codeField]);
+        await app.Ok(service, "Delete", new { id });
+        Assert.False((bool)(await app.Call(service, "Edit", new { id }))["Successful"]);
+    }
+
+    [Fact]
+    public async Task A_picking_order_is_created_with_its_lines_and_needs_a_source()
+    {
+        await app.Ok("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 5, Lot = "PK-CREATE" }, Details = new[] { new { Barcode = "PK-B1" }, new { Barcode = "PK-B2" } } } });
+        var key = One<string>("SELECT PickingKey FROM Picking WHERE Lot = 'PK-CREATE'");
+        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM PickingDetail WHERE PickingKey = @key", new { key }));
+        Assert.Equal("必须要传入拣货来源Id", (string)(await app.Call("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 0 } } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task Shipment_lines_are_numbered_on_from_the_order_and_need_it()
+    {
+        var (area, _) = await FlatStore("OB9");
+        var shipment = await Shipment(area, "SKU-OB9", 1);
+        await app.Ok("ShipmentDetailService", "Add", new { model = new { ParentId = shipment, Sku = "SKU-OB9B", OriginalQty = 2 } });
+        var line = (await app.Ok("ShipmentDetailService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["Sku"] == "SKU-OB9B");
+        Assert.Equal((2, "OWN"), ((int)line["ShipmentLine"], (string)line["StorerKey"]));
+        var id = (long)line["Id"];
+        var edit = await app.Ok("ShipmentDetailService", "Edit", new { id });
+        edit["OriginalQty"] = 5;
+        await app.Ok("ShipmentDetailService", "Update", new { model = edit });
+        Assert.Equal(5m, (decimal)(await app.Ok("ShipmentDetailService", "Edit", new { id }))["OriginalQty"]);
+        await app.Ok("ShipmentDetailService", "Delete", new { id });
+        Assert.False((bool)(await app.Call("ShipmentDetailService", "Add", new { model = new { ParentId = 999999, Sku = "X" } }))["Successful"]);
+    }
+
+    /// <summary>A storage location with an out port in its lane and a matching port of the same group and layer in an inbound area.</summary>
+    private async Task<(int area, int loc, int port)> WithOutPorts(string code)
+    {
+        var (area, loc) = await FlatStore(code);
+        var zone = One<int>("SELECT ZoneId FROM Location WHERE Id = @loc", new { loc });
+        var (inbound, inLoc) = await FlatStore(code + "I", 8);
+        var inZone = One<int>("SELECT ZoneId FROM Location WHERE Id = @inLoc", new { inLoc });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code + "-OUT", StationCode = code + "-OUT", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = inZone, LocationCode = code + "-IN", StationCode = code + "-IN", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
+        return (area, loc, One<int>("SELECT Id FROM Location WHERE LocationCode = @c", new { c = code + "-IN" }));
+    }
+
+    [Fact]
+    public async Task Stock_out_ports_are_found_in_the_lane_and_the_form_config_comes_from_the_rule_service()
+    {
+        var (_, loc, port) = await WithOutPorts("OB10");
+        Assert.Equal(port, (int)(await app.Ok("ShipmentService", "GetStockOutPorts", new { inventoryLocId = loc })).Single()["Id"]);
+        var (_, bare) = await FlatStore("OB10B");
+        Assert.Equal("库存所在巷道【1】没有配置立库出库口", (string)(await app.Call("ShipmentService", "GetStockOutPorts", new { inventoryLocId = bare }))["Msg"]);
+
+        Assert.Equal(0, (int)(await app.Ok("ShipmentService", "GetModelBusConfig", new { model = new { BusType = "SO", BusCode = "10", BusInterfaceName = "出库单表单配置" } }))["InventoryFilter"]);
+        await WithTactic(WorkflowStep.NodePoint, 9003, async () =>
+            Assert.Equal(2, (int)(await app.Ok("ShipmentService", "GetModelBusConfig", new { model = new { BusType = "SO", BusCode = "10", BusInterfaceName = "出库单表单配置" } }))["InventoryFilter"]));
+    }
+
+    [Fact]
+    public async Task An_inventory_row_is_stocked_out_through_a_chosen_port_unless_frozen()
+    {
+        var (area, loc, port) = await WithOutPorts("OB11");
+        var inventory = await Stock(area, loc, "SKU-OB11", 3);
+        Assert.Equal("OB11-IN", (string)(await app.Ok("InventoryService", "GetOutStation", new { inventoryId = inventory })).Single()["Label"]);
+        await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = inventory, StationId = port } });
+        Assert.Equal(("20", "OB11-IN"), One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
+
+        var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 1);
+        Assert.EndsWith("对应的库存已冻结", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = frozen, StationId = port } }))["Msg"]);
+        Assert.Equal("无效的库存ID", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = 0 } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task One_order_is_allocated_against_stock_and_picked()
+    {
+        var (area, loc) = await FlatStore("OB1");
+        var inventory = await Stock(area, loc, "SKU-OB1", 10);
+        var shipment = await Shipment(area, "SKU-OB1", 4);
+
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
+        Assert.Equal(4m, One<decimal>("SELECT QtyAllocated FROM Inventory WHERE Id = @inventory", new { inventory }));
+        var picking = (await app.Ok("PickingService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["Lot"] == "LOT-SKU-OB1");
+        Assert.Equal(4m, (decimal)picking["QtyAllocated"]);
+
+        var task = (await app.Ok("PickingService", "PickingTaskList", new { model = new { } })).Single(t => (string)t["Lot"] == "LOT-SKU-OB1");
+        var barcodes = (JArray)task["taskListDetail"];
+        foreach (var b in barcodes) b["Qty"] = 4;
+        await app.Ok("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], PickingKey = (string)picking["PickingKey"], taskListDetail = barcodes } });
+        Assert.Equal((0m, 4m), One<(decimal, decimal)>("SELECT QtyAllocated, QtyPicked FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.StartsWith("库存条码BC-SKU-OB1已被拣选", (string)(await app.Call("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], taskListDetail = barcodes } }))["Msg"]);
+    }
+}
