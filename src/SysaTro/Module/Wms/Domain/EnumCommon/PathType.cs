@@ -7,12 +7,12 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     /// </summary>
     public enum PathType
     {
-        [Description("入库")]
-        Onbound = 1,
-        入库 = 1,
-
         [Description("出库")]
+        Onbound = 1,
+
+        [Description("入库")]
         Backbound = 2,
+        入库 = 2,
         OutToOutInBoundTask = 2,
 
         [Description("调拨")]

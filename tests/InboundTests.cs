@@ -1,0 +1,98 @@
+using System.Data;
+using Dapper;
+using Newtonsoft.Json.Linq;
+using SysaTro.Module.Wms.Infrastructure.Repositories;
+using Xunit;
+
+namespace Wms.Tests;
+
+/// <summary>Inbound: receipts, palletizing, the put-away task to the WCS stand-in and its callbacks, through the route.</summary>
+[Collection("wms")]
+public class InboundTests(WmsApp app)
+{
+    private static readonly SemaphoreSlim SiteLock = new(1, 1);
+    private static (int Area, int Station, int Storage)? site;
+
+    private T Scalar<T>(string sql, object args = null)
+    {
+        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
+        return db.QueryFirstOrDefault<T>(sql, args);
+    }
+
+    private async Task<int> NewLocation(int zone, string code, string station, int type, int lane)
+    {
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code, StationCode = station, LocationType = type, Lane = lane, Layer = 1, Group = "1", Enabled = 1 } });
+        return Scalar<int>("SELECT Id FROM Location WHERE LocationCode = @code", new { code });
+    }
+
+    /// <summary>The inbound station IN (station area) and the storage location STK (lane 1 of the storage area, served by a stacker), as the route template IN-STK names them.</summary>
+    private async Task<(int Area, int Station, int Storage)> Site()
+    {
+        await SiteLock.WaitAsync();
+        try
+        {
+            if (site != null) return site.Value;
+            await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-ST", AreaName = "stations", AreaType = 2 } });
+            await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-AS", AreaName = "storage", AreaType = 1 } });
+            var stationArea = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-ST'");
+            var area = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-AS'");
+            foreach (var (a, code) in new[] { (stationArea, "IBZ-ST"), (area, "IBZ-AS") })
+                await app.Ok("ZoneService", "Add", new { model = new { AreaId = a, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1", Columns = "1", Layers = "1", Enabled = 1 } });
+            var station = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-ST'"), "010001", "IN", 2, 0);
+            var storage = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010203", "STK", 1, 1);
+            await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-IB", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", Enabled = 1 } });
+            site = (area, station, storage);
+            return site.Value;
+        }
+        finally
+        {
+            SiteLock.Release();
+        }
+    }
+
+    /// <summary>A receipt of one line through Create, and a pallet of it through PalletizeService.Add; returns the pallet as stored.</summary>
+    private async Task<JToken> Pallet(string lpn, int qty = 10)
+    {
+        var (area, _, _) = await Site();
+        var receipt = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, PlaceOfLoading = "IN", PlaceOfDischarge = "STK", Details = new[] { new { Sku = "SKU-" + lpn, QtyExpected = qty, Lpn = lpn } } } } });
+        var detailId = (long)receipt["ReceiptHeader"]["Details"][0]["Id"];
+        await app.Ok("PalletizeService", "Add", new { model = new { ParentId = detailId, Lpn = lpn, Qty = qty, LocOfLoading = "IN", LocOfDischarge = "STK" } });
+        var id = Scalar<long>("SELECT Id FROM Palletize WHERE Lpn = @lpn", new { lpn });
+        var key = Scalar<string>("SELECT PalletizeKey FROM Palletize WHERE Id = @id", new { id });
+        await app.Ok("PalletizeDetailService", "Add", new { model = new { ParentId = id, PalletizeKey = key, Level = 1, Sku = "SKU-" + lpn, Lpn = lpn, Barcode = lpn + "-1", Qty = qty } });
+        return await app.Ok("PalletizeService", "Edit", new { id });
+    }
+
+    /// <summary>Plans the pallet's route from the template and creates its put-away task; the caller marks the segment as the end segment, as the WCS request handlers do.</summary>
+    private async Task<long> PutawayTask(JToken pallet)
+    {
+        var paths = await app.Ok("ReceiptService", "GetReceiptPathRote", new { model = pallet });
+        paths.Last["NodeType"] = 3;
+        await app.Ok("ReceiptService", "ReceiptLogisticsTask", new { model = new { LogisticsTaskPaths = paths, PalletizeEntity = pallet } });
+        return Scalar<long>("SELECT Id FROM LogisticsTask WHERE Lpn = @lpn", new { lpn = (string)pallet["Lpn"] });
+    }
+
+    private int TaskStatus(long id) => Scalar<int>("SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @id", new { id });
+
+    [Fact]
+    public async Task A_pallet_walks_from_receipt_through_the_stacker_into_stock()
+    {
+        var (_, station, storage) = await Site();
+        var pallet = await Pallet("P5-WALK");
+        var task = await PutawayTask(pallet);
+        Assert.Equal(storage, Scalar<int>("SELECT LocTo FROM LogisticsTask WHERE Id = @task", new { task }));
+
+        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { } });
+        Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == task.ToString() && (string)r["posCode"] == "1--1" && (string)r["targetPos"] == "1-2-3");
+        Assert.Equal(20, TaskStatus(task));
+
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2, lpn = "P5-WALK" }, issend = false });
+        Assert.Equal(30, TaskStatus(task));
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3, lpn = "P5-WALK" } });
+        Assert.Equal(40, TaskStatus(task));
+        Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+
+        await app.Ok("PalletizeService", "PalletizeReport", new { palletizeId = (long)pallet["Id"], locId = storage });
+        Assert.Equal(10m, Scalar<decimal>("SELECT QtyPalletizeInProcess FROM Inventory WHERE LocId = @storage AND Lpn = 'P5-WALK'", new { storage }));
+    }
+}
