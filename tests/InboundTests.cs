@@ -95,4 +95,84 @@ public class InboundTests(WmsApp app)
         await app.Ok("PalletizeService", "PalletizeReport", new { palletizeId = (long)pallet["Id"], locId = storage });
         Assert.Equal(10m, Scalar<decimal>("SELECT QtyPalletizeInProcess FROM Inventory WHERE LocId = @storage AND Lpn = 'P5-WALK'", new { storage }));
     }
+
+    [Fact]
+    public async Task Receipts_are_added_listed_by_status_edited_and_deleted_with_their_pallets()
+    {
+        var (area, _, _) = await Site();
+        await app.Ok("ReceiptService", "Add", new { model = new { AreaId = area, ExternReceiptKey = "EXT-33" } });
+        var id = Scalar<long>("SELECT Id FROM Receipt WHERE ExternReceiptKey = 'EXT-33'");
+        Assert.Contains((await app.Ok("ReceiptService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (long)r["Id"] == id);
+        Assert.Contains((await app.Ok("ReceiptService", "QueryByReceiptStatus", new { status = 10 }))["Rows"], r => (long)r["Id"] == id);
+        var edit = await app.Ok("ReceiptService", "Edit", new { id });
+        edit["Remarks"] = "edited";
+        await app.Ok("ReceiptService", "Update", new { model = edit });
+        Assert.Equal("edited", Scalar<string>("SELECT Remarks FROM Receipt WHERE Id = @id", new { id }));
+
+        var pallet = await Pallet("P5-DEL");
+        var receipt = Scalar<long>("SELECT ParentId FROM ReceiptDetail WHERE Id = @d", new { d = (long)pallet["ParentId"] });
+        await app.Ok("ReceiptService", "Delete", new { id = receipt });
+        Assert.Equal(1, Scalar<int>("SELECT Deleted FROM Palletize WHERE Id = @p", new { p = (long)pallet["Id"] }));
+        Assert.False((bool)(await app.Call("ReceiptService", "Edit", new { id = receipt }))["Successful"]);
+    }
+
+    [Fact]
+    public async Task A_receipt_or_pallet_with_an_open_logistics_task_is_not_deleted()
+    {
+        var pallet = await Pallet("P5-OPEN");
+        await PutawayTask(pallet);
+        var receipt = Scalar<long>("SELECT ParentId FROM ReceiptDetail WHERE Id = @d", new { d = (long)pallet["ParentId"] });
+        Assert.Equal("入库单存在未结案物流调度任务！", (string)(await app.Call("ReceiptService", "Delete", new { id = receipt }))["Msg"]);
+        Assert.Equal("入库单存在未结案物流调度任务！", (string)(await app.Call("PalletizeService", "Delete", new { id = (long)pallet["Id"] }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task A_receipt_is_cancelled_through_the_erp_once()
+    {
+        var (area, _, _) = await Site();
+        await app.Ok("ReceiptService", "Add", new { model = new { AreaId = area, ExternReceiptKey = "EXT-34" } });
+        var id = Scalar<long>("SELECT Id FROM Receipt WHERE ExternReceiptKey = 'EXT-34'");
+        await app.Ok("ReceiptService", "Cancelled", new { model = new { Id = id } });
+        Assert.Contains(Wcs.StandIn.Received["erp/receipt-cancel"], r => (string)r["uuid"] == "EXT-34" && (string)r["zdel"] == "X");
+        Assert.Equal("取消失败：入库单EXT-34已取消", (string)(await app.Call("ReceiptService", "Cancelled", new { model = new { Id = id } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task A_receipt_is_created_with_its_lines_once_per_external_key()
+    {
+        var (area, _, _) = await Site();
+        var model = new { ReceiptHeader = new { AreaId = area, ExternReceiptKey = "EXT-35", Details = new[] { new { Sku = "S35", QtyExpected = 4 }, new { Sku = "S35b", QtyExpected = 6 } } } };
+        var created = await app.Ok("ReceiptService", "Create", new { model });
+        Assert.Equal(new short[] { 1, 2 }, created["ReceiptHeader"]["Details"].Select(d => (short)d["ReceiptLine"]));
+        Assert.Equal(2, Scalar<int>("SELECT COUNT(*) FROM ReceiptDetail WHERE ReceiptKey = @k", new { k = (string)created["ReceiptHeader"]["ReceiptKey"] }));
+        Assert.Equal("外部单号【EXT-35】，数据已存在", (string)(await app.Call("ReceiptService", "Create", new { model }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task With_auto_binding_a_created_receipt_is_received_onto_one_pallet_per_line()
+    {
+        var (area, _, _) = await Site();
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Tactics = "1004", Details = new[] { new { Sku = "S35c", QtyExpected = 3, Lpn = "P5-AUTO" } } } } });
+        var key = (string)created["ReceiptHeader"]["ReceiptKey"];
+        Assert.Equal(3m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE ReceiptKey = @key", new { key }));
+        Assert.Equal(3m, Scalar<decimal>("SELECT Qty FROM Palletize WHERE ReceiptKey = @key", new { key }));
+    }
+
+    [Fact]
+    public async Task A_receipt_is_imported_from_excel()
+    {
+        var (area, _, _) = await Site();
+        var path = Path.Combine(Path.GetTempPath(), $"receipt-{Guid.NewGuid():N}.xlsx");
+        var rows = new List<Dictionary<string, object>>
+        {
+            new() { ["A"] = "入库单", ["B"] = "", ["C"] = "", ["D"] = "", ["E"] = "", ["F"] = "" },
+            new() { ["A"] = "仓库", ["B"] = "库区", ["C"] = "外部单号", ["D"] = "装货位置", ["E"] = "物料", ["F"] = "数量" },
+            new() { ["A"] = "WhseId", ["B"] = "AreaId", ["C"] = "ExternReceiptKey", ["D"] = "PlaceOfLoading", ["E"] = "Sku", ["F"] = "QtyExpected" },
+            new() { ["A"] = 1, ["B"] = area, ["C"] = "EXT-XLS", ["D"] = "IN", ["E"] = "S-X1", ["F"] = 2 },
+            new() { ["A"] = 1, ["B"] = area, ["C"] = "EXT-XLS", ["D"] = "IN", ["E"] = "S-X2", ["F"] = 5 }
+        };
+        MiniExcelLibs.MiniExcel.SaveAs(path, rows, printHeader: false);
+        await app.Ok("ReceiptService", "ExcelImport", new { model = new { FilePath = path } });
+        Assert.Equal(2, Scalar<int>("SELECT COUNT(*) FROM ReceiptDetail d JOIN Receipt r ON r.Id = d.ParentId WHERE r.ExternReceiptKey = 'EXT-XLS'"));
+    }
 }
