@@ -175,4 +175,110 @@ public class InboundTests(WmsApp app)
         await app.Ok("ReceiptService", "ExcelImport", new { model = new { FilePath = path } });
         Assert.Equal(2, Scalar<int>("SELECT COUNT(*) FROM ReceiptDetail d JOIN Receipt r ON r.Id = d.ParentId WHERE r.ExternReceiptKey = 'EXT-XLS'"));
     }
+
+    [Fact]
+    public async Task The_inbound_route_comes_from_the_places_and_a_task_needs_known_stations()
+    {
+        var loadingOnly = await app.Ok("ReceiptService", "GetReceiptPathRote", new { model = new { PalletizeKey = "K", LocOfLoading = "IN" } });
+        Assert.True((bool)loadingOnly.Single()["StartStation"]["Next"]);
+        Assert.EndsWith("装货位置和卸货位置未维护", (string)(await app.Call("ReceiptService", "GetReceiptPathRote", new { model = new { PalletizeKey = "K" } }))["Msg"]);
+        Assert.Contains("未找到路线模板类型【入库】模板代码【IN-NOWHERE】", (string)(await app.Call("ReceiptService", "GetReceiptPathRote", new { model = new { LocOfLoading = "IN", LocOfDischarge = "NOWHERE" } }))["Msg"]);
+
+        var paths = new[] { new { NodeType = 1, StartStation = new { StationType = 1, StationCode = "IN", Next = true }, EndStation = new { StationType = 3, StationCode = "NOWHERE", Next = false } } };
+        var reply = await app.Call("ReceiptService", "ReceiptLogisticsTask", new { model = new { LogisticsTaskPaths = paths, PalletizeEntity = new { Lpn = "P5-NONE" } } });
+        Assert.Equal("入库调度任务创建执行异常=>站点代码【NOWHERE】，站点类型【存储区】找不到有效的站点数据", (string)reply["Msg"]);
+    }
+
+    [Fact]
+    public async Task Receiving_task_lists_show_the_lines_left_to_palletize()
+    {
+        var (area, _, _) = await Site();
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S37", QtyExpected = 8, Ctn = "CTN37" }, new { Sku = "S37b", QtyExpected = 2, Ctn = "CTN37" } } } } });
+        var key = (string)created["ReceiptHeader"]["ReceiptKey"];
+        var list = await app.Ok("ReceiptService", "PalletizeTaskList", new { model = new { IsPaging = false } });
+        Assert.Equal(8m, (decimal)list["Rows"].Single(r => (string)r["ReceiptKey"] == key && (string)r["Sku"] == "S37")["Qty"]);
+        var data = await app.Ok("ReceiptService", "PalletizeTaskData", new { model = new { IsPaging = false } });
+        Assert.Single(data["Rows"], r => (string)r["ReceiptKey"] == key);
+    }
+
+    [Fact]
+    public async Task Receipt_lines_are_added_after_the_last_line_and_looked_up()
+    {
+        var (area, _, _) = await Site();
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S38", QtyExpected = 1 } } } } });
+        var id = (long)created["ReceiptHeader"]["Id"];
+        var key = (string)created["ReceiptHeader"]["ReceiptKey"];
+        await app.Ok("ReceiptDetailService", "Add", new { model = new { ParentId = id, Sku = "S38", QtyExpected = 5 } });
+        var lines = (await app.Ok("ReceiptDetailService", "QueryByReceiptKey", new { key }))["Rows"];
+        Assert.Equal(new[] { 1, 2 }, lines.Select(l => (int)l["ReceiptLine"]).OrderBy(l => l));
+        Assert.Equal(2, (int)(await app.Ok("ReceiptDetailService", "QueryReciptDetailAsync", new { sku = "S38" }))["Total"]);
+        Assert.Contains((await app.Ok("ReceiptDetailService", "QueryDGAsync", new { sku = "S38" }))["Rows"], r => (decimal)r["QtyExpected"] == 5);
+        var lineId = (long)lines.First()["Id"];
+        var edit = await app.Ok("ReceiptDetailService", "Edit", new { id = lineId });
+        edit["Lottable04"] = "L38";
+        await app.Ok("ReceiptDetailService", "Update", new { model = edit });
+        Assert.Equal("L38", Scalar<string>("SELECT Lottable04 FROM ReceiptDetail WHERE Id = @lineId", new { lineId }));
+        await app.Ok("ReceiptDetailService", "Delete", new { id = lineId });
+        Assert.Equal(ResultModelNotExists, (string)(await app.Call("ReceiptDetailService", "Add", new { model = new { ParentId = -1, Sku = "S38" } }))["Msg"]);
+    }
+
+    private static readonly string ResultModelNotExists = SysaTro.Lib.Utils.Core.Result.ResultModel.NotExists.Msg;
+
+    [Fact]
+    public async Task A_pallet_record_adds_to_the_received_quantity_and_is_deleted_with_its_details()
+    {
+        var pallet = await Pallet("P5-REC", 4);
+        var detail = (long)pallet["ParentId"];
+        Assert.Equal(4m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Contains((await app.Ok("PalletizeService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (string)r["Lpn"] == "P5-REC");
+        pallet["Remarks"] = "r39";
+        await app.Ok("PalletizeService", "Update", new { model = pallet });
+        var id = (long)pallet["Id"];
+        Assert.Equal("r39", Scalar<string>("SELECT Remarks FROM Palletize WHERE Id = @id", new { id }));
+        await app.Ok("PalletizeService", "Delete", new { id });
+        Assert.Equal(1, Scalar<int>("SELECT MIN(Deleted) FROM PalletizeDetail WHERE ParentId = @id", new { id }));
+    }
+
+    [Fact]
+    public async Task Palletizing_by_box_counts_pieces_and_refuses_more_than_is_pending()
+    {
+        var (area, _, _) = await Site();
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S40", QtyExpected = 20 } } } } });
+        var detail = (long)created["ReceiptHeader"]["Details"][0]["Id"];
+        object Model(string lpn, int boxes) => new
+        {
+            PalletizeHeader = new { ParentId = detail, Lpn = lpn, PackKey = "5-2-1-1" },
+            Details = new[] { new { Level = 1, Barcode = lpn + "-B1", Qty = boxes } }
+        };
+        await app.Ok("PalletizeService", "PalletizeList", new { model = Model("P5-BOX", 1) });
+        Assert.Equal(10m, Scalar<decimal>("SELECT Qty FROM Palletize WHERE Lpn = 'P5-BOX'"));
+        Assert.Equal(10m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Equal("此次收货数量不能大于待收货数量", (string)(await app.Call("PalletizeService", "PalletizeList", new { model = Model("P5-BOX2", 2) }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task Pallets_are_created_for_one_lpn_and_a_used_lpn_is_refused()
+    {
+        var (area, _, _) = await Site();
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S40c", QtyExpected = 6 } } } } });
+        var detail = (long)created["ReceiptHeader"]["Details"][0]["Id"];
+        var model = new { PalletizeHeader = new[] { new { Id = 0, ParentId = detail, Lpn = "P5-NEW", Qty = 2 }, new { Id = 0, ParentId = detail, Lpn = "P5-NEW", Qty = 3 } } };
+        await app.Ok("PalletizeService", "PalletizeCreate", new { model });
+        Assert.Equal(5m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Equal("托盘条码P5-NEW已存在组盘任务中，请检查!", (string)(await app.Call("PalletizeService", "PalletizeCreate", new { model }))["Msg"]);
+        Assert.Equal("条码P5-NEW已存在组盘任务中!", (string)(await app.Call("PalletizeService", "ExistLpn", new { lpn = "P5-NEW" }))["Msg"]);
+        await app.Ok("PalletizeService", "ExistLpn", new { lpn = "P5-UNUSED" });
+    }
+
+    [Fact]
+    public async Task The_lines_of_a_carton_are_palletized_onto_one_lpn()
+    {
+        var (area, _, _) = await Site();
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S40d", QtyExpected = 3, Ctn = "CTN40" }, new { Sku = "S40e", QtyExpected = 4, Ctn = "CTN40" } } } } });
+        var key = (string)created["ReceiptHeader"]["ReceiptKey"];
+        await app.Ok("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN", Ctn = "CTN40" } });
+        Assert.Equal(7m, Scalar<decimal>("SELECT SUM(Qty) FROM Palletize WHERE Lpn = 'P5-CTN'"));
+        Assert.Equal("托盘条码P5-CTN已存在组盘任务中", (string)(await app.Call("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN", Ctn = "CTN40" } }))["Msg"]);
+        Assert.Equal($"收货单{key}无托批次CTN-NONE的收货明细", (string)(await app.Call("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN2", Ctn = "CTN-NONE" } }))["Msg"]);
+    }
 }

@@ -28,6 +28,7 @@ namespace SysaTro.Module.Wms.Application.ReceiptDetailService
                 .ForMember(dest => dest.Qty, opt => opt.MapFrom(src => src.QtyExpected));
 
             cfg.CreateMap<ReceiptDetailEntity, ReceiptDetailDto>();
+            cfg.CreateMap<ReceiptDetailEntity, ReceiptDetailModel>();
             cfg.CreateMap<ReceiptDetailDto, ReceiptDetailEntity>();
         }
     }

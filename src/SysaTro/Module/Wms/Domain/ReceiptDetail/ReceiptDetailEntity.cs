@@ -70,9 +70,9 @@ namespace SysaTro.Module.Wms.Domain.ReceiptDetail
         public decimal QtyAdjusted { get; set; }
 
         /// <summary>
-        /// 数量
+        /// 数量（待收数量：预期数量减收货数量）
         /// </summary>
-        public decimal Qty { get; set; }
+        public decimal Qty => QtyExpected - QtyReceived;
 
         /// <summary>
         /// 单位
