@@ -281,4 +281,32 @@ public class InboundTests(WmsApp app)
         Assert.Equal("托盘条码P5-CTN已存在组盘任务中", (string)(await app.Call("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN", Ctn = "CTN40" } }))["Msg"]);
         Assert.Equal($"收货单{key}无托批次CTN-NONE的收货明细", (string)(await app.Call("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN2", Ctn = "CTN-NONE" } }))["Msg"]);
     }
+
+    [Fact]
+    public async Task A_batch_of_pallets_is_put_away_into_stock_at_once()
+    {
+        await Site();
+        var loc = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010305", "STK-41", 1, 1);
+        object Pallet(string lpn, int? toLoc) => new { PalletizeHeader = new { Lpn = lpn, Sku = "S41", Qty = 6, ToLoc = toLoc, Tactics = "2001", Details = new[] { new { Level = 1, Sku = "S41", Barcode = lpn + "-1", Qty = 6 } } } };
+        await app.Ok("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { Pallet("P5-B1", loc) } } } });
+        Assert.Equal("P5-B1", Scalar<string>("SELECT Lpn FROM Inventory WHERE LocId = @loc AND Qty = 6", new { loc }));
+        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM InventoryDetail d JOIN Inventory i ON i.Lot = d.InventoryLot WHERE i.Lpn = 'P5-B1'"));
+        Assert.Equal("S41", Scalar<string>("SELECT Sku FROM Location WHERE Id = @loc", new { loc }));
+        var reply = await app.Call("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { Pallet("P5-B2", -5) } } } });
+        Assert.Equal("批次组盘提交执行异常=>写入库存执行异常=>找不到组盘上架储位ID【-5】对应的储位信息", (string)reply["Msg"]);
+    }
+
+    [Fact]
+    public async Task Pallet_details_are_listed_edited_and_deleted()
+    {
+        var pallet = await Pallet("P5-DET");
+        var row = (await app.Ok("PalletizeDetailService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["Barcode"] == "P5-DET-1");
+        var id = (long)row["Id"];
+        var edit = await app.Ok("PalletizeDetailService", "Edit", new { id });
+        edit["Sn"] = "SN43";
+        await app.Ok("PalletizeDetailService", "Update", new { model = edit });
+        Assert.Equal("SN43", Scalar<string>("SELECT Sn FROM PalletizeDetail WHERE Id = @id", new { id }));
+        await app.Ok("PalletizeDetailService", "Delete", new { id });
+        Assert.False((bool)(await app.Call("PalletizeDetailService", "Edit", new { id }))["Successful"]);
+    }
 }
