@@ -22,7 +22,7 @@ public class InboundTests(WmsApp app)
     private async Task<int> NewLocation(int zone, string code, string station, int type, int lane)
     {
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code, StationCode = station, LocationType = type, Lane = lane, Layer = 1, Group = "1", Enabled = 1 } });
-        return Scalar<int>("SELECT Id FROM Location WHERE LocationCode = @code", new { code });
+        return Scalar<int>("SELECT Id FROM Location WHERE LocationCode = @code AND ZoneId = @zone", new { code, zone });
     }
 
     /// <summary>The inbound station IN (station area) and the storage location STK (lane 1 of the storage area, served by a stacker), as the route template IN-STK names them.</summary>
@@ -40,7 +40,7 @@ public class InboundTests(WmsApp app)
                 await app.Ok("ZoneService", "Add", new { model = new { AreaId = a, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1", Columns = "1", Layers = "1", Enabled = 1 } });
             var station = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-ST'"), "010001", "IN", 2, 0);
             var storage = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010203", "STK", 1, 1);
-            await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-IB", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", Enabled = 1 } });
+            await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-IB", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 100, Enabled = 1 } });
             site = (area, station, storage);
             return site.Value;
         }
@@ -308,5 +308,167 @@ public class InboundTests(WmsApp app)
         Assert.Equal("SN43", Scalar<string>("SELECT Sn FROM PalletizeDetail WHERE Id = @id", new { id }));
         await app.Ok("PalletizeDetailService", "Delete", new { id });
         Assert.False((bool)(await app.Call("PalletizeDetailService", "Edit", new { id }))["Successful"]);
+    }
+
+    private long Facility() => Scalar<long>("SELECT Id FROM Facility WHERE FacilityCode = 'SC-IB'");
+
+    /// <summary>A logistics task from the station IN to the storage location STK, inserted through BatchCreate (which does not skip repeats).</summary>
+    private async Task<long> NewTask(string lpn, int device, int type, int status, string refTaskId = "")
+    {
+        var (area, station, storage) = await Site();
+        var task = new { WhseId = 1, AreaId = area, LogisticsDevice = device, Lpn = lpn, SourceOrder = "SO-" + lpn, LogisticsType = type, LogisticsStatus = status, LocFrom = station, LocTo = storage, DoDevice = (int)Facility(), RefTaskId = refTaskId, Group = "G" };
+        await app.Ok("LogisticsTaskService", "BatchCreate", new { model = new { BatchLogisticsTaskHeader = new { BatchLogisticsTasks = new[] { task } } } });
+        return Scalar<long>("SELECT MAX(Id) FROM LogisticsTask WHERE Lpn = @lpn", new { lpn });
+    }
+
+    private object Execute(long task, int planeType = 1, int? target = null) => new { model = new { logisticsTaskId = task, sourceStationId = site.Value.Station, targetStationId = target ?? site.Value.Storage, planeType } };
+
+    [Fact]
+    public async Task Logistics_tasks_are_added_once_cancelled_through_the_wcs_deleted_and_batched_into_one_group()
+    {
+        var task = new { WhseId = 1, LogisticsDevice = 1, Lpn = "T53", LogisticsType = 3, LogisticsStatus = 10, LocFrom = 9101, LocTo = 9102 };
+        await app.Ok("LogisticsTaskService", "Add", new { model = task });
+        await app.Ok("LogisticsTaskService", "Add", new { model = task });
+        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM LogisticsTask WHERE Lpn = 'T53'"));
+        var id = Scalar<long>("SELECT Id FROM LogisticsTask WHERE Lpn = 'T53'");
+        Assert.Contains((await app.Ok("LogisticsTaskService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (long)r["Id"] == id);
+        var edit = await app.Ok("LogisticsTaskService", "Edit", new { id });
+        edit["LogisticsStatus"] = 50;
+        await app.Ok("LogisticsTaskService", "Update", new { model = edit });
+        Assert.Contains(Wcs.StandIn.Received["wcs/task-cancel"], r => r["TaskNo"].ToString() == id.ToString());
+        Assert.Equal(50, TaskStatus(id));
+        await app.Ok("LogisticsTaskService", "Delete", new { id });
+        Assert.Equal(ResultModelNotExists, (string)(await app.Call("LogisticsTaskService", "Delete", new { id }))["Msg"]);
+
+        var batch = new[] { new { Lpn = "T53-B", LocFrom = 9103, Group = "" }, new { Lpn = "T53-B", LocFrom = 9104, Group = "" } };
+        await app.Ok("LogisticsTaskService", "BatchCreate", new { model = new { BatchLogisticsTaskHeader = new { BatchLogisticsTasks = batch } } });
+        Assert.Equal(1, Scalar<int>("SELECT COUNT(DISTINCT `Group`) FROM LogisticsTask WHERE Lpn = 'T53-B' AND `Group` <> ''"));
+    }
+
+    [Fact]
+    public async Task Conveyor_tasks_are_issued_and_the_wcs_refuses_a_second_task_for_one_container()
+    {
+        var first = await NewTask("T54", 2, 5, 10, "R54");
+        var second = await NewTask("T54", 2, 5, 10, "R54");
+        await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { RefTaskId = "R54" } });
+        Assert.Equal(new[] { 10, 20 }, new[] { TaskStatus(first), TaskStatus(second) }.OrderBy(s => s));
+        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => r["containerCode"].ToString() == "T54" && r["startPoint"].ToString() == "IN" && r["endpoint"].ToString() == "STK");
+        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultData LIKE '%托盘T54已有任务%'"));
+    }
+
+    [Fact]
+    public async Task Conveyor_status_reports_move_the_task_and_its_locations_to_finished()
+    {
+        var (_, station, storage) = await Site();
+        var task = await NewTask("T55", 2, 5, 20);
+        await app.Ok("LogisticsTaskService", "STDConveyorTaskStatus", new { model = new { taskNo = task.ToString(), state = 2 } });
+        Assert.Equal(30, TaskStatus(task));
+        await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { ConveyorModelMessage = new { taskNo = task.ToString(), state = 3 } }, IsIssue = false });
+        Assert.Equal(40, TaskStatus(task));
+        Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @station", new { station }));
+    }
+
+    [Fact]
+    public async Task A_stacker_task_is_executed_once_its_stations_and_direction_check_and_the_wcs_accepts()
+    {
+        var task = await NewTask("T56", 1, 1, 10);
+        Assert.Equal("任务下发和当前设备的出库状态不符", (string)(await app.Call("LogisticsTaskService", "STDStackerExecuteTask", Execute(task, planeType: 2)))["Msg"]);
+        Assert.Equal("目标点位不存在", (string)(await app.Call("LogisticsTaskService", "STDStackerExecuteTask", Execute(task, target: 999999)))["Msg"]);
+        await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(task));
+        Assert.Equal(20, TaskStatus(task));
+        Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => r["taskId"].ToString() == task.ToString() && r["taskType"].ToString() == "1");
+
+        var again = await NewTask("T56", 1, 1, 10);
+        Assert.Equal($"WMS任务下发WCS失败，WCS：托盘T56已有任务{task}", (string)(await app.Call("LogisticsTaskService", "STDStackerExecuteTask", Execute(again)))["Msg"]);
+    }
+
+    [Fact]
+    public async Task Stacker_status_messages_update_the_task_and_an_unknown_task_is_acknowledged()
+    {
+        var task = await NewTask("T57", 1, 1, 20);
+        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { StackerModelMessage = new { taskNo = task.ToString(), state = 2 } }, IsIssue = false });
+        Assert.Equal(30, TaskStatus(task));
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = "999999", state = 3 } });
+    }
+
+    [Fact]
+    public async Task An_issued_inbound_conveyor_task_is_sent_to_the_wcs_by_its_stations()
+    {
+        var task = await NewTask("T58", 2, 1, 20);
+        await app.Ok("LogisticsTaskService", "STDEquipmentTask", new { model = new { LogisticsTaskId = task } });
+        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => r["taskId"].ToString() == task.ToString());
+        var waiting = await NewTask("T58b", 2, 1, 10);
+        Assert.Equal("任务状态错误，非【任务下发】状态", (string)(await app.Call("LogisticsTaskService", "STDEquipmentTask", new { model = new { LogisticsTaskId = waiting } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task Tasks_are_cancelled_before_and_after_issue_but_not_once_finished()
+    {
+        var ready = await NewTask("T59a", 1, 1, 10);
+        await app.Ok("LogisticsTaskService", "STDTaskCancel", new { entity = new { Id = ready } });
+        Assert.Equal(50, TaskStatus(ready));
+
+        var issued = await NewTask("T59b", 1, 1, 10);
+        await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(issued));
+        await app.Ok("LogisticsTaskService", "STDTaskCancel", new { entity = new { Id = issued } });
+        Assert.Equal(50, TaskStatus(issued));
+        Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => r["taskId"].ToString() == issued.ToString() && r["taskState"].ToString() == "4");
+
+        var finished = await NewTask("T59c", 1, 1, 40);
+        Assert.Equal("任务状态不满足取消条件", (string)(await app.Call("LogisticsTaskService", "STDTaskCancel", new { entity = new { Id = finished } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task An_executing_task_is_completed_by_hand_through_the_wcs()
+    {
+        var task = await NewTask("T59d", 1, 1, 10);
+        await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(task));
+        Assert.Equal("任务状态是执行中的才可以手动完成", (string)(await app.Call("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }))["Msg"]);
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2 }, issend = false });
+        await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } });
+        Assert.Equal(40, TaskStatus(task));
+        Assert.Equal("任务已结案", (string)await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }));
+
+        await app.Ok("LogisticsTaskService", "TaskManual", new { model = new { Id = task } });
+        Assert.Contains(Wcs.StandIn.Received["wcs/manual-finish"], r => r["Id"].ToString() == task.ToString());
+    }
+
+    [Fact]
+    public async Task A_putaway_zone_is_chosen_and_a_system_receipt_reserves_its_empty_location()
+    {
+        await Site();
+        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-60", AreaName = "putaway", AreaType = 1 } });
+        var area = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-60'");
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-60", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
+        await app.Ok("ZoneService", "Add", new { model = new { AreaId = area, ZoneCode = "IBZ-60", ZoneName = "IBZ-60", ZoneType = 1, Lane = 1, Rows = "1", Columns = "1", Layers = "1", Enabled = 1 } });
+        var zoneId = Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-60'");
+        var loc = await NewLocation(zoneId, "020101", "", 1, 1);
+        var zone = await app.Ok("ZoneService", "Get", new { id = zoneId });
+        var chosen = await app.Call("LogisticsTaskService", "GetUsableZoneInList", new { listZone = new[] { zone }, height = "" });
+        Assert.Equal(zoneId, (int)chosen["Id"]);
+
+        await app.Ok("LogisticsTaskService", "CreateReceipt", new { skuMaster = new { Sku = "S60", SkuName = "sys" }, zoneEntiy = zone, wcsModel = new { StartPoint = "IN", ContainerCode = "P5-SYS" } });
+        Assert.Equal("P5-SYS", Scalar<string>("SELECT Lpn FROM Location WHERE Id = @loc", new { loc }));
+        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM Palletize WHERE Lpn = 'P5-SYS'"));
+        Assert.StartsWith("目标储区ID：", (string)(await app.Call("LogisticsTaskService", "CreateReceipt", new { skuMaster = new { Sku = "S60" }, zoneEntiy = zone, wcsModel = new { StartPoint = "IN", ContainerCode = "P5-SYS2" } }))["Msg"]);
+    }
+
+    [Fact]
+    public async Task A_pallet_is_moved_by_hand_between_two_storage_locations()
+    {
+        var (area, _, _) = await Site();
+        var zone = Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'");
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010407", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, Enabled = 1 } });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010409", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, TakeUpType = 2, Enabled = 1 } });
+        var from = Scalar<int>("SELECT Id FROM Location WHERE LocationCode = '010407'");
+        var pallet = new { PalletizeHeader = new { Lpn = "P5-MOVE", Sku = "S61", Qty = 2, ToLoc = from, Tactics = "2001", Details = new[] { new { Level = 1, Sku = "S61", Barcode = "P5-MOVE-1", Qty = 2 } } } };
+        await app.Ok("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { pallet } } } });
+
+        await app.Ok("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "010407", LocTo = "010409" } });
+        var lpn = Scalar<string>("SELECT Lpn FROM Location WHERE LocationCode = '010407'");
+        Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => r["containerCode"].ToString() == lpn && r["posCode"].ToString() == "1-4-7" && r["targetPos"].ToString() == "1-4-9");
+        Assert.Equal(lpn, Scalar<string>("SELECT Lpn FROM Location WHERE LocationCode = '010409'"));
+        Assert.Equal("起始储位【010407】有任务,不可移库", (string)(await app.Call("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "010407", LocTo = "010409" } }))["Msg"]);
+        Assert.Equal("起始储位【NOWHERE】找不到有效储位数据", (string)(await app.Call("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "NOWHERE", LocTo = "010409" } }))["Msg"]);
     }
 }

@@ -248,10 +248,8 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             var entity = await _repository.GetAsync(model.Id);
             if (entity == null) return ResultModel.NotExists;
 
-            // The model is mapped onto the entity before the status check below, so
-            // entity.LogisticsStatus there already holds the new value from the model.
-            // Cancellation therefore depends on what the mapping copies over.
-            _mapper.Map(model, entity);
+            // The status check below reads the stored status; the model is mapped onto the
+            // entity after it.
             //任务撤销
             if (model.LogisticsStatus == LogisticsStatus.MissionExecutionFailed 
                 || model.LogisticsStatus == LogisticsStatus.TaskIdleFailed 
@@ -267,6 +265,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                     await CancelTask(entity);
                 }
             }
+            _mapper.Map(model, entity);
             
             var result = await _repository.UpdateAsync(entity);
 
@@ -586,7 +585,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 hasTran = false;
             }
             //task重复上报
-            if (model.state == TaskState.END || await _repository.ExistsAsync(m => m.Id.ToString() == model.taskNo && m.LogisticsStatus == LogisticsStatus.TaskFinished))
+            if (model.state == TaskState.END && await _repository.ExistsAsync(m => m.Id.ToString() == model.taskNo && m.LogisticsStatus == LogisticsStatus.TaskFinished))
             {
                 return await STDIssueConveyorTask();
             }
