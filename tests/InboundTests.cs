@@ -63,11 +63,10 @@ public class InboundTests(WmsApp app)
         return await app.Ok("PalletizeService", "Edit", new { id });
     }
 
-    /// <summary>Plans the pallet's route from the template and creates its put-away task; the caller marks the segment as the end segment, as the WCS request handlers do.</summary>
+    /// <summary>Plans the pallet's route from the template and creates its put-away task.</summary>
     private async Task<long> PutawayTask(JToken pallet)
     {
         var paths = await app.Ok("ReceiptService", "GetReceiptPathRote", new { model = pallet });
-        paths.Last["NodeType"] = 3;
         await app.Ok("ReceiptService", "ReceiptLogisticsTask", new { model = new { LogisticsTaskPaths = paths, PalletizeEntity = pallet } });
         return Scalar<long>("SELECT Id FROM LogisticsTask WHERE Lpn = @lpn", new { lpn = (string)pallet["Lpn"] });
     }
@@ -184,7 +183,7 @@ public class InboundTests(WmsApp app)
         Assert.EndsWith("装货位置和卸货位置未维护", (string)(await app.Call("ReceiptService", "GetReceiptPathRote", new { model = new { PalletizeKey = "K" } }))["Msg"]);
         Assert.Contains("未找到路线模板类型【入库】模板代码【IN-NOWHERE】", (string)(await app.Call("ReceiptService", "GetReceiptPathRote", new { model = new { LocOfLoading = "IN", LocOfDischarge = "NOWHERE" } }))["Msg"]);
 
-        var paths = new[] { new { NodeType = 1, StartStation = new { StationType = 1, StationCode = "IN", Next = true }, EndStation = new { StationType = 3, StationCode = "NOWHERE", Next = false } } };
+        var paths = new[] { new { NodeType = 0, StartStation = new { StationType = 1, StationCode = "IN", Next = true }, EndStation = new { StationType = 3, StationCode = "NOWHERE", Next = false } } };
         var reply = await app.Call("ReceiptService", "ReceiptLogisticsTask", new { model = new { LogisticsTaskPaths = paths, PalletizeEntity = new { Lpn = "P5-NONE" } } });
         Assert.Equal("入库调度任务创建执行异常=>站点代码【NOWHERE】，站点类型【存储区】找不到有效的站点数据", (string)reply["Msg"]);
     }

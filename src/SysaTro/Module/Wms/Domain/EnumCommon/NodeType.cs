@@ -1,29 +1,26 @@
 namespace SysaTro.Module.Wms.Domain.EnumCommon
 {
     /// <summary>
-    /// 物流路线节点类型
+    /// 物流路段类型. The route's end segment (the one at storage: first of an outbound route, last of an
+    /// inbound one, or a single hand-built segment) goes by several names that share one value.
     /// </summary>
     public enum NodeType
     {
         None = 0,
-
-        First = 1,
+        First = 0,
+        Last = 0,
+        末端路段 = 0,
+        StationEndStation = 0,
+        OutNode = 0,
+        物理结点 = 0,
 
         Middle = 2,
         中间路段 = 2,
-
-        Last = 3,
-        末端路段 = 3,
-        StationEndStation = 3,
-
-        OutNode = 4,
 
         InNode = 5,
 
         TaskPoint = 6,
 
-        SubTask = 7,
-
-        物理结点 = 8
+        SubTask = 7
     }
 }

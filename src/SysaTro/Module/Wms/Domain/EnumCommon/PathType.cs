@@ -9,11 +9,11 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     {
         [Description("出库")]
         Onbound = 1,
+        OutToOutInBoundTask = 1,
 
         [Description("入库")]
         Backbound = 2,
         入库 = 2,
-        OutToOutInBoundTask = 2,
 
         [Description("调拨")]
         Transfer = 3,
