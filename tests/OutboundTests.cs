@@ -39,6 +39,24 @@ public class OutboundTests(WmsApp app)
         return (area, One<int>("SELECT MIN(Id) FROM Location WHERE ZoneId = @zoneId", new { zoneId }));
     }
 
+    private async Task EditLocation(int id, Action<JToken> change)
+    {
+        var location = await app.Ok("LocationService", "Edit", new { id });
+        change(location);
+        await app.Ok("LocationService", "Update", new { model = location });
+    }
+
+    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} (the orders' PlaceOfLoading) of the same group and layer in a shipment area; returns the area, the first location and the out port.</summary>
+    private async Task<(int area, int loc, int port)> Store(string code, int areaType = 2)
+    {
+        var (area, loc) = await FlatStore(code, areaType);
+        var (_, station) = await FlatStore(code + "S", 10);
+        var port = One<int>("SELECT MAX(Id) FROM Location WHERE ZoneId = (SELECT ZoneId FROM Location WHERE Id = @loc) AND Lane = (SELECT Lane FROM Location WHERE Id = @loc)", new { loc });
+        await EditLocation(port, l => { l["StationCode"] = code + "-OUT"; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        await EditLocation(station, l => { l["StationCode"] = "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        return (area, loc, port);
+    }
+
     /// <summary>Stock of a SKU on a location, with one barcode row of the same lot.</summary>
     private async Task<long> Stock(int area, int loc, string sku, decimal qty, int holdFlag = 0)
     {
@@ -52,15 +70,12 @@ public class OutboundTests(WmsApp app)
     {
         var created = await app.Ok("ShipmentService", "Create", new
         {
-            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = "OUT-" + sku, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
+            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = "PICK-" + area, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
         });
         return (long)created["ShipmentHeader"]["Id"];
     }
 
     private async Task<string> Key(long shipment) => (string)(await app.Ok("ShipmentService", "Edit", new { id = shipment }))["ShipmentKey"];
-
-    private async Task OpenTask(string sourceOrder, string lpn, int from) =>
-        await app.Ok("LogisticsTaskService", "Add", new { model = new { SourceOrder = sourceOrder, Lpn = lpn, LocFrom = from, LocTo = from + 1, LogisticsType = 1, LogisticsDevice = 1 } });
 
     /// <summary>Runs the body with a global tactic switched on.</summary>
     private async Task WithTactic(WorkflowStep step, int tactic, Func<Task> body)
@@ -95,13 +110,26 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
-    public async Task A_shipment_or_picking_with_an_open_logistics_task_is_not_deleted()
+    public async Task An_order_in_a_stacker_area_is_allocated_into_logistics_tasks_issued_to_the_wcs_and_then_not_deleted()
     {
-        var (area, loc) = await FlatStore("OB3");
+        var (area, loc, port) = await Store("OB3", 1);
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-OB3", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "CV-OB3", LocationId = port, FacilityType = 2, DischargeMode = 1, MultiTask = 10, Enabled = 1 } });
         await Stock(area, loc, "SKU-OB3", 5);
         var shipment = await Shipment(area, "SKU-OB3", 5);
         await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
-        await OpenTask(await Key(shipment), "LPN-SKU-OB3", 7000);
+        var key = await Key(shipment);
+        var crane = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1 AND LocFrom = @loc AND LocTo = @port", new { key, loc, port });
+        var conveyor = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 2 AND LocFrom = @port", new { key, port });
+        Assert.Equal("PICK-" + area, One<string>("SELECT l.StationCode FROM LogisticsTask t JOIN Location l ON l.Id = t.LocTo WHERE t.Id = @conveyor", new { conveyor }));
+
+        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { } });
+        Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == crane.ToString() && (string)r["posCode"] == "1-1-1" && (string)r["targetPos"] == "2-2-2");
+        await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { } });
+        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString());
+        // The WCS refuses the follow-on while the crane task holds the pallet; it stays not started for the next pass.
+        Assert.Equal((20, 10), One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
+
         Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("ShipmentService", "Delete", new { id = shipment }))["Msg"]);
         var picking = One<long>("SELECT Id FROM Picking WHERE Lot = 'LOT-SKU-OB3'");
         Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("PickingService", "Delete", new { id = picking }))["Msg"]);
@@ -144,7 +172,7 @@ public class OutboundTests(WmsApp app)
     [Fact]
     public async Task Held_or_short_stock_is_not_allocated()
     {
-        var (area, loc) = await FlatStore("OB6");
+        var (area, loc, _) = await Store("OB6");
         await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 1);
         await Stock(area, loc, "SKU-OB6S", 2);
         foreach (var sku in new[] { "SKU-OB6H", "SKU-OB6S" })
@@ -170,7 +198,7 @@ public class OutboundTests(WmsApp app)
     [Fact]
     public async Task Batch_and_task_allocation_allocate_every_open_order()
     {
-        var (area, loc) = await FlatStore("OB8");
+        var (area, loc, _) = await Store("OB8");
         foreach (var sku in new[] { "SKU-OB8A", "SKU-OB8B", "SKU-OB8C" }) await Stock(area, loc, sku, 5);
         await Shipment(area, "SKU-OB8A", 3);
         await Shipment(area, "SKU-OB8B", 3);
@@ -263,7 +291,7 @@ public class OutboundTests(WmsApp app)
     [Fact]
     public async Task One_order_is_allocated_against_stock_and_picked()
     {
-        var (area, loc) = await FlatStore("OB1");
+        var (area, loc, _) = await Store("OB1");
         var inventory = await Stock(area, loc, "SKU-OB1", 10);
         var shipment = await Shipment(area, "SKU-OB1", 4);
 
