@@ -66,11 +66,11 @@ public class OutboundTests(WmsApp app)
         return One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
     }
 
-    private async Task<long> Shipment(int area, string sku, decimal qty, string extern_ = "")
+    private async Task<long> Shipment(int area, string sku, decimal qty, string extern_ = "", string place = null)
     {
         var created = await app.Ok("ShipmentService", "Create", new
         {
-            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = "PICK-" + area, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
+            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = place ?? "PICK-" + area, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
         });
         return (long)created["ShipmentHeader"]["Id"];
     }
@@ -121,12 +121,11 @@ public class OutboundTests(WmsApp app)
         var key = await Key(shipment);
         var crane = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1 AND LocFrom = @loc AND LocTo = @port", new { key, loc, port });
         var conveyor = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 2 AND LocFrom = @port", new { key, port });
-        Assert.Equal("PICK-" + area, One<string>("SELECT l.StationCode FROM LogisticsTask t JOIN Location l ON l.Id = t.LocTo WHERE t.Id = @conveyor", new { conveyor }));
 
         await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { } });
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == crane.ToString() && (string)r["posCode"] == "1-1-1" && (string)r["targetPos"] == "2-2-2");
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { } });
-        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString());
+        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString() && (string)r["startPoint"] == "OB3-OUT" && (string)r["endpoint"] == "PICK-" + area);
         // The WCS refuses the follow-on while the crane task holds the pallet; it stays not started for the next pass.
         Assert.Equal((20, 10), One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
 
@@ -170,7 +169,7 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
-    public async Task Held_or_short_stock_is_not_allocated()
+    public async Task Held_or_short_stock_or_an_unknown_pick_station_is_not_allocated()
     {
         var (area, loc, _) = await Store("OB6");
         await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 1);
@@ -181,6 +180,8 @@ public class OutboundTests(WmsApp app)
             Assert.EndsWith("可用库存不足", (string)(await app.Call("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } }))["Msg"]);
             Assert.Equal(0, One<int>("SELECT COUNT(*) FROM Picking WHERE ShipmentKey = @key", new { key = await Key(shipment) }));
         }
+        var nowhere = await Shipment(area, "SKU-OB6S", 1, place: "NO-SUCH");
+        Assert.Contains("站点编码：【NO-SUCH】，不存在或站点类型不是出库口或出入口", (string)(await app.Call("ShipmentService", "STDAllocate", new { model = new { ShipmentId = nowhere } }))["Msg"]);
     }
 
     [Fact]
