@@ -126,8 +126,7 @@ public class OutboundTests(WmsApp app)
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == crane.ToString() && (string)r["posCode"] == "1-1-1" && (string)r["targetPos"] == "2-2-2");
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { } });
         Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString() && (string)r["startPoint"] == "OB3-OUT" && (string)r["endpoint"] == "PICK-" + area);
-        // The WCS refuses the follow-on while the crane task holds the pallet; it stays not started for the next pass.
-        Assert.Equal((20, 10), One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
+        Assert.Equal((20, 20), One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
 
         Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("ShipmentService", "Delete", new { id = shipment }))["Msg"]);
         var picking = One<long>("SELECT Id FROM Picking WHERE Lot = 'LOT-SKU-OB3'");

@@ -12,7 +12,7 @@ public static class StandIn
     /// <summary>Every request received, by path, in order.</summary>
     public static readonly ConcurrentDictionary<string, ConcurrentQueue<JsonObject>> Received = new();
 
-    /// <summary>The WCS's open tasks: task id → container code.</summary>
+    /// <summary>The WCS's open tasks: task id → container code and start position.</summary>
     private static readonly ConcurrentDictionary<string, string> Tasks = new();
 
     private static readonly ConcurrentDictionary<string, bool> CancelledReceipts = new();
@@ -52,10 +52,12 @@ public static class StandIn
                 var state = Text(body, "taskState");
                 if (state == Finish || state == Cancel)
                     return Tasks.TryRemove(taskId, out _) ? Wcs(true, "success") : Wcs(false, $"任务{taskId}不存在");
+                // A pallet cannot have two open moves from the same place.
                 var container = Text(body, "containerCode");
-                var busy = Tasks.FirstOrDefault(t => t.Key != taskId && container != "" && t.Value == container);
+                var move = $"{container}@{Text(body, "startPoint")}{Text(body, "posCode")}";
+                var busy = Tasks.FirstOrDefault(t => t.Key != taskId && container != "" && t.Value == move);
                 if (busy.Key != null) return Wcs(false, $"托盘{container}已有任务{busy.Key}");
-                Tasks[taskId] = container;
+                Tasks[taskId] = move;
                 return Wcs(true, "success");
             }
             case "wcs/manual-finish":
