@@ -32,7 +32,7 @@ public class InboundTests(WmsApp app)
         try
         {
             if (site != null) return site.Value;
-            await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-ST", AreaName = "stations", AreaType = 2 } });
+            await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-ST", AreaName = "stations", AreaType = 10 } });
             await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-AS", AreaName = "storage", AreaType = 1 } });
             var stationArea = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-ST'");
             var area = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-AS'");

@@ -254,7 +254,7 @@ public class OutboundTests(WmsApp app)
     {
         var (area, loc) = await FlatStore(code);
         var zone = One<int>("SELECT ZoneId FROM Location WHERE Id = @loc", new { loc });
-        var (inbound, inLoc) = await FlatStore(code + "I", 8);
+        var (inbound, inLoc) = await FlatStore(code + "I", 10);
         var inZone = One<int>("SELECT ZoneId FROM Location WHERE Id = @inLoc", new { inLoc });
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code + "-OUT", StationCode = code + "-OUT", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = inZone, LocationCode = code + "-IN", StationCode = code + "-IN", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });

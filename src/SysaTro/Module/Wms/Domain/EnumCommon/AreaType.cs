@@ -18,7 +18,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         [Description("平库区")]
         Shelf = 2,
         平库区 = 2,
-        Board = 2,
 
         [Description("AGV区")]
         AGV = 3,
@@ -36,16 +35,15 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         [Description("生产区")]
         Producing = 7,
 
-        [Description("入库暂存区")]
-        入库暂存区 = 8,
-        入库区 = 8,
-        Buffer = 8,
-
         [Description("拣选区")]
         PickingArea = 9,
 
         [Description("出入区")]
         出入区 = 10,
-        ShipmentArea = 10
+        ShipmentArea = 10,
+        Board = 10,
+        入库暂存区 = 10,
+        入库区 = 10,
+        Buffer = 10
     }
 }

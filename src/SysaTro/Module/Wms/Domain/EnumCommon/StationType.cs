@@ -10,30 +10,24 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         [Description("站点")]
         Station = 1,
         站点 = 1,
+        LoadingStation = 1,
+        集合站台 = 1,
 
         [Description("站点组")]
         StationGroup = 2,
         站点组 = 2,
+        PickingStation = 2,
+        拣选站台 = 2,
 
         [Description("存储区")]
         StorageArea = 3,
         巷道 = 3,
         Area = 3,
+        UnloadingStation = 3,
 
         [Description("储位")]
         LocationId = 4,
         Location = 4,
-
-        [Description("拣选站台")]
-        PickingStation = 5,
-        拣选站台 = 5,
-
-        [Description("集合站台")]
-        LoadingStation = 6,
-        集合站台 = 6,
-
-        [Description("卸货站台")]
-        UnloadingStation = 7,
 
         [Description("入库口")]
         Inbound = 8,
