@@ -46,14 +46,14 @@ public class OutboundTests(WmsApp app)
         await app.Ok("LocationService", "Update", new { model = location });
     }
 
-    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} (the orders' PlaceOfLoading) of the same group and layer in a shipment area; returns the area, the first location and the out port.</summary>
-    private async Task<(int area, int loc, int port)> Store(string code, int areaType = 2)
+    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} or the given one (the orders' PlaceOfLoading) of the same group and layer in a shipment area; returns the area, the first location and the out port.</summary>
+    private async Task<(int area, int loc, int port)> Store(string code, int areaType = 2, string stationCode = null)
     {
         var (area, loc) = await FlatStore(code, areaType);
         var (_, station) = await FlatStore(code + "S", 10);
         var port = One<int>("SELECT MAX(Id) FROM Location WHERE ZoneId = (SELECT ZoneId FROM Location WHERE Id = @loc) AND Lane = (SELECT Lane FROM Location WHERE Id = @loc)", new { loc });
         await EditLocation(port, l => { l["StationCode"] = code + "-OUT"; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
-        await EditLocation(station, l => { l["StationCode"] = "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        await EditLocation(station, l => { l["StationCode"] = stationCode ?? "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
         return (area, loc, port);
     }
 
@@ -66,11 +66,11 @@ public class OutboundTests(WmsApp app)
         return One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
     }
 
-    private async Task<long> Shipment(int area, string sku, decimal qty, string extern_ = "", string place = null)
+    private async Task<long> Shipment(int area, string sku, decimal qty, string extern_ = "", string place = null, string discharge = null)
     {
         var created = await app.Ok("ShipmentService", "Create", new
         {
-            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = place ?? "PICK-" + area, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
+            model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", ExternShipmentKey = extern_, PlaceOfLoading = place ?? "PICK-" + area, PlaceOfDischarge = discharge, Details = new[] { new { Sku = sku, OriginalQty = qty } } } }
         });
         return (long)created["ShipmentHeader"]["Id"];
     }
@@ -110,13 +110,13 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
-    public async Task An_order_in_a_stacker_area_is_allocated_into_logistics_tasks_issued_to_the_wcs_and_then_not_deleted()
+    public async Task An_order_in_a_stacker_area_is_allocated_along_its_route_template_into_logistics_tasks_issued_to_the_wcs_and_then_not_deleted()
     {
-        var (area, loc, port) = await Store("OB3", 1);
+        var (area, loc, port) = await Store("OB3", 1, "PICK");
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-OB3", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "CV-OB3", LocationId = port, FacilityType = 2, DischargeMode = 1, MultiTask = 10, Enabled = 1 } });
         await Stock(area, loc, "SKU-OB3", 5);
-        var shipment = await Shipment(area, "SKU-OB3", 5);
+        var shipment = await Shipment(area, "SKU-OB3", 5, place: "PICK", discharge: "DOCK");
         await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
         var key = await Key(shipment);
         var crane = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1 AND LocFrom = @loc AND LocTo = @port", new { key, loc, port });
@@ -125,7 +125,7 @@ public class OutboundTests(WmsApp app)
         await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { } });
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == crane.ToString() && (string)r["posCode"] == "1-1-1" && (string)r["targetPos"] == "2-2-2");
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { } });
-        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString() && (string)r["startPoint"] == "OB3-OUT" && (string)r["endpoint"] == "PICK-" + area);
+        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString() && (string)r["startPoint"] == "OB3-OUT" && (string)r["endpoint"] == "PICK");
         Assert.Equal((20, 20), One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
 
         Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("ShipmentService", "Delete", new { id = shipment }))["Msg"]);
