@@ -85,9 +85,9 @@ public class InboundTests(WmsApp app)
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == task.ToString() && (string)r["posCode"] == "1--1" && (string)r["targetPos"] == "1-2-3");
         Assert.Equal(20, TaskStatus(task));
 
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2, lpn = "P5-WALK" }, issend = false });
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3, lpn = "P5-WALK" }, issend = false });
         Assert.Equal(30, TaskStatus(task));
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3, lpn = "P5-WALK" } });
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2, lpn = "P5-WALK" } });
         Assert.Equal(40, TaskStatus(task));
         Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
 
@@ -360,9 +360,9 @@ public class InboundTests(WmsApp app)
     {
         var (_, station, storage) = await Site();
         var task = await NewTask("T55", 2, 5, 20);
-        await app.Ok("LogisticsTaskService", "STDConveyorTaskStatus", new { model = new { taskNo = task.ToString(), state = 2 } });
+        await app.Ok("LogisticsTaskService", "STDConveyorTaskStatus", new { model = new { taskNo = task.ToString(), state = 3 } });
         Assert.Equal(30, TaskStatus(task));
-        await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { ConveyorModelMessage = new { taskNo = task.ToString(), state = 3 } }, IsIssue = false });
+        await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { ConveyorModelMessage = new { taskNo = task.ToString(), state = 2 } }, IsIssue = false });
         Assert.Equal(40, TaskStatus(task));
         Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @station", new { station }));
     }
@@ -385,9 +385,9 @@ public class InboundTests(WmsApp app)
     public async Task Stacker_status_messages_update_the_task_and_an_unknown_task_is_acknowledged()
     {
         var task = await NewTask("T57", 1, 1, 20);
-        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { StackerModelMessage = new { taskNo = task.ToString(), state = 2 } }, IsIssue = false });
+        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { StackerModelMessage = new { taskNo = task.ToString(), state = 3 } }, IsIssue = false });
         Assert.Equal(30, TaskStatus(task));
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = "999999", state = 3 } });
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = "999999", state = 2 } });
     }
 
     [Fact]
@@ -418,18 +418,35 @@ public class InboundTests(WmsApp app)
     }
 
     [Fact]
-    public async Task An_executing_task_is_completed_by_hand_through_the_wcs()
+    public async Task An_executing_stacker_task_is_completed_by_hand_through_the_wcs_and_its_status_callback()
     {
-        var task = await NewTask("T59d", 1, 1, 10);
-        await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(task));
+        var storage = (await Site()).Storage;
+        var task = await NewTask("T59d", 1, 2, 10);
+        await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(task, planeType: 2));
         Assert.Equal("任务状态是执行中的才可以手动完成", (string)(await app.Call("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }))["Msg"]);
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2 }, issend = false });
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3 }, issend = false });
+        Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
         await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } });
         Assert.Equal(40, TaskStatus(task));
+        Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
         Assert.Equal("任务已结案", (string)await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }));
 
         await app.Ok("LogisticsTaskService", "TaskManual", new { model = new { Id = task } });
         Assert.Contains(Wcs.StandIn.Received["wcs/manual-finish"], r => r["Id"].ToString() == task.ToString());
+    }
+
+    [Fact]
+    public async Task An_executing_conveyor_task_is_completed_by_hand_through_the_wcs_and_its_status_callback()
+    {
+        var storage = (await Site()).Storage;
+        var task = await NewTask("T59e", 2, 5, 10, "R59e");
+        await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { RefTaskId = "R59e" } });
+        await app.Ok("LogisticsTaskService", "STDConveyorTaskStatus", new { model = new { taskNo = task.ToString(), state = 3 } });
+        Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } });
+        Assert.Equal(40, TaskStatus(task));
+        Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => r["taskId"].ToString() == task.ToString() && r["taskState"].ToString() == "2");
     }
 
     [Fact]

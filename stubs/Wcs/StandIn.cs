@@ -17,7 +17,7 @@ public static class StandIn
 
     private static readonly ConcurrentDictionary<string, bool> CancelledReceipts = new();
 
-    private const string Finish = "3", Cancel = "4";
+    private const string Finish = "2", Cancel = "4";
 
     public static WebApplication Build(string url)
     {

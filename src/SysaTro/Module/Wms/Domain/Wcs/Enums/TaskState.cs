@@ -10,10 +10,10 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Enums
         issue = 1,
         设备自动开始 = 1,
 
-        TASK_EXECUTING = 2,
+        END = 2,
+        Finish = 2,
 
-        END = 3,
-        Finish = 3,
+        TASK_EXECUTING = 3,
 
         cancel = 4
     }

@@ -14,9 +14,9 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Models
         public string taskNo { get; set; }
 
         /// <summary>
-        /// 任务状态
+        /// 任务状态（不带状态的上报为完成上报）
         /// </summary>
-        public TaskState state { get; set; }
+        public TaskState state { get; set; } = TaskState.END;
 
         /// <summary>
         /// 异常代码
@@ -29,9 +29,9 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Models
         public string errorMsg { get; set; }
 
         /// <summary>
-        /// 关联任务ID
+        /// 关联任务ID（即任务号）
         /// </summary>
-        public string refTaskId { get; set; }
+        public string refTaskId { get => taskNo; set => taskNo = value; }
 
         /// <summary>
         /// 请求来源

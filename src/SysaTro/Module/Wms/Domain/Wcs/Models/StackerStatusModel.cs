@@ -24,14 +24,14 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Models
         public string lpn { get; set; }
 
         /// <summary>
-        /// 关联任务ID
+        /// 关联任务ID（即任务号）
         /// </summary>
-        public string refTaskId { get; set; }
+        public string refTaskId { get => taskNo; set => taskNo = value; }
 
         /// <summary>
-        /// 任务状态值
+        /// 任务状态值（即任务状态的数值）
         /// </summary>
-        public string taskState { get; set; }
+        public string taskState { get => ((int)state).ToString(); set => state = (TaskState)int.Parse(value); }
 
         /// <summary>
         /// 操作人
