@@ -1,6 +1,3 @@
-using System.Data;
-using Dapper;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -9,19 +6,13 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class CoreTests(WmsApp app)
 {
-    private int Count(string sql, object args = null)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirst<int>(sql, args);
-    }
-
     [Fact]
     public async Task The_message_logger_writes_a_log_row()
     {
         Assert.True((bool)await app.Call("MessageLogger", "MessageLog", new { msg = "core-log-1" }));
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM MessageLog WHERE ResultMesssage = @m", new { m = "core-log-1" }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultMesssage = @m", new { m = "core-log-1" }));
         await app.Ok("MessageLogger", "MessageLog", new { model = new { MessageNo = "M-1", ResultMesssage = "core-log-2", SourceType = 0 } });
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM MessageLog WHERE MessageNo = 'M-1'"));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE MessageNo = 'M-1'"));
     }
 
     [Fact]
@@ -54,6 +45,6 @@ public class CoreTests(WmsApp app)
     {
         Assert.True((bool)await app.Call("UtilsService", "TransmitLog", new { tableName = "Receipt", eventName = "Create", transmitLogKey = "TL-1" }));
         Assert.False((bool)await app.Call("UtilsService", "TransmitLog", new { tableName = "Receipt", eventName = "Unknown", transmitLogKey = "TL-2" }));
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey LIKE 'TL-%'"));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey LIKE 'TL-%'"));
     }
 }

@@ -1,7 +1,4 @@
-using System.Data;
-using Dapper;
 using Newtonsoft.Json.Linq;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -13,16 +10,10 @@ public class InboundTests(WmsApp app)
     private static readonly SemaphoreSlim SiteLock = new(1, 1);
     private static (int Area, int Station, int Storage)? site;
 
-    private T Scalar<T>(string sql, object args = null)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirstOrDefault<T>(sql, args);
-    }
-
     private async Task<int> NewLocation(int zone, string code, string station, int type, int lane)
     {
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code, StationCode = station, LocationType = type, Lane = lane, Layer = 1, Group = "1", Enabled = 1 } });
-        return Scalar<int>("SELECT Id FROM Location WHERE LocationCode = @code AND ZoneId = @zone", new { code, zone });
+        return app.One<int>("SELECT Id FROM Location WHERE LocationCode = @code AND ZoneId = @zone", new { code, zone });
     }
 
     /// <summary>The inbound station IN (station area) and the storage location STK (lane 1 of the storage area, served by a stacker), as the route template IN-STK names them.</summary>
@@ -34,12 +25,12 @@ public class InboundTests(WmsApp app)
             if (site != null) return site.Value;
             await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-ST", AreaName = "stations", AreaType = 10 } });
             await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-AS", AreaName = "storage", AreaType = 1 } });
-            var stationArea = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-ST'");
-            var area = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-AS'");
+            var stationArea = app.One<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-ST'");
+            var area = app.One<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-AS'");
             foreach (var (a, code) in new[] { (stationArea, "IBZ-ST"), (area, "IBZ-AS") })
                 await app.Ok("ZoneService", "Add", new { model = new { AreaId = a, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1", Columns = "1", Layers = "1", Enabled = 1 } });
-            var station = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-ST'"), "010001", "IN", 2, 0);
-            var storage = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010203", "STK", 1, 1);
+            var station = await NewLocation(app.One<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-ST'"), "010001", "IN", 2, 0);
+            var storage = await NewLocation(app.One<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010203", "STK", 1, 1);
             await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-IB", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 100, Enabled = 1 } });
             site = (area, station, storage);
             return site.Value;
@@ -57,8 +48,8 @@ public class InboundTests(WmsApp app)
         var receipt = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, PlaceOfLoading = "IN", PlaceOfDischarge = "STK", Details = new[] { new { Sku = "SKU-" + lpn, QtyExpected = qty, Lpn = lpn } } } } });
         var detailId = (long)receipt["ReceiptHeader"]["Details"][0]["Id"];
         await app.Ok("PalletizeService", "Add", new { model = new { ParentId = detailId, Lpn = lpn, Qty = qty, LocOfLoading = "IN", LocOfDischarge = "STK" } });
-        var id = Scalar<long>("SELECT Id FROM Palletize WHERE Lpn = @lpn", new { lpn });
-        var key = Scalar<string>("SELECT PalletizeKey FROM Palletize WHERE Id = @id", new { id });
+        var id = app.One<long>("SELECT Id FROM Palletize WHERE Lpn = @lpn", new { lpn });
+        var key = app.One<string>("SELECT PalletizeKey FROM Palletize WHERE Id = @id", new { id });
         await app.Ok("PalletizeDetailService", "Add", new { model = new { ParentId = id, PalletizeKey = key, Level = 1, Sku = "SKU-" + lpn, Lpn = lpn, Barcode = lpn + "-1", Qty = qty } });
         return await app.Ok("PalletizeService", "Edit", new { id });
     }
@@ -68,10 +59,10 @@ public class InboundTests(WmsApp app)
     {
         var paths = await app.Ok("ReceiptService", "GetReceiptPathRote", new { model = pallet });
         await app.Ok("ReceiptService", "ReceiptLogisticsTask", new { model = new { LogisticsTaskPaths = paths, PalletizeEntity = pallet } });
-        return Scalar<long>("SELECT Id FROM LogisticsTask WHERE Lpn = @lpn", new { lpn = (string)pallet["Lpn"] });
+        return app.One<long>("SELECT Id FROM LogisticsTask WHERE Lpn = @lpn", new { lpn = (string)pallet["Lpn"] });
     }
 
-    private int TaskStatus(long id) => Scalar<int>("SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @id", new { id });
+    private int TaskStatus(long id) => app.One<int>("SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @id", new { id });
 
     [Fact]
     public async Task A_pallet_walks_from_receipt_through_the_stacker_into_stock()
@@ -79,7 +70,7 @@ public class InboundTests(WmsApp app)
         var (_, station, storage) = await Site();
         var pallet = await Pallet("P5-WALK");
         var task = await PutawayTask(pallet);
-        Assert.Equal(storage, Scalar<int>("SELECT LocTo FROM LogisticsTask WHERE Id = @task", new { task }));
+        Assert.Equal(storage, app.One<int>("SELECT LocTo FROM LogisticsTask WHERE Id = @task", new { task }));
 
         await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { } });
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == task.ToString() && (string)r["posCode"] == "1--1" && (string)r["targetPos"] == "1-2-3");
@@ -89,10 +80,10 @@ public class InboundTests(WmsApp app)
         Assert.Equal(30, TaskStatus(task));
         await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2, lpn = "P5-WALK" } });
         Assert.Equal(40, TaskStatus(task));
-        Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        Assert.Equal(2, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
 
         await app.Ok("PalletizeService", "PalletizeReport", new { palletizeId = (long)pallet["Id"], locId = storage });
-        Assert.Equal(10m, Scalar<decimal>("SELECT QtyPalletizeInProcess FROM Inventory WHERE LocId = @storage AND Lpn = 'P5-WALK'", new { storage }));
+        Assert.Equal(10m, app.One<decimal>("SELECT QtyPalletizeInProcess FROM Inventory WHERE LocId = @storage AND Lpn = 'P5-WALK'", new { storage }));
     }
 
     [Fact]
@@ -100,18 +91,18 @@ public class InboundTests(WmsApp app)
     {
         var (area, _, _) = await Site();
         await app.Ok("ReceiptService", "Add", new { model = new { AreaId = area, ExternReceiptKey = "EXT-33" } });
-        var id = Scalar<long>("SELECT Id FROM Receipt WHERE ExternReceiptKey = 'EXT-33'");
+        var id = app.One<long>("SELECT Id FROM Receipt WHERE ExternReceiptKey = 'EXT-33'");
         Assert.Contains((await app.Ok("ReceiptService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (long)r["Id"] == id);
         Assert.Contains((await app.Ok("ReceiptService", "QueryByReceiptStatus", new { status = 10 }))["Rows"], r => (long)r["Id"] == id);
         var edit = await app.Ok("ReceiptService", "Edit", new { id });
         edit["Remarks"] = "edited";
         await app.Ok("ReceiptService", "Update", new { model = edit });
-        Assert.Equal("edited", Scalar<string>("SELECT Remarks FROM Receipt WHERE Id = @id", new { id }));
+        Assert.Equal("edited", app.One<string>("SELECT Remarks FROM Receipt WHERE Id = @id", new { id }));
 
         var pallet = await Pallet("P5-DEL");
-        var receipt = Scalar<long>("SELECT ParentId FROM ReceiptDetail WHERE Id = @d", new { d = (long)pallet["ParentId"] });
+        var receipt = app.One<long>("SELECT ParentId FROM ReceiptDetail WHERE Id = @d", new { d = (long)pallet["ParentId"] });
         await app.Ok("ReceiptService", "Delete", new { id = receipt });
-        Assert.Equal(1, Scalar<int>("SELECT Deleted FROM Palletize WHERE Id = @p", new { p = (long)pallet["Id"] }));
+        Assert.Equal(1, app.One<int>("SELECT Deleted FROM Palletize WHERE Id = @p", new { p = (long)pallet["Id"] }));
         Assert.False((bool)(await app.Call("ReceiptService", "Edit", new { id = receipt }))["Successful"]);
     }
 
@@ -120,7 +111,7 @@ public class InboundTests(WmsApp app)
     {
         var pallet = await Pallet("P5-OPEN");
         await PutawayTask(pallet);
-        var receipt = Scalar<long>("SELECT ParentId FROM ReceiptDetail WHERE Id = @d", new { d = (long)pallet["ParentId"] });
+        var receipt = app.One<long>("SELECT ParentId FROM ReceiptDetail WHERE Id = @d", new { d = (long)pallet["ParentId"] });
         Assert.Equal("入库单存在未结案物流调度任务！", (string)(await app.Call("ReceiptService", "Delete", new { id = receipt }))["Msg"]);
         Assert.Equal("入库单存在未结案物流调度任务！", (string)(await app.Call("PalletizeService", "Delete", new { id = (long)pallet["Id"] }))["Msg"]);
     }
@@ -130,7 +121,7 @@ public class InboundTests(WmsApp app)
     {
         var (area, _, _) = await Site();
         await app.Ok("ReceiptService", "Add", new { model = new { AreaId = area, ExternReceiptKey = "EXT-34" } });
-        var id = Scalar<long>("SELECT Id FROM Receipt WHERE ExternReceiptKey = 'EXT-34'");
+        var id = app.One<long>("SELECT Id FROM Receipt WHERE ExternReceiptKey = 'EXT-34'");
         await app.Ok("ReceiptService", "Cancelled", new { model = new { Id = id } });
         Assert.Contains(Wcs.StandIn.Received["erp/receipt-cancel"], r => (string)r["uuid"] == "EXT-34" && (string)r["zdel"] == "X");
         Assert.Equal("取消失败：入库单EXT-34已取消", (string)(await app.Call("ReceiptService", "Cancelled", new { model = new { Id = id } }))["Msg"]);
@@ -143,7 +134,7 @@ public class InboundTests(WmsApp app)
         var model = new { ReceiptHeader = new { AreaId = area, ExternReceiptKey = "EXT-35", Details = new[] { new { Sku = "S35", QtyExpected = 4 }, new { Sku = "S35b", QtyExpected = 6 } } } };
         var created = await app.Ok("ReceiptService", "Create", new { model });
         Assert.Equal(new short[] { 1, 2 }, created["ReceiptHeader"]["Details"].Select(d => (short)d["ReceiptLine"]));
-        Assert.Equal(2, Scalar<int>("SELECT COUNT(*) FROM ReceiptDetail WHERE ReceiptKey = @k", new { k = (string)created["ReceiptHeader"]["ReceiptKey"] }));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM ReceiptDetail WHERE ReceiptKey = @k", new { k = (string)created["ReceiptHeader"]["ReceiptKey"] }));
         Assert.Equal("外部单号【EXT-35】，数据已存在", (string)(await app.Call("ReceiptService", "Create", new { model }))["Msg"]);
     }
 
@@ -153,8 +144,8 @@ public class InboundTests(WmsApp app)
         var (area, _, _) = await Site();
         var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Tactics = "1004", Details = new[] { new { Sku = "S35c", QtyExpected = 3, Lpn = "P5-AUTO" } } } } });
         var key = (string)created["ReceiptHeader"]["ReceiptKey"];
-        Assert.Equal(3m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE ReceiptKey = @key", new { key }));
-        Assert.Equal(3m, Scalar<decimal>("SELECT Qty FROM Palletize WHERE ReceiptKey = @key", new { key }));
+        Assert.Equal(3m, app.One<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE ReceiptKey = @key", new { key }));
+        Assert.Equal(3m, app.One<decimal>("SELECT Qty FROM Palletize WHERE ReceiptKey = @key", new { key }));
     }
 
     [Fact]
@@ -172,7 +163,7 @@ public class InboundTests(WmsApp app)
         };
         MiniExcelLibs.MiniExcel.SaveAs(path, rows, printHeader: false);
         await app.Ok("ReceiptService", "ExcelImport", new { model = new { FilePath = path } });
-        Assert.Equal(2, Scalar<int>("SELECT COUNT(*) FROM ReceiptDetail d JOIN Receipt r ON r.Id = d.ParentId WHERE r.ExternReceiptKey = 'EXT-XLS'"));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM ReceiptDetail d JOIN Receipt r ON r.Id = d.ParentId WHERE r.ExternReceiptKey = 'EXT-XLS'"));
     }
 
     [Fact]
@@ -216,7 +207,7 @@ public class InboundTests(WmsApp app)
         var edit = await app.Ok("ReceiptDetailService", "Edit", new { id = lineId });
         edit["Lottable04"] = "L38";
         await app.Ok("ReceiptDetailService", "Update", new { model = edit });
-        Assert.Equal("L38", Scalar<string>("SELECT Lottable04 FROM ReceiptDetail WHERE Id = @lineId", new { lineId }));
+        Assert.Equal("L38", app.One<string>("SELECT Lottable04 FROM ReceiptDetail WHERE Id = @lineId", new { lineId }));
         await app.Ok("ReceiptDetailService", "Delete", new { id = lineId });
         Assert.Equal(ResultModelNotExists, (string)(await app.Call("ReceiptDetailService", "Add", new { model = new { ParentId = -1, Sku = "S38" } }))["Msg"]);
     }
@@ -228,14 +219,14 @@ public class InboundTests(WmsApp app)
     {
         var pallet = await Pallet("P5-REC", 4);
         var detail = (long)pallet["ParentId"];
-        Assert.Equal(4m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Equal(4m, app.One<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
         Assert.Contains((await app.Ok("PalletizeService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (string)r["Lpn"] == "P5-REC");
         pallet["Remarks"] = "r39";
         await app.Ok("PalletizeService", "Update", new { model = pallet });
         var id = (long)pallet["Id"];
-        Assert.Equal("r39", Scalar<string>("SELECT Remarks FROM Palletize WHERE Id = @id", new { id }));
+        Assert.Equal("r39", app.One<string>("SELECT Remarks FROM Palletize WHERE Id = @id", new { id }));
         await app.Ok("PalletizeService", "Delete", new { id });
-        Assert.Equal(1, Scalar<int>("SELECT MIN(Deleted) FROM PalletizeDetail WHERE ParentId = @id", new { id }));
+        Assert.Equal(1, app.One<int>("SELECT MIN(Deleted) FROM PalletizeDetail WHERE ParentId = @id", new { id }));
     }
 
     [Fact]
@@ -250,8 +241,8 @@ public class InboundTests(WmsApp app)
             Details = new[] { new { Level = 1, Barcode = lpn + "-B1", Qty = boxes } }
         };
         await app.Ok("PalletizeService", "PalletizeList", new { model = Model("P5-BOX", 1) });
-        Assert.Equal(10m, Scalar<decimal>("SELECT Qty FROM Palletize WHERE Lpn = 'P5-BOX'"));
-        Assert.Equal(10m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Equal(10m, app.One<decimal>("SELECT Qty FROM Palletize WHERE Lpn = 'P5-BOX'"));
+        Assert.Equal(10m, app.One<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
         Assert.Equal("此次收货数量不能大于待收货数量", (string)(await app.Call("PalletizeService", "PalletizeList", new { model = Model("P5-BOX2", 2) }))["Msg"]);
     }
 
@@ -263,7 +254,7 @@ public class InboundTests(WmsApp app)
         var detail = (long)created["ReceiptHeader"]["Details"][0]["Id"];
         var model = new { PalletizeHeader = new[] { new { Id = 0, ParentId = detail, Lpn = "P5-NEW", Qty = 2 }, new { Id = 0, ParentId = detail, Lpn = "P5-NEW", Qty = 3 } } };
         await app.Ok("PalletizeService", "PalletizeCreate", new { model });
-        Assert.Equal(5m, Scalar<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Equal(5m, app.One<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
         Assert.Equal("托盘条码P5-NEW已存在组盘任务中，请检查!", (string)(await app.Call("PalletizeService", "PalletizeCreate", new { model }))["Msg"]);
         Assert.Equal("条码P5-NEW已存在组盘任务中!", (string)(await app.Call("PalletizeService", "ExistLpn", new { lpn = "P5-NEW" }))["Msg"]);
         await app.Ok("PalletizeService", "ExistLpn", new { lpn = "P5-UNUSED" });
@@ -276,7 +267,7 @@ public class InboundTests(WmsApp app)
         var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S40d", QtyExpected = 3, Ctn = "CTN40" }, new { Sku = "S40e", QtyExpected = 4, Ctn = "CTN40" } } } } });
         var key = (string)created["ReceiptHeader"]["ReceiptKey"];
         await app.Ok("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN", Ctn = "CTN40" } });
-        Assert.Equal(7m, Scalar<decimal>("SELECT SUM(Qty) FROM Palletize WHERE Lpn = 'P5-CTN'"));
+        Assert.Equal(7m, app.One<decimal>("SELECT SUM(Qty) FROM Palletize WHERE Lpn = 'P5-CTN'"));
         Assert.Equal("托盘条码P5-CTN已存在组盘任务中", (string)(await app.Call("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN", Ctn = "CTN40" } }))["Msg"]);
         Assert.Equal($"收货单{key}无托批次CTN-NONE的收货明细", (string)(await app.Call("PalletizeService", "PalletizeAdd", new { model = new { ReceiptKey = key, Lpn = "P5-CTN2", Ctn = "CTN-NONE" } }))["Msg"]);
     }
@@ -285,12 +276,12 @@ public class InboundTests(WmsApp app)
     public async Task A_batch_of_pallets_is_put_away_into_stock_at_once()
     {
         await Site();
-        var loc = await NewLocation(Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010305", "STK-41", 1, 1);
+        var loc = await NewLocation(app.One<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'"), "010305", "STK-41", 1, 1);
         object Pallet(string lpn, int? toLoc) => new { PalletizeHeader = new { Lpn = lpn, Sku = "S41", Qty = 6, ToLoc = toLoc, Tactics = "2001", Details = new[] { new { Level = 1, Sku = "S41", Barcode = lpn + "-1", Qty = 6 } } } };
         await app.Ok("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { Pallet("P5-B1", loc) } } } });
-        Assert.Equal("P5-B1", Scalar<string>("SELECT Lpn FROM Inventory WHERE LocId = @loc AND Qty = 6", new { loc }));
-        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM InventoryDetail d JOIN Inventory i ON i.Lot = d.InventoryLot WHERE i.Lpn = 'P5-B1'"));
-        Assert.Equal("S41", Scalar<string>("SELECT Sku FROM Location WHERE Id = @loc", new { loc }));
+        Assert.Equal("P5-B1", app.One<string>("SELECT Lpn FROM Inventory WHERE LocId = @loc AND Qty = 6", new { loc }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM InventoryDetail d JOIN Inventory i ON i.Lot = d.InventoryLot WHERE i.Lpn = 'P5-B1'"));
+        Assert.Equal("S41", app.One<string>("SELECT Sku FROM Location WHERE Id = @loc", new { loc }));
         var reply = await app.Call("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { Pallet("P5-B2", -5) } } } });
         Assert.Equal("批次组盘提交执行异常=>写入库存执行异常=>找不到组盘上架储位ID【-5】对应的储位信息", (string)reply["Msg"]);
     }
@@ -304,12 +295,12 @@ public class InboundTests(WmsApp app)
         var edit = await app.Ok("PalletizeDetailService", "Edit", new { id });
         edit["Sn"] = "SN43";
         await app.Ok("PalletizeDetailService", "Update", new { model = edit });
-        Assert.Equal("SN43", Scalar<string>("SELECT Sn FROM PalletizeDetail WHERE Id = @id", new { id }));
+        Assert.Equal("SN43", app.One<string>("SELECT Sn FROM PalletizeDetail WHERE Id = @id", new { id }));
         await app.Ok("PalletizeDetailService", "Delete", new { id });
         Assert.False((bool)(await app.Call("PalletizeDetailService", "Edit", new { id }))["Successful"]);
     }
 
-    private long Facility() => Scalar<long>("SELECT Id FROM Facility WHERE FacilityCode = 'SC-IB'");
+    private long Facility() => app.One<long>("SELECT Id FROM Facility WHERE FacilityCode = 'SC-IB'");
 
     /// <summary>A logistics task from the station IN to the storage location STK, inserted through BatchCreate (which does not skip repeats).</summary>
     private async Task<long> NewTask(string lpn, int device, int type, int status, string refTaskId = "")
@@ -317,7 +308,7 @@ public class InboundTests(WmsApp app)
         var (area, station, storage) = await Site();
         var task = new { WhseId = 1, AreaId = area, LogisticsDevice = device, Lpn = lpn, SourceOrder = "SO-" + lpn, LogisticsType = type, LogisticsStatus = status, LocFrom = station, LocTo = storage, DoDevice = (int)Facility(), RefTaskId = refTaskId, Group = "G" };
         await app.Ok("LogisticsTaskService", "BatchCreate", new { model = new { BatchLogisticsTaskHeader = new { BatchLogisticsTasks = new[] { task } } } });
-        return Scalar<long>("SELECT MAX(Id) FROM LogisticsTask WHERE Lpn = @lpn", new { lpn });
+        return app.One<long>("SELECT MAX(Id) FROM LogisticsTask WHERE Lpn = @lpn", new { lpn });
     }
 
     private object Execute(long task, int planeType = 1, int? target = null) => new { model = new { logisticsTaskId = task, sourceStationId = site.Value.Station, targetStationId = target ?? site.Value.Storage, planeType } };
@@ -328,8 +319,8 @@ public class InboundTests(WmsApp app)
         var task = new { WhseId = 1, LogisticsDevice = 1, Lpn = "T53", LogisticsType = 3, LogisticsStatus = 10, LocFrom = 9101, LocTo = 9102 };
         await app.Ok("LogisticsTaskService", "Add", new { model = task });
         await app.Ok("LogisticsTaskService", "Add", new { model = task });
-        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM LogisticsTask WHERE Lpn = 'T53'"));
-        var id = Scalar<long>("SELECT Id FROM LogisticsTask WHERE Lpn = 'T53'");
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM LogisticsTask WHERE Lpn = 'T53'"));
+        var id = app.One<long>("SELECT Id FROM LogisticsTask WHERE Lpn = 'T53'");
         Assert.Contains((await app.Ok("LogisticsTaskService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (long)r["Id"] == id);
         var edit = await app.Ok("LogisticsTaskService", "Edit", new { id });
         edit["LogisticsStatus"] = 50;
@@ -341,7 +332,7 @@ public class InboundTests(WmsApp app)
 
         var batch = new[] { new { Lpn = "T53-B", LocFrom = 9103, Group = "" }, new { Lpn = "T53-B", LocFrom = 9104, Group = "" } };
         await app.Ok("LogisticsTaskService", "BatchCreate", new { model = new { BatchLogisticsTaskHeader = new { BatchLogisticsTasks = batch } } });
-        Assert.Equal(1, Scalar<int>("SELECT COUNT(DISTINCT `Group`) FROM LogisticsTask WHERE Lpn = 'T53-B' AND `Group` <> ''"));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(DISTINCT `Group`) FROM LogisticsTask WHERE Lpn = 'T53-B' AND `Group` <> ''"));
     }
 
     [Fact]
@@ -352,7 +343,7 @@ public class InboundTests(WmsApp app)
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { RefTaskId = "R54" } });
         Assert.Equal(new[] { 10, 20 }, new[] { TaskStatus(first), TaskStatus(second) }.OrderBy(s => s));
         Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => r["containerCode"].ToString() == "T54" && r["startPoint"].ToString() == "IN" && r["endpoint"].ToString() == "STK");
-        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultData LIKE '%托盘T54已有任务%'"));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultData LIKE '%托盘T54已有任务%'"));
     }
 
     [Fact]
@@ -364,7 +355,7 @@ public class InboundTests(WmsApp app)
         Assert.Equal(30, TaskStatus(task));
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { ConveyorModelMessage = new { taskNo = task.ToString(), state = 2 } }, IsIssue = false });
         Assert.Equal(40, TaskStatus(task));
-        Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @station", new { station }));
+        Assert.Equal(1, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @station", new { station }));
     }
 
     [Fact]
@@ -425,10 +416,10 @@ public class InboundTests(WmsApp app)
         await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(task, planeType: 2));
         Assert.Equal("任务状态是执行中的才可以手动完成", (string)(await app.Call("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }))["Msg"]);
         await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3 }, issend = false });
-        Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        Assert.Equal(2, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
         await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } });
         Assert.Equal(40, TaskStatus(task));
-        Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        Assert.Equal(1, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
         Assert.Equal("任务已结案", (string)await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }));
 
         await app.Ok("LogisticsTaskService", "TaskManual", new { model = new { Id = task } });
@@ -442,10 +433,10 @@ public class InboundTests(WmsApp app)
         var task = await NewTask("T59e", 2, 5, 10, "R59e");
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { RefTaskId = "R59e" } });
         await app.Ok("LogisticsTaskService", "STDConveyorTaskStatus", new { model = new { taskNo = task.ToString(), state = 3 } });
-        Assert.Equal(2, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        Assert.Equal(2, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
         await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } });
         Assert.Equal(40, TaskStatus(task));
-        Assert.Equal(1, Scalar<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        Assert.Equal(1, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
         Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => r["taskId"].ToString() == task.ToString() && r["taskState"].ToString() == "2");
     }
 
@@ -454,18 +445,18 @@ public class InboundTests(WmsApp app)
     {
         await Site();
         await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = "IB-60", AreaName = "putaway", AreaType = 1 } });
-        var area = Scalar<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-60'");
+        var area = app.One<int>("SELECT Id FROM Area WHERE AreaCode = 'IB-60'");
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-60", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
         await app.Ok("ZoneService", "Add", new { model = new { AreaId = area, ZoneCode = "IBZ-60", ZoneName = "IBZ-60", ZoneType = 1, Lane = 1, Rows = "1", Columns = "1", Layers = "1", Enabled = 1 } });
-        var zoneId = Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-60'");
+        var zoneId = app.One<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-60'");
         var loc = await NewLocation(zoneId, "020101", "", 1, 1);
         var zone = await app.Ok("ZoneService", "Get", new { id = zoneId });
         var chosen = await app.Call("LogisticsTaskService", "GetUsableZoneInList", new { listZone = new[] { zone }, height = "" });
         Assert.Equal(zoneId, (int)chosen["Id"]);
 
         await app.Ok("LogisticsTaskService", "CreateReceipt", new { skuMaster = new { Sku = "S60", SkuName = "sys" }, zoneEntiy = zone, wcsModel = new { StartPoint = "IN", ContainerCode = "P5-SYS" } });
-        Assert.Equal("P5-SYS", Scalar<string>("SELECT Lpn FROM Location WHERE Id = @loc", new { loc }));
-        Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM Palletize WHERE Lpn = 'P5-SYS'"));
+        Assert.Equal("P5-SYS", app.One<string>("SELECT Lpn FROM Location WHERE Id = @loc", new { loc }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Palletize WHERE Lpn = 'P5-SYS'"));
         Assert.StartsWith("目标储区ID：", (string)(await app.Call("LogisticsTaskService", "CreateReceipt", new { skuMaster = new { Sku = "S60" }, zoneEntiy = zone, wcsModel = new { StartPoint = "IN", ContainerCode = "P5-SYS2" } }))["Msg"]);
     }
 
@@ -473,17 +464,17 @@ public class InboundTests(WmsApp app)
     public async Task A_pallet_is_moved_by_hand_between_two_storage_locations()
     {
         var (area, _, _) = await Site();
-        var zone = Scalar<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'");
+        var zone = app.One<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'");
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010407", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, Enabled = 1 } });
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010409", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, TakeUpType = 2, Enabled = 1 } });
-        var from = Scalar<int>("SELECT Id FROM Location WHERE LocationCode = '010407'");
+        var from = app.One<int>("SELECT Id FROM Location WHERE LocationCode = '010407'");
         var pallet = new { PalletizeHeader = new { Lpn = "P5-MOVE", Sku = "S61", Qty = 2, ToLoc = from, Tactics = "2001", Details = new[] { new { Level = 1, Sku = "S61", Barcode = "P5-MOVE-1", Qty = 2 } } } };
         await app.Ok("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { pallet } } } });
 
         await app.Ok("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "010407", LocTo = "010409" } });
-        var lpn = Scalar<string>("SELECT Lpn FROM Location WHERE LocationCode = '010407'");
+        var lpn = app.One<string>("SELECT Lpn FROM Location WHERE LocationCode = '010407'");
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => r["containerCode"].ToString() == lpn && r["posCode"].ToString() == "1-4-7" && r["targetPos"].ToString() == "1-4-9");
-        Assert.Equal(lpn, Scalar<string>("SELECT Lpn FROM Location WHERE LocationCode = '010409'"));
+        Assert.Equal(lpn, app.One<string>("SELECT Lpn FROM Location WHERE LocationCode = '010409'"));
         Assert.Equal("起始储位【010407】有任务,不可移库", (string)(await app.Call("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "010407", LocTo = "010409" } }))["Msg"]);
         Assert.Equal("起始储位【NOWHERE】找不到有效储位数据", (string)(await app.Call("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "NOWHERE", LocTo = "010409" } }))["Msg"]);
     }

@@ -1,7 +1,4 @@
-using System.Data;
-using Dapper;
 using MiniExcelLibs;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Wcs;
 using Xunit;
 
@@ -11,16 +8,10 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class InventoryTests(WmsApp app)
 {
-    private T One<T>(string sql, object args = null)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirst<T>(sql, args);
-    }
-
     private async Task<long> Stock(string lot, int loc = 900, int holdFlag = 0, int areaId = 1)
     {
         await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = areaId, LocId = loc, StorerKey = "OWN", Sku = "SKU-" + lot, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + lot, Qty = 5, HoldFlag = holdFlag, QcFlag = 1 } });
-        return One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
+        return app.One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
     }
 
     [Theory]
@@ -50,8 +41,8 @@ public class InventoryTests(WmsApp app)
         Assert.Contains((await app.Ok("InventoryService", "Query", new { model = new { Lpn = "LPN-INV-1" } }))["Rows"], r => (decimal)r["Qty"] == 7);
 
         await app.Ok("InventoryService", "Create", new { model = new { SourceEntity = "Test", InventoryHeader = new { WhseId = 1, AreaId = 1, LocId = 901, Sku = "SKU-C", Lpn = "LPN-C", Qty = 2 }, Details = new[] { new { InventoryLot = "X", Barcode = "BC-C1", Qty = 1 }, new { InventoryLot = "X", Barcode = "BC-C2", Qty = 1 } } } });
-        Assert.StartsWith("15", One<string>("SELECT Lot FROM Inventory WHERE Lpn = 'LPN-C'"));
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM InventoryDetail WHERE Barcode LIKE 'BC-C%'"));
+        Assert.StartsWith("15", app.One<string>("SELECT Lot FROM Inventory WHERE Lpn = 'LPN-C'"));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM InventoryDetail WHERE Barcode LIKE 'BC-C%'"));
         Assert.False((bool)(await app.Call("InventoryService", "Create", new { model = new { SourceEntity = "Test", InventoryHeader = (object)null } }))["Successful"]);
 
         var export = await app.Ok("InventoryService", "ExportLocation", new { model = new { Lpn = "LPN-INV-1", Export = new { FileName = "inventory" } } });
@@ -68,7 +59,7 @@ public class InventoryTests(WmsApp app)
         await Stock("FLAG-2", 910);
         await app.Ok("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 910, ExHoldFlag = 1 } });
         await app.Ok("InventoryService", "InventoryQcFlag", new { model = new { LocId = 910, ExQcFlag = 0 } });
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 910 AND HoldFlag = 1 AND QcFlag = 0"));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 910 AND HoldFlag = 1 AND QcFlag = 0"));
         Assert.Equal("冻结标识不能为空！", (string)(await app.Call("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 910 } }))["Msg"]);
         Assert.Equal("检验标识不能为空！", (string)(await app.Call("InventoryService", "InventoryQcFlag", new { model = new { LocId = 910 } }))["Msg"]);
     }
@@ -79,7 +70,7 @@ public class InventoryTests(WmsApp app)
         for (var i = 0; i < 101; i++)
             await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = 1, LocId = 920, Sku = "SKU-MANY", Lot = "MANY-" + i, Qty = 1, QcFlag = 1 } });
         Assert.EndsWith("超过上限，请分批次修改！", (string)(await app.Call("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 920, ExHoldFlag = 1 } }))["Msg"]);
-        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 920 AND HoldFlag = 1"));
+        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 920 AND HoldFlag = 1"));
     }
 
     [Fact]

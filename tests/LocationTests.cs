@@ -16,25 +16,12 @@ public class LocationTests(WmsApp app)
     /// <summary>An area of the warehouse with one zone of 12 locations (rows 1-2, columns 1-3, layers 1-2) made by ZoneInit.</summary>
     private async Task<(int area, int zone)> NewLocations(string code, int lane, int areaType = 1, int whseId = 1)
     {
-        await app.Ok("AreaService", "Add", new { model = new { WhseId = whseId, AreaCode = code, AreaName = code, AreaType = areaType } });
-        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
-        await app.Ok("ZoneService", "Add", new { model = new { AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = lane, Rows = "1-2", Columns = "1-3", Layers = "1,2", Enabled = 1 } });
-        var zone = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code)["Id"];
-        await app.Ok("ZoneService", "ZoneInit", new
-        {
-            model = new
-            {
-                Id = zone, WhseId = whseId, AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = lane, Rows = "1-2", Columns = "1-3", Layers = "1,2", Enabled = 1,
-                LocationType = 1, LocInGrid = 2, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
-            }
-        });
+        var (area, zone, _) = await app.Store(code, areaType, lane, "1-3", whseId);
         return (area, zone);
     }
 
     private async Task<JToken> Locations(int zone)
         => (await app.Ok("LocationService", "Query", new { model = new { ZoneId = zone, IsPaging = false } }))["Rows"];
-
-    private async Task<string> Msg(string service, string method, object args) => (string)(await app.Call(service, method, args))["Msg"];
 
     [Fact]
     public async Task Locations_are_maintained_and_exported_to_excel()
@@ -52,10 +39,10 @@ public class LocationTests(WmsApp app)
 
         var export = await app.Ok("LocationService", "ExportLocation", new { model = new { ZoneId = zone, Export = new { FileName = "locations" } } });
         Assert.Equal(13, MiniExcel.Query((string)export["Path"], useHeaderRow: true).Count());
-        Assert.Equal("导出数据不能超过5条", await Msg("LocationService", "ExportLocation", new { model = new { ZoneId = zone, ExportCountLimit = 5, Export = new { FileName = "locations" } } }));
+        Assert.Equal("导出数据不能超过5条", await app.Msg("LocationService", "ExportLocation", new { model = new { ZoneId = zone, ExportCountLimit = 5, Export = new { FileName = "locations" } } }));
 
         await app.Ok("LocationService", "Delete", new { id });
-        Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.NotExists.Msg, await Msg("LocationService", "Edit", new { id }));
+        Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.NotExists.Msg, await app.Msg("LocationService", "Edit", new { id }));
     }
 
     [Fact]
@@ -108,8 +95,8 @@ public class LocationTests(WmsApp app)
         Assert.Equal("储位有条码占用，无库存", (string)await app.Call("LocationService", "GetLocationErrorByLocationCode", new { areaId = area, locationCode = (string)edit["LocationCode"] }));
         Assert.Equal("Entity is null.", (string)await app.Call("LocationService", "GetLocationErrorByLocationCode", new { areaId = area, locationCode = "none" }));
 
-        Assert.Equal("库区ID必填", await Msg("LocationService", "LocationVisualQuery", new { model = new { Layer = 1 } }));
-        Assert.Equal("库区ID：999999货架层异常", await Msg("LocationService", "LocationVisualGetLayer", new { model = new { AreaId = 999999 } }));
+        Assert.Equal("库区ID必填", await app.Msg("LocationService", "LocationVisualQuery", new { model = new { Layer = 1 } }));
+        Assert.Equal("库区ID：999999货架层异常", await app.Msg("LocationService", "LocationVisualGetLayer", new { model = new { AreaId = 999999 } }));
     }
 
     [Fact]
@@ -148,9 +135,9 @@ public class LocationTests(WmsApp app)
         Assert.Single((await app.Ok("SpecialStorageService", "GetLocations", new { ids = new[] { ids[0], 999999 } }))["Children"]);
 
         const string bound = "该笔明细的【存储标记】有绑定储位，请先解除与储位的【存储标记】绑定关系！";
-        Assert.Equal(bound, await Msg("SpecialStorageService", "Delete", new { id = (int)special["Id"] }));
+        Assert.Equal(bound, await app.Msg("SpecialStorageService", "Delete", new { id = (int)special["Id"] }));
         special["SpecialFlag"] = "FLAG-E2";
-        Assert.Equal(bound, await Msg("SpecialStorageService", "Update", new { model = special }));
-        Assert.Equal("存储标记为空", await Msg("SpecialStorageService", "BindSpecialLocations", new { model = new { WhseId = whse, AreaId = area, Special = "", Ids = ids } }));
+        Assert.Equal(bound, await app.Msg("SpecialStorageService", "Update", new { model = special }));
+        Assert.Equal("存储标记为空", await app.Msg("SpecialStorageService", "BindSpecialLocations", new { model = new { WhseId = whse, AreaId = area, Special = "", Ids = ids } }));
     }
 }

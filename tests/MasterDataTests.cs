@@ -1,7 +1,4 @@
-using System.Data;
-using Dapper;
 using MiniExcelLibs;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -26,12 +23,6 @@ public class MasterDataTests(WmsApp app)
         await app.Ok("ZoneService", "Add", new { model = Zone(areaId, code, lane) });
         var rows = await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } });
         return (int)rows["Rows"].Last(r => (string)r["ZoneCode"] == code)["Id"];
-    }
-
-    private int Count(string sql, object args)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirst<int>(sql, args);
     }
 
     [Fact]
@@ -81,7 +72,7 @@ public class MasterDataTests(WmsApp app)
             }
         };
         await app.Ok("ZoneService", "ZoneInit", init);
-        Assert.Equal(12, Count("SELECT COUNT(*) FROM Location WHERE ZoneId = @id", new { id }));
+        Assert.Equal(12, app.One<int>("SELECT COUNT(*) FROM Location WHERE ZoneId = @id", new { id }));
         Assert.Equal("该储区已初始化过", (string)(await app.Call("ZoneService", "ZoneInit", init))["Msg"]);
         Assert.StartsWith("该储区存在储位明细", (string)(await app.Call("ZoneService", "Delete", new { id }))["Msg"]);
     }

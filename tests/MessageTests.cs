@@ -1,8 +1,5 @@
-using System.Data;
-using Dapper;
 using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -16,12 +13,6 @@ public class MessageTests(WmsApp app)
         await app.Ok(service, "Add", new { model });
         var value = (string)JObject.FromObject(model)[field];
         return (await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r[field] == value);
-    }
-
-    private int Count(string sql, object args)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirst<int>(sql, args);
     }
 
     [Fact]
@@ -68,7 +59,7 @@ public class MessageTests(WmsApp app)
         var no = "MB-" + Guid.NewGuid().ToString("N")[..8];
         var row = await AddRow("MessageBackupService", "MessageNo", new { WhseId = 1, MessageNo = no, MessageCode = "ASN", Ctext1 = "a", Ntext1 = 2.5m });
         var id = (long)row["Id"];
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM TransmitLog WHERE TableName = 'MessageBackup' AND TransmitLogId = @id AND TransmitLogKey = @no", new { id, no }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TableName = 'MessageBackup' AND TransmitLogId = @id AND TransmitLogKey = @no", new { id, no }));
 
         var edit = await app.Ok("MessageBackupService", "Edit", new { id });
         Assert.Equal(2.5m, (decimal)edit["Ntext1"]);
@@ -98,15 +89,15 @@ public class MessageTests(WmsApp app)
         Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", (string)file["Mime"]);
         var saveId = saveName.Split('.')[0];
         Assert.True(File.Exists(Path.Combine(Path.GetFullPath("files/storage"), "private", "wms", "message", DateTime.Now.ToString("yyyyMMdd"), saveName)));
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM File WHERE SaveId = @saveId", new { saveId }));
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM FileOwner WHERE SaveId = @saveId AND AccountId = @account", new { saveId, account = account.ToString() }));
-        Assert.Equal(2, Count("SELECT COUNT(*) FROM MessageBackup WHERE MessageCode = @code AND MessageLine IN ('0','1') AND Ntext1 IN (1,2)", new { code }));
-        Assert.Equal(1, Count("SELECT COUNT(DISTINCT MessageNo) FROM MessageBackup WHERE MessageCode = @code", new { code }));
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM TransmitLog WHERE EventName = @code", new { code }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM File WHERE SaveId = @saveId", new { saveId }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM FileOwner WHERE SaveId = @saveId AND AccountId = @account", new { saveId, account = account.ToString() }));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM MessageBackup WHERE MessageCode = @code AND MessageLine IN ('0','1') AND Ntext1 IN (1,2)", new { code }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(DISTINCT MessageNo) FROM MessageBackup WHERE MessageCode = @code", new { code }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM TransmitLog WHERE EventName = @code", new { code }));
 
         var bad = await app.Call("MessageBackupService", "ExcelImport", new { model = new { ModuleCode = "wms", Group = "message", AccessMode = 1, Accounts = "someone", PhysicalPath = path }, fileInfo = new { FileName = "bad.xlsx", SaveName = "bad-" + saveName, Ext = "xlsx", Size = new { Size = 1 } } });
         Assert.False((bool)bad["Successful"]);
-        Assert.Equal(0, Count("SELECT COUNT(*) FROM File WHERE FileName = 'bad.xlsx'", null));
+        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM File WHERE FileName = 'bad.xlsx'", null));
     }
 
     [Fact]

@@ -1,11 +1,8 @@
-using System.Data;
-using Dapper;
 using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
 using SysaTro.Lib.Config.Abstractions;
 using SysaTro.Module.Wms.Domain.EnumCommon;
 using SysaTro.Module.Wms.Infrastructure;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -14,36 +11,11 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class OutboundTests(WmsApp app)
 {
-    private T One<T>(string sql, object args = null)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirst<T>(sql, args);
-    }
-
     /// <summary>A flat area with one initialised zone; returns the area id and the first location id.</summary>
     private async Task<(int area, int loc)> FlatStore(string code, int areaType = 2)
     {
-        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = code, AreaName = code, AreaType = areaType } });
-        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
-        var zone = new { AreaId = area, ZoneCode = code + "Z", ZoneName = code + "Z", ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-2", Layers = "1,2", Enabled = 1 };
-        await app.Ok("ZoneService", "Add", new { model = zone });
-        var zoneId = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code + "Z")["Id"];
-        await app.Ok("ZoneService", "ZoneInit", new
-        {
-            model = new
-            {
-                Id = zoneId, zone.AreaId, zone.ZoneCode, zone.ZoneName, zone.ZoneType, zone.Lane, zone.Rows, zone.Columns, zone.Layers, zone.Enabled,
-                LocationType = 1, LocInGrid = 2, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
-            }
-        });
-        return (area, One<int>("SELECT MIN(Id) FROM Location WHERE ZoneId = @zoneId", new { zoneId }));
-    }
-
-    private async Task EditLocation(int id, Action<JToken> change)
-    {
-        var location = await app.Ok("LocationService", "Edit", new { id });
-        change(location);
-        await app.Ok("LocationService", "Update", new { model = location });
+        var (area, _, locations) = await app.Store(code, areaType);
+        return (area, locations[0]);
     }
 
     /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} or the given one (the orders' PlaceOfLoading) of the same group and layer in a shipment area; returns the area, the first location and the out port.</summary>
@@ -51,9 +23,9 @@ public class OutboundTests(WmsApp app)
     {
         var (area, loc) = await FlatStore(code, areaType);
         var (_, station) = await FlatStore(code + "S", 10);
-        var port = One<int>("SELECT MAX(Id) FROM Location WHERE ZoneId = (SELECT ZoneId FROM Location WHERE Id = @loc) AND Lane = (SELECT Lane FROM Location WHERE Id = @loc)", new { loc });
-        await EditLocation(port, l => { l["StationCode"] = code + "-OUT"; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
-        await EditLocation(station, l => { l["StationCode"] = stationCode ?? "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        var port = app.One<int>("SELECT MAX(Id) FROM Location WHERE ZoneId = (SELECT ZoneId FROM Location WHERE Id = @loc) AND Lane = (SELECT Lane FROM Location WHERE Id = @loc)", new { loc });
+        await app.EditLocation(port, l => { l["StationCode"] = code + "-OUT"; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        await app.EditLocation(station, l => { l["StationCode"] = stationCode ?? "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
         return (area, loc, port);
     }
 
@@ -63,7 +35,7 @@ public class OutboundTests(WmsApp app)
         var lot = "LOT-" + sku;
         await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "OWN", Sku = sku, SkuName = sku, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + sku, Qty = qty, HoldFlag = holdFlag, QcFlag = 1 } });
         await app.Ok("InventoryDetailService", "Add", new { model = new { InventoryLot = lot, Sku = sku, Barcode = "BC-" + sku, Qty = qty, Enabled = 1 } });
-        return One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
+        return app.One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
     }
 
     private async Task<long> Shipment(int area, string sku, decimal qty, string extern_ = "", string place = null, string discharge = null)
@@ -97,16 +69,16 @@ public class OutboundTests(WmsApp app)
         Assert.Equal(1, (int)edit["WhseId"]);
         edit["Remarks"] = "changed";
         await app.Ok("ShipmentService", "Update", new { model = edit });
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key AND EventName = 'Creating'", new { key = (string)edit["ShipmentKey"] }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key AND EventName = 'Creating'", new { key = (string)edit["ShipmentKey"] }));
 
         await app.Ok("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = new[] { new { ParentId = id, Sku = "A", OriginalQty = 1 }, new { ParentId = 0L, Sku = "B", OriginalQty = 2 } } } });
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND ShipmentLine IN (1, 2)", new { id }));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND ShipmentLine IN (1, 2)", new { id }));
         Assert.Equal("参数为空", (string)(await app.Call("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = Array.Empty<object>() } }))["Msg"]);
         Assert.Equal("找不到出库单头信息", (string)(await app.Call("ShipmentService", "STDBatchAddDetail", new { model = new { ShipmentDetailList = new[] { new { ParentId = 999999L, Sku = "A" } } } }))["Msg"]);
         Assert.Equal("未找到仓库", (string)(await app.Call("ShipmentService", "Add", new { model = new { AreaId = 999999 } }))["Msg"]);
 
         await app.Ok("ShipmentService", "Delete", new { id });
-        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
+        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM ShipmentDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
     }
 
     [Fact]
@@ -119,17 +91,17 @@ public class OutboundTests(WmsApp app)
         var shipment = await Shipment(area, "SKU-OB3", 5, place: "PICK", discharge: "DOCK");
         await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
         var key = await Key(shipment);
-        var crane = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1 AND LocFrom = @loc AND LocTo = @port", new { key, loc, port });
-        var conveyor = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 2 AND LocFrom = @port", new { key, port });
+        var crane = app.One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1 AND LocFrom = @loc AND LocTo = @port", new { key, loc, port });
+        var conveyor = app.One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 2 AND LocFrom = @port", new { key, port });
 
         await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { } });
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == crane.ToString() && (string)r["posCode"] == "1-1-1" && (string)r["targetPos"] == "2-2-2");
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { } });
         Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => (string)r["taskId"] == conveyor.ToString() && (string)r["startPoint"] == "OB3-OUT" && (string)r["endpoint"] == "PICK");
-        Assert.Equal((20, 20), One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
+        Assert.Equal((20, 20), app.One<(int, int)>("SELECT (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @crane), (SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @conveyor)", new { crane, conveyor }));
 
         Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("ShipmentService", "Delete", new { id = shipment }))["Msg"]);
-        var picking = One<long>("SELECT Id FROM Picking WHERE Lot = 'LOT-SKU-OB3'");
+        var picking = app.One<long>("SELECT Id FROM Picking WHERE Lot = 'LOT-SKU-OB3'");
         Assert.Equal("出库单存在未结案物流调度任务！", (string)(await app.Call("PickingService", "Delete", new { id = picking }))["Msg"]);
     }
 
@@ -164,7 +136,7 @@ public class OutboundTests(WmsApp app)
         };
         MiniExcel.SaveAs(path, rows, printHeader: false);
         await app.Ok("ShipmentService", "ExcelImport", new { model = new { FilePath = path } });
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM ShipmentDetail d JOIN Shipment s ON s.Id = d.ParentId WHERE s.ExternShipmentKey = 'EXT-XLS'"));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM ShipmentDetail d JOIN Shipment s ON s.Id = d.ParentId WHERE s.ExternShipmentKey = 'EXT-XLS'"));
     }
 
     [Fact]
@@ -177,7 +149,7 @@ public class OutboundTests(WmsApp app)
         {
             var shipment = await Shipment(area, sku, 4);
             Assert.EndsWith("可用库存不足", (string)(await app.Call("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } }))["Msg"]);
-            Assert.Equal(0, One<int>("SELECT COUNT(*) FROM Picking WHERE ShipmentKey = @key", new { key = await Key(shipment) }));
+            Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM Picking WHERE ShipmentKey = @key", new { key = await Key(shipment) }));
         }
         var nowhere = await Shipment(area, "SKU-OB6S", 1, place: "NO-SUCH");
         Assert.Contains("站点编码：【NO-SUCH】，不存在或站点类型不是出库口或出入口", (string)(await app.Call("ShipmentService", "STDAllocate", new { model = new { ShipmentId = nowhere } }))["Msg"]);
@@ -190,9 +162,9 @@ public class OutboundTests(WmsApp app)
         var inventory = await Stock(area, loc, "SKU-OB7", 10);
         var shipment = await Shipment(area, "SKU-OB7", 4);
         await app.Ok("ShipmentService", "STDPreAllocate", new { model = new { ShipmentId = shipment } });
-        Assert.Equal(6m, One<decimal>("SELECT Qty FROM Inventory WHERE Id = @inventory", new { inventory }));
-        Assert.Equal(4m, One<decimal>("SELECT QtyExpected FROM Inventory WHERE Sku = 'SKU-OB7' AND Id <> @inventory", new { inventory }));
-        Assert.Equal(4m, One<decimal>("SELECT QtypreAllocated FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
+        Assert.Equal(6m, app.One<decimal>("SELECT Qty FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal(4m, app.One<decimal>("SELECT QtyExpected FROM Inventory WHERE Sku = 'SKU-OB7' AND Id <> @inventory", new { inventory }));
+        Assert.Equal(4m, app.One<decimal>("SELECT QtypreAllocated FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
     }
 
     [Fact]
@@ -205,7 +177,7 @@ public class OutboundTests(WmsApp app)
         await app.Ok("ShipmentService", "STDBatchAllocate");
         var third = await Shipment(area, "SKU-OB8C", 3);
         await app.Ok("ShipmentService", "STDAutoAllocateTask", new { shipmentKey = $"{third}" });
-        Assert.Equal(9m, One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku LIKE 'SKU-OB8_'"));
+        Assert.Equal(9m, app.One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku LIKE 'SKU-OB8_'"));
     }
 
     [Theory]
@@ -227,8 +199,8 @@ public class OutboundTests(WmsApp app)
     public async Task A_picking_order_is_created_with_its_lines_and_needs_a_source()
     {
         await app.Ok("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 5, Lot = "PK-CREATE" }, Details = new[] { new { Barcode = "PK-B1" }, new { Barcode = "PK-B2" } } } });
-        var key = One<string>("SELECT PickingKey FROM Picking WHERE Lot = 'PK-CREATE'");
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM PickingDetail WHERE PickingKey = @key", new { key }));
+        var key = app.One<string>("SELECT PickingKey FROM Picking WHERE Lot = 'PK-CREATE'");
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM PickingDetail WHERE PickingKey = @key", new { key }));
         Assert.Equal("必须要传入拣货来源Id", (string)(await app.Call("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 0 } } }))["Msg"]);
     }
 
@@ -253,12 +225,12 @@ public class OutboundTests(WmsApp app)
     private async Task<(int area, int loc, int port)> WithOutPorts(string code)
     {
         var (area, loc) = await FlatStore(code);
-        var zone = One<int>("SELECT ZoneId FROM Location WHERE Id = @loc", new { loc });
+        var zone = app.One<int>("SELECT ZoneId FROM Location WHERE Id = @loc", new { loc });
         var (inbound, inLoc) = await FlatStore(code + "I", 10);
-        var inZone = One<int>("SELECT ZoneId FROM Location WHERE Id = @inLoc", new { inLoc });
+        var inZone = app.One<int>("SELECT ZoneId FROM Location WHERE Id = @inLoc", new { inLoc });
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = code + "-OUT", StationCode = code + "-OUT", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = inZone, LocationCode = code + "-IN", StationCode = code + "-IN", LocationType = 5, Lane = "1", Group = code + "G", Layer = 1, Enabled = 1 } });
-        return (area, loc, One<int>("SELECT Id FROM Location WHERE LocationCode = @c", new { c = code + "-IN" }));
+        return (area, loc, app.One<int>("SELECT Id FROM Location WHERE LocationCode = @c", new { c = code + "-IN" }));
     }
 
     [Fact]
@@ -281,7 +253,7 @@ public class OutboundTests(WmsApp app)
         var inventory = await Stock(area, loc, "SKU-OB11", 3);
         Assert.Equal("OB11-IN", (string)(await app.Ok("InventoryService", "GetOutStation", new { inventoryId = inventory })).Single()["Label"]);
         await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = inventory, StationId = port } });
-        Assert.Equal(("20", "OB11-IN"), One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
+        Assert.Equal(("20", "OB11-IN"), app.One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
 
         var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 1);
         Assert.EndsWith("对应的库存已冻结", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = frozen, StationId = port } }))["Msg"]);
@@ -296,7 +268,7 @@ public class OutboundTests(WmsApp app)
         var shipment = await Shipment(area, "SKU-OB1", 4);
 
         await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
-        Assert.Equal(4m, One<decimal>("SELECT QtyAllocated FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal(4m, app.One<decimal>("SELECT QtyAllocated FROM Inventory WHERE Id = @inventory", new { inventory }));
         var picking = (await app.Ok("PickingService", "Query", new { model = new { IsPaging = false } }))["Rows"].Single(r => (string)r["Lot"] == "LOT-SKU-OB1");
         Assert.Equal(4m, (decimal)picking["QtyAllocated"]);
 
@@ -304,7 +276,7 @@ public class OutboundTests(WmsApp app)
         var barcodes = (JArray)task["taskListDetail"];
         foreach (var b in barcodes) b["Qty"] = 4;
         await app.Ok("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], PickingKey = (string)picking["PickingKey"], taskListDetail = barcodes } });
-        Assert.Equal((0m, 4m), One<(decimal, decimal)>("SELECT QtyAllocated, QtyPicked FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal((0m, 4m), app.One<(decimal, decimal)>("SELECT QtyAllocated, QtyPicked FROM Inventory WHERE Id = @inventory", new { inventory }));
         Assert.StartsWith("库存条码BC-SKU-OB1已被拣选", (string)(await app.Call("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], taskListDetail = barcodes } }))["Msg"]);
     }
 }

@@ -1,8 +1,5 @@
-using System.Data;
-using Dapper;
 using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -13,17 +10,8 @@ public class ReportTests(WmsApp app)
     /// <summary>Puts 10 of a new SKU (3 allocated, held) on a location of a new zone, with one serial number and one picking of 4.</summary>
     private async Task<string> Stock(string sku)
     {
-        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = sku, AreaName = sku + "-area", AreaType = 1 } });
-        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == sku)["Id"];
-        var zone = new { AreaId = area, ZoneCode = sku, ZoneName = sku, ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-2", Layers = "1,2", Enabled = 1 };
-        await app.Ok("ZoneService", "Add", new { model = zone });
-        var zoneId = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == sku)["Id"];
-        var init = JObject.FromObject(zone);
-        init.Merge(JObject.FromObject(new { Id = zoneId, LocationType = 1, LocInGrid = 2, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } } }));
-        await app.Ok("ZoneService", "ZoneInit", new { model = init });
-        int locId;
-        using (IDbConnection db = app.Service<WmsDbContext>().NewConnection())
-            locId = db.QueryFirst<int>("SELECT Id FROM Location WHERE ZoneId = @zoneId ORDER BY Id LIMIT 1", new { zoneId });
+        var (area, zoneId, locations) = await app.Store(sku, 1);
+        var locId = locations[0];
 
         await app.Ok("SkuMasterDataService", "Add", new { model = new { Sku = sku, SkuName = sku + "-name", SkuSpec = "10x10", Uom = "EA" } });
         var lot = "L" + sku;

@@ -19,8 +19,6 @@ public class SkuTests(WmsApp app)
         return (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
     }
 
-    private async Task<string> Msg(string service, string method, object args) => (string)(await app.Call(service, method, args))["Msg"];
-
     private static string Sheet(params string[][] data)
     {
         var path = Path.Combine(Path.GetTempPath(), $"skus-{Guid.NewGuid():N}.xlsx");
@@ -41,9 +39,9 @@ public class SkuTests(WmsApp app)
 
         await app.Ok("SpecialStorageService", "Add", new { model = new { AreaId = await NewArea("SA1"), SpecialFlag = "PG-A" } });
         const string used = "该笔明细的料号、料号组，产品组存在于【特殊存储】中，请先删除【特殊存储】明细项！";
-        Assert.Equal(used, await Msg("SkuMasterDataService", "Delete", new { id }));
+        Assert.Equal(used, await app.Msg("SkuMasterDataService", "Delete", new { id }));
         edit["Sku"] = "SKU-A2";
-        Assert.Equal(used, await Msg("SkuMasterDataService", "Update", new { model = edit }));
+        Assert.Equal(used, await app.Msg("SkuMasterDataService", "Update", new { model = edit }));
 
         var free = (long)(await NewSku("SKU-A3"))["Id"];
         await app.Ok("SkuMasterDataService", "Delete", new { id = free });
@@ -67,9 +65,9 @@ public class SkuTests(WmsApp app)
         var rows = MiniExcel.Query((string)export["Path"], useHeaderRow: true).Cast<IDictionary<string, object>>().ToList();
         Assert.Equal(total, rows.Count);
         Assert.Contains(rows, r => (string)r["Sku"] == "SKU-B1");
-        Assert.Equal("导出数据不能超过1条", await Msg("SkuMasterDataService", "Export", new { model = new { ExportCountLimit = 1, Export = new { FileName = "skus" } } }));
+        Assert.Equal("导出数据不能超过1条", await app.Msg("SkuMasterDataService", "Export", new { model = new { ExportCountLimit = 1, Export = new { FileName = "skus" } } }));
 
-        Assert.Equal("导入失败，请检查导入数据", await Msg("SkuMasterDataService", "ExcelImport", new { model = new { FilePath = Sheet(new[] { "物料" }, new[] { "物料编码" }, new[] { "Sku" }) } }));
+        Assert.Equal("导入失败，请检查导入数据", await app.Msg("SkuMasterDataService", "ExcelImport", new { model = new { FilePath = Sheet(new[] { "物料" }, new[] { "物料编码" }, new[] { "Sku" }) } }));
         Assert.False((bool)(await app.Call("SkuMasterDataService", "ExcelImport", new { model = new { FilePath = "/nonexistent/skus.xlsx" } }))["Successful"]);
     }
 
@@ -88,7 +86,7 @@ public class SkuTests(WmsApp app)
         var options = await app.Ok("SkuMasterDataService", "SelectSpecialList");
         Assert.Contains(options, o => (string)o["Value"] == "SG-C");
         Assert.Contains(options, o => (string)o["Value"] == "SKU-C2");
-        Assert.Equal("实体为空", await Msg("SkuMasterDataService", "SelectInReport", new { skuMasterDataUpdateReport = (object)null }));
+        Assert.Equal("实体为空", await app.Msg("SkuMasterDataService", "SelectInReport", new { skuMasterDataUpdateReport = (object)null }));
     }
 
     [Fact]
@@ -111,8 +109,8 @@ public class SkuTests(WmsApp app)
         Assert.Contains("SKU-D3", flags);
 
         await app.Ok("SpecialStorageService", "Delete", new { id });
-        Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.NotExists.Msg, await Msg("SpecialStorageService", "Edit", new { id }));
-        Assert.Equal("未找到仓库", await Msg("SpecialStorageService", "Add", new { model = new { AreaId = 999999, SpecialFlag = "X" } }));
-        Assert.Equal("请选择要导入的特殊存储", await Msg("SpecialStorageService", "ImportFromSku", new { model = new { Ids = Array.Empty<long>() } }));
+        Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.NotExists.Msg, await app.Msg("SpecialStorageService", "Edit", new { id }));
+        Assert.Equal("未找到仓库", await app.Msg("SpecialStorageService", "Add", new { model = new { AreaId = 999999, SpecialFlag = "X" } }));
+        Assert.Equal("请选择要导入的特殊存储", await app.Msg("SpecialStorageService", "ImportFromSku", new { model = new { Ids = Array.Empty<long>() } }));
     }
 }

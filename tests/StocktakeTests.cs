@@ -1,7 +1,4 @@
-using System.Data;
-using Dapper;
 using Newtonsoft.Json.Linq;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -10,37 +7,11 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class StocktakeTests(WmsApp app)
 {
-    private T One<T>(string sql, object args = null)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirstOrDefault<T>(sql, args);
-    }
-
     /// <summary>An area of the given type with one initialised zone (lane 3, rows 1-2, one column, layers 1 and 2); returns the area and its location ids.</summary>
     private async Task<(int area, List<int> locs)> Area(string code, int type)
     {
-        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = code, AreaName = code, AreaType = type } });
-        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
-        var zone = new { AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 3, Rows = "1-2", Columns = "1-1", Layers = "1,2", Enabled = 1 };
-        await app.Ok("ZoneService", "Add", new { model = zone });
-        var id = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code)["Id"];
-        await app.Ok("ZoneService", "ZoneInit", new
-        {
-            model = new
-            {
-                Id = id, zone.AreaId, zone.ZoneCode, zone.ZoneName, zone.ZoneType, zone.Lane, zone.Rows, zone.Columns, zone.Layers, zone.Enabled,
-                LocationType = 1, LocInGrid = 1, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
-            }
-        });
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return (area, db.Query<int>("SELECT Id FROM Location WHERE ZoneId = @id ORDER BY Id", new { id }).ToList());
-    }
-
-    private async Task EditLocation(int id, Action<JToken> change)
-    {
-        var location = await app.Ok("LocationService", "Edit", new { id });
-        change(location);
-        await app.Ok("LocationService", "Update", new { model = location });
+        var (area, _, locations) = await app.Store(code, type, 3, "1-1");
+        return (area, locations);
     }
 
     /// <summary>Stock of SKU-C on the location, then a stocktake of that location; returns the stocktake id, its key and the stock id.</summary>
@@ -48,8 +19,8 @@ public class StocktakeTests(WmsApp app)
     {
         await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, Lot = "LOT-" + lpn, Lpn = lpn, Sku = "SKU-C", Qty = qty } });
         await app.Ok("StocktakeService", "Add", new { model = new { InventoryLocIdList = loc.ToString(), SourceOrder = lpn } });
-        var (id, key) = One<(long, string)>("SELECT Id, StockTakeKey FROM Stocktake WHERE InventoryLocId = @loc ORDER BY Id DESC", new { loc });
-        return (id, key, One<long>("SELECT Id FROM Inventory WHERE Lpn = @lpn", new { lpn }));
+        var (id, key) = app.One<(long, string)>("SELECT Id, StockTakeKey FROM Stocktake WHERE InventoryLocId = @loc ORDER BY Id DESC", new { loc });
+        return (id, key, app.One<long>("SELECT Id FROM Inventory WHERE Lpn = @lpn", new { lpn }));
     }
 
     private Task<JToken> Send(string method, long id) => app.Call("StocktakeService", method, new { models = new[] { new { Id = id } } });
@@ -59,8 +30,8 @@ public class StocktakeTests(WmsApp app)
     {
         var (area, locs) = await Area("SK1", 1);
         var (id, key, stock) = await Counted(area, locs[0], "C-SK1", 5);
-        Assert.Equal(2, One<int>("SELECT HoldFlag FROM Inventory WHERE Id = @stock", new { stock }));
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM InventoryHold WHERE InventoryLot = 'LOT-C-SK1' AND OnHold = 2"));
+        Assert.Equal(2, app.One<int>("SELECT HoldFlag FROM Inventory WHERE Id = @stock", new { stock }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM InventoryHold WHERE InventoryLot = 'LOT-C-SK1' AND OnHold = 2"));
         Assert.Contains((await app.Ok("StocktakeService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (string)r["StockTakeKey"] == key);
         var edit = await app.Ok("StocktakeService", "Edit", new { id });
         edit["SourceOrder"] = "renamed";
@@ -70,11 +41,11 @@ public class StocktakeTests(WmsApp app)
         Assert.EndsWith("无法派发", (string)(await Send("Send", id))["Msg"]);
         Assert.Equal("此盘点任务已派发，不能删除", (string)(await app.Call("StocktakeService", "Delete", new { id }))["Msg"]);
         Assert.EndsWith("无占用条码", (string)(await Send("RevokeSend", id))["Msg"]);
-        await EditLocation(locs[0], l => l["Lpn"] = "C-SK1");
+        await app.EditLocation(locs[0], l => l["Lpn"] = "C-SK1");
         Assert.True((bool)(await Send("RevokeSend", id))["Successful"]);
         Assert.EndsWith("无法撤销", (string)(await Send("RevokeSend", id))["Msg"]);
         await app.Ok("StocktakeService", "Delete", new { id });
-        Assert.Equal(0, One<int>("SELECT HoldFlag FROM Inventory WHERE Id = @stock", new { stock }));
+        Assert.Equal(0, app.One<int>("SELECT HoldFlag FROM Inventory WHERE Id = @stock", new { stock }));
     }
 
     [Fact]
@@ -91,13 +62,13 @@ public class StocktakeTests(WmsApp app)
 
         var outbound = new { model = new { StockTakeKey = key, InventoryLocId = locs[0], StockTakeStation = "ST-SK2" } };
         Assert.Equal("盘点站点ST-SK2不存在", (string)(await app.Call("StocktakeService", "StockTakeOutBound", outbound))["Msg"]);
-        await EditLocation(stations[0], l => { l["StationCode"] = "ST-SK2"; l["LocationType"] = 7; l["Group"] = "G-SK2"; });
-        await EditLocation(locs[1], l => { l["LocationType"] = 7; l["Group"] = "G-SK2"; });
+        await app.EditLocation(stations[0], l => { l["StationCode"] = "ST-SK2"; l["LocationType"] = 7; l["Group"] = "G-SK2"; });
+        await app.EditLocation(locs[1], l => { l["LocationType"] = 7; l["Group"] = "G-SK2"; });
         Assert.EndsWith("巷道堆垛机不可用", (string)(await app.Call("StocktakeService", "StockTakeOutBound", outbound))["Msg"]);
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-SK2", AreaId = area, Lane = 3, FacilityType = "FifoTunnel", FacilityStatus = "Normal", Enabled = 1 } });
         await app.Ok("StocktakeService", "StockTakeOutBound", outbound);
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM LogisticsTask WHERE SourceOrder = @key", new { key }));
-        Assert.Equal(7, One<int>("SELECT TakeUpType FROM Location WHERE Id = @id", new { id = locs[0] }));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM LogisticsTask WHERE SourceOrder = @key", new { key }));
+        Assert.Equal(7, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @id", new { id = locs[0] }));
         Assert.EndsWith("已创建堆垛机任务", (string)(await app.Call("StocktakeService", "StockTakeOutBound", outbound))["Msg"]);
     }
 
@@ -105,14 +76,14 @@ public class StocktakeTests(WmsApp app)
     public async Task Differences_are_maintained_and_deleted_for_good()
     {
         await app.Ok("StocktakeDifferenceService", "Add", new { model = new { StockTakeKey = "D-1", Sku = "SKU-D", Qty = 2, RefId = "0", Enabled = 1 } });
-        var id = One<long>("SELECT Id FROM StocktakeDifference WHERE StockTakeKey = 'D-1'");
+        var id = app.One<long>("SELECT Id FROM StocktakeDifference WHERE StockTakeKey = 'D-1'");
         Assert.Contains((await app.Ok("StocktakeDifferenceService", "Query", new { model = new { IsPaging = false } }))["Rows"], r => (long)r["Id"] == id);
         var edit = await app.Ok("StocktakeDifferenceService", "Edit", new { id });
         edit["Qty"] = 3;
         await app.Ok("StocktakeDifferenceService", "Update", new { model = edit });
         Assert.Equal(3m, (decimal)(await app.Ok("StocktakeDifferenceService", "Edit", new { id }))["Qty"]);
         await app.Ok("StocktakeDifferenceService", "Delete", new { id });
-        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM StocktakeDifference WHERE Id = @id", new { id }));
+        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM StocktakeDifference WHERE Id = @id", new { id }));
     }
 
     [Fact]
@@ -125,19 +96,19 @@ public class StocktakeTests(WmsApp app)
         Assert.Equal("此盘点任务状态异常", (string)(await app.Call("StocktakeDifferenceService", "StockTakeDifferentAdd", count))["Msg"]);
         await Send("Send", id);
         await app.Ok("StocktakeDifferenceService", "StockTakeDifferentAdd", count);
-        Assert.Equal(30, One<int>("SELECT StockTakeStatus FROM Stocktake WHERE Id = @id", new { id }));
+        Assert.Equal(30, app.One<int>("SELECT StockTakeStatus FROM Stocktake WHERE Id = @id", new { id }));
         Assert.Equal("此盘点任务状态异常", (string)(await app.Call("StocktakeDifferenceService", "StockTakeDifferentAdd", count))["Msg"]);
-        var difference = One<long>("SELECT Id FROM StocktakeDifference WHERE StockTakeKey = @key", new { key });
+        var difference = app.One<long>("SELECT Id FROM StocktakeDifference WHERE StockTakeKey = @key", new { key });
 
         var adjust = new { modelList = new[] { new { Id = difference } } };
         await app.Ok("StocktakeDifferenceService", "StockTakeBathAdjust", adjust);
-        Assert.Equal(7m, One<decimal>("SELECT ArchiveQty FROM Inventory WHERE Id = @stock", new { stock }));
-        Assert.Equal(0, One<int>("SELECT Enabled FROM StocktakeDifference WHERE Id = @difference", new { difference }));
+        Assert.Equal(7m, app.One<decimal>("SELECT ArchiveQty FROM Inventory WHERE Id = @stock", new { stock }));
+        Assert.Equal(0, app.One<int>("SELECT Enabled FROM StocktakeDifference WHERE Id = @difference", new { difference }));
         await app.Ok("StocktakeDifferenceService", "StockTakeBathAdjust", adjust);
-        Assert.Equal(7m, One<decimal>("SELECT ArchiveQty FROM Inventory WHERE Id = @stock", new { stock }));
+        Assert.Equal(7m, app.One<decimal>("SELECT ArchiveQty FROM Inventory WHERE Id = @stock", new { stock }));
 
         var (_, ports) = await Area("SK4A", 4);
-        await EditLocation(ports[0], l => l["LocationType"] = 13);
+        await app.EditLocation(ports[0], l => l["LocationType"] = 13);
         Assert.Equal(ports[0], (int)(await app.Ok("StocktakeDifferenceService", "InOrOutPortsGet", new { queryModel = new { LocationType = 13 } }))["Rows"].Single()["Id"]);
     }
 
@@ -147,21 +118,21 @@ public class StocktakeTests(WmsApp app)
         await app.Ok("SkuMasterDataService", "Add", new { model = new { Sku = "SKU-C", SkuName = "counted" } });
         var (area, locs) = await Area("SK5", 1);
         var (_, ports) = await Area("SK5A", 4);
-        await EditLocation(ports[0], l => { l["StationCode"] = "IN-SK5"; l["LocationType"] = 13; l["Group"] = "G-SK5"; });
-        await EditLocation(locs[1], l => { l["LocationType"] = 13; l["Group"] = "G-SK5"; });
+        await app.EditLocation(ports[0], l => { l["StationCode"] = "IN-SK5"; l["LocationType"] = 13; l["Group"] = "G-SK5"; });
+        await app.EditLocation(locs[1], l => { l["LocationType"] = 13; l["Group"] = "G-SK5"; });
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-SK5", AreaId = area, Lane = 3, FacilityType = "Stacker", FacilityStatus = "Normal", Enabled = 1 } });
         var (id, key, stock) = await Counted(area, locs[0], "C-SK5", 7);
         await Send("Send", id);
         await app.Ok("StocktakeDifferenceService", "StockTakeDifferentAdd", new { models = new[] { new { StockTakeKey = key, LocId = locs[0], RefId = stock.ToString(), Sku = "SKU-C", Lpn = "C-SK5", Qty = 5, StartPoint = "IN-SK5" } } });
-        Assert.Equal(2, One<int>("SELECT COUNT(*) FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsType = 1", new { key }));
-        Assert.Equal(7, One<int>("SELECT TakeUpType FROM Location WHERE Id = @id", new { id = locs[0] }));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsType = 1", new { key }));
+        Assert.Equal(7, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @id", new { id = locs[0] }));
 
-        var adjust = new { modelList = new[] { new { Id = One<long>("SELECT Id FROM StocktakeDifference WHERE StockTakeKey = @key", new { key }) } } };
+        var adjust = new { modelList = new[] { new { Id = app.One<long>("SELECT Id FROM StocktakeDifference WHERE StockTakeKey = @key", new { key }) } } };
         Assert.Equal("容器C-SK5盘点入库任务未完成，请检查", (string)(await app.Call("StocktakeDifferenceService", "StockTakeBathAdjust", adjust))["Msg"]);
-        var task = await app.Ok("LogisticsTaskService", "Edit", new { id = One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1", new { key }) });
+        var task = await app.Ok("LogisticsTaskService", "Edit", new { id = app.One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1", new { key }) });
         task["LogisticsStatus"] = 40;
         await app.Ok("LogisticsTaskService", "Update", new { model = task });
         await app.Ok("StocktakeDifferenceService", "StockTakeBathAdjust", adjust);
-        Assert.Equal(2m, One<decimal>("SELECT ArchiveQty FROM Inventory WHERE Id = @stock", new { stock }));
+        Assert.Equal(2m, app.One<decimal>("SELECT ArchiveQty FROM Inventory WHERE Id = @stock", new { stock }));
     }
 }

@@ -1,7 +1,4 @@
-using System.Data;
-using Dapper;
 using Newtonsoft.Json.Linq;
-using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -10,28 +7,11 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class TransferTests(WmsApp app)
 {
-    private T One<T>(string sql, object args = null)
-    {
-        using IDbConnection db = app.Service<WmsDbContext>().NewConnection();
-        return db.QueryFirstOrDefault<T>(sql, args);
-    }
-
     /// <summary>A flat area (no stations needed for its shipments) with one initialised zone; returns the area and a location id.</summary>
     private async Task<(int area, int loc)> FlatArea(string code)
     {
-        await app.Ok("AreaService", "Add", new { model = new { WhseId = 1, AreaCode = code, AreaName = code, AreaType = 2 } });
-        var area = (int)(await app.Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
-        await app.Ok("ZoneService", "Add", new { model = new { AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-1", Layers = "1,2", Enabled = 1 } });
-        var zone = (int)(await app.Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code)["Id"];
-        await app.Ok("ZoneService", "ZoneInit", new
-        {
-            model = new
-            {
-                Id = zone, AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = 1, Rows = "1-2", Columns = "1-1", Layers = "1,2", Enabled = 1,
-                LocationType = 1, LocInGrid = 1, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
-            }
-        });
-        return (area, One<int>("SELECT MIN(Id) FROM Location WHERE ZoneId = @zone", new { zone }));
+        var (area, _, locations) = await app.Store(code, 2, 1, "1-1");
+        return (area, locations[0]);
     }
 
     private Task<JToken> Stock(int area, int loc, string lot, decimal qty) =>
@@ -54,13 +34,13 @@ public class TransferTests(WmsApp app)
         var edit = await app.Ok("TransferService", "Edit", new { id });
         Assert.Equal(10, (int)edit["TransferStatus"]);
         await Lines(id, "L-TA1", 3);
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransferDetail WHERE ParentId = @id AND TransferLine = 1", new { id }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM TransferDetail WHERE ParentId = @id AND TransferLine = 1", new { id }));
         edit["Remarks"] = "edited";
         await app.Ok("TransferService", "Update", new { model = edit });
         Assert.Equal("edited", (string)(await app.Ok("TransferService", "Edit", new { id }))["Remarks"]);
         Assert.NotNull(await app.Ok("TransferService", "GetModelBusConfig", new { model = new { BusType = "Transfer", BusCode = "TA1" } }));
         await app.Ok("TransferService", "Delete", new { id });
-        Assert.Equal(0, One<int>("SELECT COUNT(*) FROM TransferDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
+        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM TransferDetail WHERE ParentId = @id AND Deleted = 0", new { id }));
         Assert.StartsWith("调拨单创建异常", (string)(await app.Call("TransferService", "Add", new { model = new { FromAreaId = 999999, ToAreaId = area } }))["Msg"]);
         Assert.Equal("找不到调拨单头信息", (string)(await app.Call("TransferService", "STDBatchAddDetail", new { model = new { TransferDetailList = new[] { new { ParentId = 999999 } } } }))["Msg"]);
     }
@@ -88,19 +68,19 @@ public class TransferTests(WmsApp app)
         var (area, loc) = await FlatArea("TA3");
         var create = new { model = new { TransferHeader = new { ExternKey = "EXT-TA3", FromAreaId = area, ToAreaId = area, Details = new[] { new { Qty = 4, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } } };
         await app.Ok("TransferService", "Create", create);
-        var key = One<string>("SELECT TransferKey FROM Transfer WHERE ExternKey = 'EXT-TA3'");
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM Shipment WHERE ExternShipmentKey = @key", new { key }));
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
+        var key = app.One<string>("SELECT TransferKey FROM Transfer WHERE ExternKey = 'EXT-TA3'");
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Shipment WHERE ExternShipmentKey = @key", new { key }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
         Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.HasExists.Msg, (string)(await app.Call("TransferService", "Create", create))["Msg"]);
 
-        var lot = One<string>("SELECT RefLot FROM TransferDetail WHERE TransferKey = @key", new { key });
+        var lot = app.One<string>("SELECT RefLot FROM TransferDetail WHERE TransferKey = @key", new { key });
         await Stock(area, loc, lot, 10);
-        var id = One<long>("SELECT Id FROM Transfer WHERE TransferKey = @key", new { key });
+        var id = app.One<long>("SELECT Id FROM Transfer WHERE TransferKey = @key", new { key });
         await app.Ok("TransferService", "TransferExecute", new { model = new { Id = id } });
-        Assert.Equal(4m, One<decimal>("SELECT QtyTransfer FROM Inventory WHERE Lot = @lot", new { lot }));
-        Assert.Equal(4m, One<decimal>("SELECT Qty FROM Inventory WHERE SourceOrder = @src", new { src = key + "-1" }));
-        Assert.Equal(20, One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key", new { key }));
+        Assert.Equal(4m, app.One<decimal>("SELECT QtyTransfer FROM Inventory WHERE Lot = @lot", new { lot }));
+        Assert.Equal(4m, app.One<decimal>("SELECT Qty FROM Inventory WHERE SourceOrder = @src", new { src = key + "-1" }));
+        Assert.Equal(20, app.One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM TransmitLog WHERE TransmitLogKey = @key", new { key }));
     }
 
     [Fact]
@@ -128,14 +108,14 @@ public class TransferTests(WmsApp app)
     {
         var (area, loc) = await FlatArea("TA5");
         await app.Ok("TransferService", "Create", new { model = new { TransferHeader = new { ExternKey = "EXT-TA5", FromAreaId = area, ToAreaId = area, Details = new[] { new { Qty = 2, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } } });
-        var (id, key, lot) = One<(long, string, string)>("SELECT t.Id, t.TransferKey, d.RefLot FROM Transfer t JOIN TransferDetail d ON d.ParentId = t.Id WHERE t.ExternKey = 'EXT-TA5'");
+        var (id, key, lot) = app.One<(long, string, string)>("SELECT t.Id, t.TransferKey, d.RefLot FROM Transfer t JOIN TransferDetail d ON d.ParentId = t.Id WHERE t.ExternKey = 'EXT-TA5'");
         await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, Lot = lot, ReceiptLot = "RL-TA5", Lpn = "P-TA5", Sku = "SKU-T", StorerKey = "ST-T", Qty = 2 } });
         Assert.StartsWith("修改调拨单目标站点执行异常=>调拨状态", (string)(await app.Call("TransferService", "UpdatePlaceOfDischarge", new { model = new { Id = id, PlaceOfDischarge = "501" } }))["Msg"]);
         await app.Ok("TransferService", "TransferExecute", new { model = new { Id = id } });
 
         await app.Ok("PickingService", "Add", new { model = new { WhseId = 1, AreaId = area, Lot = lot, RefLot = lot, ReceiptLot = "RL-TA5", Lpn = "P-TA5", Sku = "SKU-T", QtyAllocated = 2, PickingStatus = 20, Enabled = 1 } });
         await app.Ok("LogisticsTaskService", "Add", new { model = new { WhseId = 1, AreaId = area, Lpn = "P-TA5", ReceiptLot = "RL-TA5", LogisticsType = 10, LocFrom = loc, LocTo = loc + 1, GroupPriority = 1 } });
-        var task = One<int>("SELECT Id FROM LogisticsTask WHERE ReceiptLot = 'RL-TA5'");
+        var task = app.One<int>("SELECT Id FROM LogisticsTask WHERE ReceiptLot = 'RL-TA5'");
         Assert.Contains("没有中间站点", (string)await app.Ok("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-TA5" } }));
         Assert.Contains("拣货数据", (string)(await app.Call("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-NONE" } }))["Msg"]);
 
@@ -144,13 +124,13 @@ public class TransferTests(WmsApp app)
         station["LocationType"] = 2;
         await app.Ok("LocationService", "Update", new { model = station });
         await app.Ok("TransferService", "UpdatePlaceOfDischarge", new { model = new { Id = id, PlaceOfDischarge = "501", LogisticsTaskId = task } });
-        Assert.Equal(30, One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
-        Assert.Equal("501", One<string>("SELECT PlaceOfLoading FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
-        Assert.Equal(30, One<int>("SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @task", new { task }));
+        Assert.Equal(30, app.One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
+        Assert.Equal("501", app.One<string>("SELECT PlaceOfLoading FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
+        Assert.Equal(30, app.One<int>("SELECT LogisticsStatus FROM LogisticsTask WHERE Id = @task", new { task }));
 
         await app.Ok("TransferService", "TransferInPalletize", new { model = new { ReceiptLot = "RL-TA5" } });
-        Assert.Equal(40, One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
-        Assert.Equal(30, One<int>("SELECT TransferDetailStatus FROM TransferDetail WHERE RefLot = @lot", new { lot }));
-        Assert.Equal(1, One<int>("SELECT COUNT(*) FROM Palletize WHERE LocOfLoading = '501'"));
+        Assert.Equal(40, app.One<int>("SELECT TransferStatus FROM Transfer WHERE Id = @id", new { id }));
+        Assert.Equal(30, app.One<int>("SELECT TransferDetailStatus FROM TransferDetail WHERE RefLot = @lot", new { lot }));
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Palletize WHERE LocOfLoading = '501'"));
     }
 }

@@ -1,4 +1,6 @@
+using System.Data;
 using System.Text;
+using Dapper;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -6,6 +8,7 @@ using Microsoft.Extensions.Configuration;
 using MySqlConnector;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
 namespace Wms.Tests;
@@ -62,7 +65,46 @@ public class WmsApp : WebApplicationFactory<Program>
         return reply["Data"];
     }
 
+    /// <summary>Calls the method and returns the reply's message.</summary>
+    public async Task<string> Msg(string service, string method, object args) => (string)(await Call(service, method, args))["Msg"];
+
     public T Service<T>() => (T)Services.GetService(typeof(T));
+
+    /// <summary>The first value a query of the test database gives (the default when none), to check what the services stored.</summary>
+    public T One<T>(string sql, object args = null)
+    {
+        using IDbConnection db = Service<WmsDbContext>().NewConnection();
+        return db.QueryFirstOrDefault<T>(sql, args);
+    }
+
+    /// <summary>An area of the type (named code-area) with one zone (rows 1-2, the columns, layers 1 and 2, in the lane) whose
+    /// locations ZoneInit makes; returns the area, the zone and its location ids in order.</summary>
+    public async Task<(int Area, int Zone, List<int> Locations)> Store(string code, int areaType, int lane = 1, string columns = "1-2", int whseId = 1)
+    {
+        await Ok("AreaService", "Add", new { model = new { WhseId = whseId, AreaCode = code, AreaName = code + "-area", AreaType = areaType } });
+        var area = (int)(await Ok("AreaService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["AreaCode"] == code)["Id"];
+        var zone = new { AreaId = area, ZoneCode = code, ZoneName = code, ZoneType = 1, Lane = lane, Rows = "1-2", Columns = columns, Layers = "1,2", Enabled = 1 };
+        await Ok("ZoneService", "Add", new { model = zone });
+        var id = (int)(await Ok("ZoneService", "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r["ZoneCode"] == code)["Id"];
+        await Ok("ZoneService", "ZoneInit", new
+        {
+            model = new
+            {
+                Id = id, WhseId = whseId, zone.AreaId, zone.ZoneCode, zone.ZoneName, zone.ZoneType, zone.Lane, zone.Rows, zone.Columns, zone.Layers, zone.Enabled,
+                LocationType = 1, LocInGrid = 2, RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "我是巷道", Sort = 1 }, new { Id = 3, Label = "2", Sort = 2 } }
+            }
+        });
+        using IDbConnection db = Service<WmsDbContext>().NewConnection();
+        return (area, id, db.Query<int>("SELECT Id FROM Location WHERE ZoneId = @id ORDER BY Id", new { id }).ToList());
+    }
+
+    /// <summary>Loads the location through LocationService.Edit, changes it and saves it through Update.</summary>
+    public async Task EditLocation(int id, Action<JToken> change)
+    {
+        var location = await Ok("LocationService", "Edit", new { id });
+        change(location);
+        await Ok("LocationService", "Update", new { model = location });
+    }
 }
 
 [CollectionDefinition("wms")]
