@@ -182,7 +182,7 @@ namespace SysaTro.Lib.Data.Core
                     column.IsPrimaryKey().IsIdentity();
                     continue;
                 }
-                if (type == typeof(string)) column.HasDataType(DataType.Text).IsNullable();
+                if (type == typeof(string)) column.HasDataType(DataType.Text);
                 else if (type == typeof(decimal)) column.HasPrecision(18).HasScale(4);
                 column.IsNullable(prop.PropertyType == typeof(string) || Nullable.GetUnderlyingType(prop.PropertyType) != null);
             }

@@ -32,7 +32,6 @@ namespace SysaTro.Lib.Utils.Core.Extensions
             switch (value)
             {
                 case null: return 0;
-                case Enum e: result = Convert.ToDecimal(Convert.ChangeType(e, Enum.GetUnderlyingType(e.GetType())), CultureInfo.InvariantCulture); break;
                 case string s: if (!decimal.TryParse(s.Trim(), NumberStyles.Any, CultureInfo.InvariantCulture, out result)) return 0; break;
                 case IConvertible c:
                     try { result = c.ToDecimal(CultureInfo.InvariantCulture); }
