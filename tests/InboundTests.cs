@@ -104,6 +104,14 @@ public class InboundTests(WmsApp app)
         await app.Ok("ReceiptService", "Delete", new { id = receipt });
         Assert.Equal(1, app.One<int>("SELECT Deleted FROM Palletize WHERE Id = @p", new { p = (long)pallet["Id"] }));
         Assert.False((bool)(await app.Call("ReceiptService", "Edit", new { id = receipt }))["Successful"]);
+
+        // A bound receipt's pallet has ParentId = its receipt's id; here that equals the line id of the receipt deleted.
+        var next = app.One<long>("SELECT GREATEST((SELECT MAX(Id) FROM Receipt), (SELECT MAX(Id) FROM ReceiptDetail)) + 1");
+        app.One<int>("ALTER TABLE Receipt AUTO_INCREMENT = @next; ALTER TABLE ReceiptDetail AUTO_INCREMENT = @line; SELECT 1", new { next, line = next + 1 });
+        var other = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Details = new[] { new { Sku = "S33", QtyExpected = 1 } } } } });
+        await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Tactics = "10031004", Details = new[] { new { Sku = "S33", QtyExpected = 2, Lpn = "P5-BIND" } } } } });
+        await app.Ok("ReceiptService", "Delete", new { id = (long)other["ReceiptHeader"]["Id"] });
+        Assert.Equal(0, app.One<int>("SELECT Deleted FROM Palletize WHERE Lpn = 'P5-BIND'"));
     }
 
     [Fact]

@@ -168,7 +168,7 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
 
             for (int receipt = 0; receipt < receiptDetailEntity.Count; receipt++)
             {
-                IList<PalletizeEntity> palletizeEntity = await _palletizeRepository.Find(m => m.ParentId == receiptDetailEntity[receipt].Id).ToListAsync();
+                IList<PalletizeEntity> palletizeEntity = await _palletizeRepository.Find(m => m.ParentId == receiptDetailEntity[receipt].Id && m.ParentEntity != "Receipt").ToListAsync();
                 for (int palletize = 0; palletize < palletizeEntity.Count; palletize++)
                 {
                     IList<PalletizeDetailEntity> palletizeDetailentity = await _palletizeDetailRepository.Find(m => m.ParentId == palletizeEntity[palletize].Id).ToListAsync();
