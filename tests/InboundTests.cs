@@ -147,6 +147,15 @@ public class InboundTests(WmsApp app)
     }
 
     [Fact]
+    public async Task With_the_sku_check_the_stored_lines_take_the_name_and_pack_of_the_sku_master()
+    {
+        var (area, _, _) = await Site();
+        await app.Ok("SkuMasterDataService", "Add", new { model = new { Sku = "S35d", SkuName = "Bolt M8", PackKey = "5-2-1-1" } });
+        var created = await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Tactics = "1002", Details = new[] { new { Sku = "S35d", QtyExpected = 1 } } } } });
+        Assert.Equal("Bolt M8 5-2-1-1", app.One<string>("SELECT CONCAT(SkuName, ' ', PackKey) FROM ReceiptDetail WHERE ReceiptKey = @k", new { k = (string)created["ReceiptHeader"]["ReceiptKey"] }));
+    }
+
+    [Fact]
     public async Task With_auto_binding_a_created_receipt_is_received_onto_one_pallet_per_line()
     {
         var (area, _, _) = await Site();

@@ -730,15 +730,6 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                     // lines 1, 2 and 3. The cast to short caps this at 32767 lines.
                     details[i].ReceiptLine = (short)(i + 1);
 
-                    // Without auto-binding, each detail is persisted here right away with its
-                    // mapped quantities and status. With auto-binding, the detail is persisted in
-                    // one of the binding branches below, after the received quantity and status
-                    // are set. Either way, each line is added exactly once.
-                    if (!autoBinding)
-                    {
-                        result = result && await _receiptdetailrepository.AddAsync(details[i], uow);
-                    }
-                    
                     tacticsList = _utils.ResolveTactics(header.Tactics);
                     // The SKU check runs per line. A line whose SKU is not in master data fails
                     // the whole creation before any commit. A found SKU overwrites the line's name
@@ -760,6 +751,14 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                             details[i].PackKey = skuentity.PackKey;
                         }
                     }                    
+                    // Without auto-binding, each detail is persisted here, after the SKU lookup,
+                    // with its mapped quantities and status. With auto-binding, the detail is
+                    // persisted in one of the binding branches below, after the received quantity
+                    // and status are set. Either way, each line is added exactly once.
+                    if (!autoBinding)
+                    {
+                        result = result && await _receiptdetailrepository.AddAsync(details[i], uow);
+                    }
                     //绑定入库登记
                     if (autoBinding)
                     {
