@@ -186,8 +186,10 @@ public class InboundTests(WmsApp app)
     [Fact]
     public async Task The_inbound_route_comes_from_the_places_and_a_task_needs_known_stations()
     {
+        await Site();
         var loadingOnly = await app.Ok("ReceiptService", "GetReceiptPathRote", new { model = new { PalletizeKey = "K", LocOfLoading = "IN" } });
         Assert.True((bool)loadingOnly.Single()["StartStation"]["Next"]);
+        Assert.Equal("入库调度任务创建执行异常=>站点代码【】，站点类型【】找不到有效的站点数据", (string)(await app.Call("ReceiptService", "ReceiptLogisticsTask", new { model = new { LogisticsTaskPaths = loadingOnly, PalletizeEntity = new { Lpn = "P5-LOAD" } } }))["Msg"]);
         Assert.EndsWith("装货位置和卸货位置未维护", (string)(await app.Call("ReceiptService", "GetReceiptPathRote", new { model = new { PalletizeKey = "K" } }))["Msg"]);
         Assert.Contains("未找到路线模板类型【入库】模板代码【IN-NOWHERE】", (string)(await app.Call("ReceiptService", "GetReceiptPathRote", new { model = new { LocOfLoading = "IN", LocOfDischarge = "NOWHERE" } }))["Msg"]);
 

@@ -906,8 +906,9 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                     {
                         EndStation = null
                     };
-                    // With only a loading location, the single path starts at that station and
-                    // Next is true, so ReceiptLogisticsTask creates a task for it.
+                    // With only a loading location, the single path starts at that station with
+                    // Next true and no end station, which its caller fills in: without one,
+                    // ReceiptLogisticsTask refuses the path as having no valid end station.
                     path.StartStation.StationType = StationType.站点;
                     path.StartStation.StationCode = model.LocOfLoading;
                     path.StartStation.Next = true;
@@ -1119,7 +1120,7 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                     if (startStationEntity == null)
                         return ResultModel.Failed($"入库调度任务创建执行异常=>站点代码【{start.StationCode}】，站点类型【{start.StationType.ToDescription()}】找不到有效的站点数据");
                     if (endStationEntity == null)
-                        return ResultModel.Failed($"入库调度任务创建执行异常=>站点代码【{end.StationCode}】，站点类型【{end.StationType.ToDescription()}】找不到有效的站点数据");
+                        return ResultModel.Failed($"入库调度任务创建执行异常=>站点代码【{end?.StationCode}】，站点类型【{end?.StationType.ToDescription()}】找不到有效的站点数据");
 
                     // Without a group on the model, each path gets its own newly generated group
                     // id.
