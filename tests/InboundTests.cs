@@ -262,6 +262,7 @@ public class InboundTests(WmsApp app)
         await app.Ok("PalletizeService", "PalletizeList", new { model = Model("P5-BOX", 1) });
         Assert.Equal(10m, app.One<decimal>("SELECT Qty FROM Palletize WHERE Lpn = 'P5-BOX'"));
         Assert.Equal(10m, app.One<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE Id = @detail", new { detail }));
+        Assert.Equal("条码P5-BOX已存在组盘任务中!", await app.Msg("PalletizeService", "PalletizeList", new { model = Model("P5-BOX", 1) }));
         Assert.Equal("此次收货数量不能大于待收货数量", (string)(await app.Call("PalletizeService", "PalletizeList", new { model = Model("P5-BOX2", 2) }))["Msg"]);
     }
 

@@ -454,9 +454,10 @@ namespace SysaTro.Module.Wms.Application.PalletizeService
                     {
                         return ResultModel.Failed("容器号" + header.Lpn + "已存在库存中，请检查!");
                     }
-                    // The result of this check is ignored. A duplicate found here does not stop
-                    // the method.
-                    await ExistLpn(model.PalletizeHeader.Lpn);
+                    // A barcode already on a pallet, in a location or in stock is refused with ExistLpn's message.
+                    var existLpn = await ExistLpn(model.PalletizeHeader.Lpn);
+                    if (!existLpn.Successful)
+                        return existLpn;
                     // PackKey is split on hyphens: the first segment is pieces per inner box and
                     // the second is inner boxes per outer box. Fewer than two segments, or text
                     // that is not a number, throws. For example, "10-4-..." gives SnQty 10 and
