@@ -42,7 +42,7 @@ public class InventoryTests(WmsApp app)
 
         await app.Ok("InventoryService", "Create", new { model = new { SourceEntity = "Test", InventoryHeader = new { WhseId = 1, AreaId = 1, LocId = 901, Sku = "SKU-C", Lpn = "LPN-C", Qty = 2 }, Details = new[] { new { InventoryLot = "X", Barcode = "BC-C1", Qty = 1 }, new { InventoryLot = "X", Barcode = "BC-C2", Qty = 1 } } } });
         Assert.StartsWith("15", app.One<string>("SELECT Lot FROM Inventory WHERE Lpn = 'LPN-C'"));
-        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM InventoryDetail WHERE Barcode LIKE 'BC-C%'"));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM InventoryDetail d JOIN Inventory i ON i.Lot = d.InventoryLot WHERE i.Lpn = 'LPN-C' AND d.Barcode LIKE 'BC-C%'"));
         Assert.False((bool)(await app.Call("InventoryService", "Create", new { model = new { SourceEntity = "Test", InventoryHeader = (object)null } }))["Successful"]);
 
         var export = await app.Ok("InventoryService", "ExportLocation", new { model = new { Lpn = "LPN-INV-1", Export = new { FileName = "inventory" } } });

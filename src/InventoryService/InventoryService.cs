@@ -299,9 +299,9 @@ namespace SysaTro.Module.Wms.Application.InventoryService
                     {
                         for (int i = 0; i < model.Details.Count; i++)
                         {
-                            // Details are mapped as given; nothing here links them to the header's
-                            // id or lot.
+                            // Each detail is linked to the header's lot.
                             var detail = _mapper.Map<InventoryDetailEntity>(model.Details[i]);
+                            detail.InventoryLot = header.Lot;
                             details.Add(detail);
                         }
                     }
