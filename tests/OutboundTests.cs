@@ -199,8 +199,7 @@ public class OutboundTests(WmsApp app)
     public async Task A_picking_order_is_created_with_its_lines_and_needs_a_source()
     {
         await app.Ok("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 5, Lot = "PK-CREATE" }, Details = new[] { new { Barcode = "PK-B1" }, new { Barcode = "PK-B2" } } } });
-        var key = app.One<string>("SELECT PickingKey FROM Picking WHERE Lot = 'PK-CREATE'");
-        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM PickingDetail WHERE PickingKey = @key", new { key }));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM PickingDetail d JOIN Picking p ON p.Id = d.ParentId AND p.PickingKey = d.PickingKey WHERE p.Lot = 'PK-CREATE'"));
         Assert.Equal("必须要传入拣货来源Id", (string)(await app.Call("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 0 } } }))["Msg"]);
     }
 
@@ -277,6 +276,7 @@ public class OutboundTests(WmsApp app)
         foreach (var b in barcodes) b["Qty"] = 4;
         await app.Ok("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], PickingKey = (string)picking["PickingKey"], taskListDetail = barcodes } });
         Assert.Equal((0m, 4m), app.One<(decimal, decimal)>("SELECT QtyAllocated, QtyPicked FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal((long)picking["Id"], app.One<long>("SELECT ParentId FROM PickingDetail WHERE PickingKey = @key", new { key = (string)picking["PickingKey"] }));
         Assert.StartsWith("库存条码BC-SKU-OB1已被拣选", (string)(await app.Call("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], taskListDetail = barcodes } }))["Msg"]);
     }
 }

@@ -140,8 +140,8 @@ namespace SysaTro.Module.Wms.Application.PickingService
                 if (model.PickingHeader != null && model.Details != null)
                 {
                     var header = _mapper.Map<PickingEntity>(model.PickingHeader);
-                    // Every detail gets the same generated header key, which is what ties the
-                    // lines to this pick order.
+                    // Every detail gets the same generated header key and the header's id, which
+                    // tie the lines to this pick order.
                     header.PickingKey = OrderPrefix.OUTBOUND_PICK_CREATE.ToInt().ToString() + IdHelper.NextId().ToString();
                     await _repository.AddAsync(header, uow);
                     List<PickingDetailEntity> details = new List<PickingDetailEntity>();
@@ -151,6 +151,7 @@ namespace SysaTro.Module.Wms.Application.PickingService
                         {
                             var detail = _mapper.Map<PickingDetailEntity>(model.Details[i]);
                             detail.PickingKey = header.PickingKey;
+                            detail.ParentId = header.Id;
                             details.Add(detail);
                         }
                     }
@@ -218,6 +219,7 @@ namespace SysaTro.Module.Wms.Application.PickingService
 
                     PickingDetailEntity pickingDetailEntity = _mapper.Map<PickingDetailEntity>(item);
                     pickingDetailEntity.PickingKey = model.PickingKey;
+                    pickingDetailEntity.ParentId = model.PickingId;
                     await _detailrepository.AddAsync(pickingDetailEntity, uow);
 
                     // Each scanned quantity moves from allocated to picked on the stock row, e.g.
