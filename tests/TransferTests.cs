@@ -1,4 +1,7 @@
 using Newtonsoft.Json.Linq;
+using SysaTro.Lib.Config.Abstractions;
+using SysaTro.Module.Wms.Domain.EnumCommon;
+using SysaTro.Module.Wms.Infrastructure;
 using Xunit;
 
 namespace Wms.Tests;
@@ -118,6 +121,19 @@ public class TransferTests(WmsApp app)
         var task = app.One<int>("SELECT Id FROM LogisticsTask WHERE ReceiptLot = 'RL-TA5'");
         Assert.Contains("没有中间站点", (string)await app.Ok("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-TA5" } }));
         Assert.Contains("拣货数据", (string)(await app.Call("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-NONE" } }))["Msg"]);
+
+        // Along a transfer template (TA5X, then TA5Y on to TA5Z) the first leg has an end station only; the next leg makes the TransferIn task.
+        var (_, _, board) = await app.Store("TA5B", 10, 1, "1-1");
+        await app.EditLocation(loc + 2, l => { l["StationCode"] = "TA5X"; l["LocationType"] = 3; });
+        await app.EditLocation(board[0], l => l["StationCode"] = "TA5Y");
+        await app.EditLocation(board[1], l => l["StationCode"] = "TA5Z");
+        var transfer = await app.Ok("TransferService", "Edit", new { id });
+        transfer["PlaceOfLoading"] = "TA5X";
+        await app.Ok("TransferService", "Update", new { model = transfer });
+        app.Service<IConfigProvider>().Get<WmsConfig>().PathTemplateConfig.Add(new PathTemplateConfiguration { Path = "TA5X-TA5Z", PathType = PathType.Transfer, Enabled = Enabled.Enable, PathRoute =
+            { new PathStation { StationType = StationType.StorageArea, StationCode = "TA5X" }, new PathStation { StationType = StationType.Station, StationCode = "TA5Y", Next = true }, new PathStation { StationType = StationType.Station, StationCode = "TA5Z" } } });
+        await app.Ok("TransferService", "TransferOutLogisticsTask", new { model = new { ReceiptLot = "RL-TA5", PlaceOfDischarge = "TA5Z", ToBarCode = "P-TA5" } });
+        Assert.Equal((board[0], board[1]), app.One<(int, int)>("SELECT LocFrom, LocTo FROM LogisticsTask WHERE ReceiptLot = 'RL-TA5' AND LogisticsType = 11"));
 
         var station = await app.Ok("LocationService", "Edit", new { id = loc + 1 });
         station["StationCode"] = "501";

@@ -527,9 +527,8 @@ namespace SysaTro.Module.Wms.Application.TransferService
                             var start = item.StartStation;
                             var end = item.EndStation;
 
-                            // A leg with an end station but no start station still reaches this
-                            // line with start null.
-                            if (!start.Next)
+                            // A leg with an end station but no start station makes no task.
+                            if (start == null || !start.Next)
                             {
                                 continue;
                             }
