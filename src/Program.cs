@@ -87,6 +87,8 @@ app.MapPost("/api/{service}/{method}", async (string service, string method, Htt
     }
 
     var instance = http.RequestServices.GetRequiredService(face);
+    // The units of work that the call opens and leaves open are disposed when it ends; its rows carry the login's account.
+    using var call = new CallScope(http.RequestServices.GetRequiredService<ILoginInfo>());
     object result;
     try
     {

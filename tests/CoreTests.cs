@@ -13,6 +13,8 @@ public class CoreTests(WmsApp app)
         Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultMesssage = @m", new { m = "core-log-1" }));
         await app.Ok("MessageLogger", "MessageLog", new { model = new { MessageNo = "M-1", ResultMesssage = "core-log-2", SourceType = 0 } });
         Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE MessageNo = 'M-1'"));
+        var login = Guid.Parse("00000000-0000-0000-0000-000000000001");
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultMesssage = 'core-log-1' AND CreatedBy = @login AND ModifiedBy = @login", new { login }));
     }
 
     [Fact]

@@ -378,7 +378,10 @@ public class InboundTests(WmsApp app)
         var task = await NewTask("T57", 1, 1, 20);
         await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { StackerModelMessage = new { taskNo = task.ToString(), state = 3 } }, IsIssue = false });
         Assert.Equal(30, TaskStatus(task));
+        const string connections = "SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE DB = DATABASE()";
+        var open = app.One<int>(connections);
         await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = "999999", state = 2 } });
+        Assert.Equal(open, app.One<int>(connections));
     }
 
     [Fact]

@@ -106,6 +106,21 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
+    public async Task Cancelling_an_allocated_crane_task_gives_back_every_picking_of_its_pallet()
+    {
+        var (area, loc, _) = await Store("OB12", 1);
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-OB12", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
+        await Stock(area, loc, "SKU-OB12", 4);
+        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "OWN", Sku = "SKU-OB12", Lot = "LOT-SKU-OB12B", Lpn = "LPN-SKU-OB12", Qty = 4, QcFlag = 1 } });
+        var shipment = await Shipment(area, "SKU-OB12", 8);
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
+        Assert.Equal(8m, app.One<decimal>("SELECT Qtyallocated FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
+        var crane = app.One<long>("SELECT Id FROM LogisticsTask WHERE SourceOrder = @key AND LogisticsDevice = 1", new { key = await Key(shipment) });
+        await app.Ok("LogisticsTaskService", "STDTaskCancel", new { entity = new { Id = crane } });
+        Assert.Equal(0m, app.One<decimal>("SELECT Qtyallocated FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
+    }
+
+    [Fact]
     public async Task The_header_check_is_asked_of_the_rule_service_when_the_tactic_is_on()
     {
         var (area, _) = await FlatStore("OB4");
@@ -265,6 +280,7 @@ public class OutboundTests(WmsApp app)
     {
         var (area, loc, _) = await Store("OB1");
         var inventory = await Stock(area, loc, "SKU-OB1", 10);
+        await app.Ok("InventoryDetailService", "Add", new { model = new { InventoryLot = "LOT-SKU-OB1", Sku = "SKU-OB1", Barcode = "BC-SKU-OB1B", Qty = 2, Enabled = 1 } });
         var shipment = await Shipment(area, "SKU-OB1", 4);
 
         await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = shipment } });
@@ -274,9 +290,12 @@ public class OutboundTests(WmsApp app)
 
         var task = (await app.Ok("PickingService", "PickingTaskList", new { model = new { } })).Single(t => (string)t["Lot"] == "LOT-SKU-OB1");
         var barcodes = (JArray)task["taskListDetail"];
-        foreach (var b in barcodes) b["Qty"] = 4;
+        Assert.Equal(2, barcodes.Count);
+        foreach (var b in barcodes) b["Qty"] = 2;
         await app.Ok("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], PickingKey = (string)picking["PickingKey"], taskListDetail = barcodes } });
         Assert.Equal((0m, 4m), app.One<(decimal, decimal)>("SELECT QtyAllocated, QtyPicked FROM Inventory WHERE Id = @inventory", new { inventory }));
+        Assert.Equal((0m, 4m), app.One<(decimal, decimal)>("SELECT QtyAllocated, QtyPicked FROM Picking WHERE Id = @id", new { id = (long)picking["Id"] }));
+        Assert.Equal((4m, 60), app.One<(decimal, int)>("SELECT QtyPicked, ShipmentDetailStatus FROM ShipmentDetail WHERE ParentId = @shipment", new { shipment }));
         Assert.StartsWith("库存条码BC-SKU-OB1已被拣选", (string)(await app.Call("PickingService", "PickingDetailList", new { model = new { PickingId = (long)picking["Id"], ParentId = (long)picking["ParentId"], taskListDetail = barcodes } }))["Msg"]);
     }
 }

@@ -98,9 +98,13 @@ public class TransferTests(WmsApp app)
         await Lines(first, "L-TA4", 5);
         await app.Ok("TransferService", "TransferExecute", new { model = new { Id = first } });
         Assert.Contains("新建状态明细", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = first } }))["Msg"]);
+        await Stock(area, loc, "L-TA4c", 1);
         var second = await NewTransfer(area, area);
+        await Lines(second, "L-TA4c", 1);
         await Lines(second, "L-TA4", 1);
         Assert.EndsWith("的库存数据", (string)(await app.Call("TransferService", "TransferExecute", new { model = new { Id = second } }))["Msg"]);
+        await Stock(area, loc, "L-TA4", 1);
+        await app.Ok("TransferService", "TransferExecute", new { model = new { Id = second } });
     }
     
     [Fact]

@@ -201,14 +201,13 @@ namespace SysaTro.Module.Wms.Application.StocktakeService
             var flag = true;
             using (IUnitOfWork uow = _dbContext.NewUnitOfWork())
             {
+                // The entity is read before the soft delete, which would hide it from this read.
+                var stockTakeEntity = await _repository.GetAsync(id);//所要删除的盘点信息
                 // The soft delete is queued before the status check. When the status check returns
                 // early, the unit of work is disposed without Commit, so the queued delete does
                 // not take effect.
                 if (flag)
                     flag = await _repository.SoftDeleteAsync(id, uow);
-                // The entity is read without the unit of work, so the pending soft delete does not
-                // hide it here.
-                var stockTakeEntity = await _repository.GetAsync(id);//所要删除的盘点信息
                 if (stockTakeEntity != null)
                 {
                     // A dispatched (Pending) order is refused, because its container may already

@@ -7,11 +7,13 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Threading;
 using LinqToDB;
 using LinqToDB.Data;
 using LinqToDB.DataProvider.MySql;
 using LinqToDB.Mapping;
 using MySqlConnector;
+using SysaTro.Lib.Auth.Abstractions;
 using SysaTro.Lib.Data.Abstractions.Enums;
 using SysaTro.Lib.Data.Core.Entities;
 
@@ -70,16 +72,23 @@ namespace SysaTro.Lib.Data.Core
         public DbOptions DbOptions { get; set; } = new DbOptions();
     }
 
-    /// <summary>A transaction on one connection; Commit may be called more than once, Dispose without it rolls back.</summary>
+    /// <summary>A transaction on one connection; Commit may be called more than once, Dispose without it rolls back.
+    /// Read committed: the reads run on it see its own changes and what others have committed.</summary>
     public class UnitOfWork : IUnitOfWork
     {
-        public UnitOfWork(DataConnection db)
+        public UnitOfWork(DataConnection db, UnitOfWork outer = null)
         {
             Db = db;
-            Db.BeginTransaction();
+            Outer = outer;
+            Db.BeginTransaction(IsolationLevel.ReadCommitted);
         }
 
         public DataConnection Db { get; }
+
+        /// <summary>The unit of work that was open in the flow when this one was opened.</summary>
+        internal UnitOfWork Outer { get; }
+
+        internal bool Disposed { get; private set; }
 
         public IDbConnection Connection => Db.OpenDbConnection();
 
@@ -88,11 +97,13 @@ namespace SysaTro.Lib.Data.Core
         public void Commit()
         {
             Db.CommitTransaction();
-            Db.BeginTransaction();
+            Db.BeginTransaction(IsolationLevel.ReadCommitted);
         }
 
         public void Dispose()
         {
+            if (Disposed) return;
+            Disposed = true;
             if (Db.Transaction != null) Db.RollbackTransaction();
             Db.Dispose();
         }
@@ -102,6 +113,7 @@ namespace SysaTro.Lib.Data.Core
     public abstract class DbContext
     {
         private static readonly ConcurrentDictionary<Assembly, MappingSchema> Schemas = new ConcurrentDictionary<Assembly, MappingSchema>();
+        private readonly AsyncLocal<UnitOfWork> _opened = new AsyncLocal<UnitOfWork>();
 
         protected DbContext(DbContextOptions options)
         {
@@ -112,7 +124,20 @@ namespace SysaTro.Lib.Data.Core
 
         public IDbConnection NewConnection() => new MySqlConnection(Options.DbOptions.ConnectionString);
 
-        public IUnitOfWork NewUnitOfWork() => new UnitOfWork(CreateDataConnection());
+        /// <summary>Opens a unit of work; until it is disposed, the reads that the opener and its callees make with no
+        /// unit of work given run on it.</summary>
+        public IUnitOfWork NewUnitOfWork() => CallScope.Add(_opened.Value = new UnitOfWork(CreateDataConnection(), _opened.Value));
+
+        /// <summary>The innermost unit of work opened in this flow and not disposed, or null.</summary>
+        internal UnitOfWork OpenUnit
+        {
+            get
+            {
+                var unit = _opened.Value;
+                while (unit is { Disposed: true }) unit = unit.Outer;
+                return unit;
+            }
+        }
 
         public DataConnection CreateDataConnection()
         {
@@ -191,5 +216,32 @@ namespace SysaTro.Lib.Data.Core
         private static bool IsScalar(Type type)
             => type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
                || type == typeof(DateTime) || type == typeof(Guid);
+    }
+
+    /// <summary>One call of the route: the account it runs for, whose id the data layer writes into the audit columns,
+    /// and the units of work opened in it, which its end disposes (rolling back those left uncommitted).</summary>
+    public sealed class CallScope : IDisposable
+    {
+        private static readonly AsyncLocal<CallScope> Current = new AsyncLocal<CallScope>();
+        private readonly List<UnitOfWork> _units = new List<UnitOfWork>();
+
+        public CallScope(ILoginInfo login)
+        {
+            Login = login;
+            Current.Value = this;
+        }
+
+        private ILoginInfo Login { get; }
+
+        /// <summary>The account of the current call, or the empty id outside a call.</summary>
+        internal static Guid AccountId => Current.Value?.Login?.AccountId ?? Guid.Empty;
+
+        internal static UnitOfWork Add(UnitOfWork unit)
+        {
+            Current.Value?._units.Add(unit);
+            return unit;
+        }
+
+        public void Dispose() => _units.ForEach(u => u.Dispose());
     }
 }

@@ -57,21 +57,17 @@ namespace SysaTro.Lib.Data.Abstractions
     public class NetSelect<TResult> : IEnumerable<TResult>
     {
         private readonly Func<DataConnection, IQueryable<TResult>> _build;
-        private readonly Func<DataConnection> _open;
+        private readonly Func<List<TResult>> _list;
 
-        internal NetSelect(Func<DataConnection, IQueryable<TResult>> build, Func<DataConnection> open)
+        internal NetSelect(Func<DataConnection, IQueryable<TResult>> build, Func<List<TResult>> list)
         {
             _build = build;
-            _open = open;
+            _list = list;
         }
 
         internal IQueryable<TResult> Build(DataConnection db) => _build(db);
 
-        public IEnumerator<TResult> GetEnumerator()
-        {
-            using var db = _open();
-            return _build(db).ToList().GetEnumerator();
-        }
+        public IEnumerator<TResult> GetEnumerator() => _list().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -134,7 +130,7 @@ namespace SysaTro.Lib.Data.Abstractions
         }
 
         public NetSelect<TResult> Select<TResult>(Expression<Func<T, TResult>> selector)
-            => new NetSelect<TResult>(db => Build(db).Select(selector), _repository.Open);
+            => new NetSelect<TResult>(db => Build(db).Select(selector), () => RunSync(q => q.Select(selector).ToList()));
 
         /// <summary>The first match, or null.</summary>
         public Task<T> FirstAsync() => Run(q => q.FirstOrDefaultAsync());
@@ -159,7 +155,7 @@ namespace SysaTro.Lib.Data.Abstractions
         public async Task<bool> UpdateAsync(Expression<Func<T, T>> setter, bool ignoreEmpty = false)
             => await UpdateWithAffectedNumAsync(setter) >= 0;
 
-        public Task<int> UpdateWithAffectedNumAsync(Expression<Func<T, T>> setter) => Run(q => q.UpdateAsync(setter));
+        public Task<int> UpdateWithAffectedNumAsync(Expression<Func<T, T>> setter) => _repository.Write(_uow, db => Build(db).UpdateAsync(setter));
 
         public async Task<bool> SoftDeleteAsync()
         {
@@ -171,7 +167,8 @@ namespace SysaTro.Lib.Data.Abstractions
         }
     }
 
-    /// <summary>The generic repository: writes run on the unit of work's connection when one is given, else on a short-lived one.</summary>
+    /// <summary>The generic repository: writes run on the unit of work's connection when one is given, else on a short-lived one;
+    /// reads run on the given unit of work, else on the one open in this flow, else on a short-lived connection.</summary>
     public abstract class RepositoryAbstract<TEntity> : IRepository<TEntity> where TEntity : class
     {
         private static readonly System.Reflection.PropertyInfo IdProperty = typeof(TEntity).GetProperty("Id");
@@ -198,8 +195,13 @@ namespace SysaTro.Lib.Data.Abstractions
             return table.Where(Expression.Lambda<Func<T, bool>>(Expression.Not(Expression.Property(m, deleted)), m));
         }
 
+        /// <summary>Runs a read on the given unit of work, else on the one open in this flow (so it sees that unit's
+        /// changes), else on a new connection that is closed after it.</summary>
+        protected internal Task<TResult> Execute<TResult>(IUnitOfWork uow, Func<DataConnection, Task<TResult>> work)
+            => Write(uow ?? DbContext.OpenUnit, work);
+
         /// <summary>Runs the work on the unit of work's connection, or on a new one that is closed after it.</summary>
-        protected internal async Task<TResult> Execute<TResult>(IUnitOfWork uow, Func<DataConnection, Task<TResult>> work)
+        protected internal async Task<TResult> Write<TResult>(IUnitOfWork uow, Func<DataConnection, Task<TResult>> work)
         {
             if (uow is UnitOfWork unit) return await work(unit.Db);
             using var db = Open();
@@ -245,11 +247,13 @@ namespace SysaTro.Lib.Data.Abstractions
 
         /// <summary>Inserts the row and fills its Id.</summary>
         public Task<bool> AddAsync(TEntity entity, IUnitOfWork uow = null)
-            => Execute(uow, async db =>
+            => Write(uow, async db =>
             {
                 var now = DateTime.Now;
                 if (typeof(TEntity).GetProperty("CreatedTime")?.GetValue(entity) is DateTime t && t == default) SetIfPresent(entity, "CreatedTime", now);
+                if (typeof(TEntity).GetProperty("CreatedBy")?.GetValue(entity) is Guid by && by == Guid.Empty) SetIfPresent(entity, "CreatedBy", CallScope.AccountId);
                 SetIfPresent(entity, "ModifiedTime", now);
+                SetIfPresent(entity, "ModifiedBy", CallScope.AccountId);
                 var id = await db.InsertWithInt64IdentityAsync(entity);
                 IdProperty.SetValue(entity, Convert.ChangeType(id, IdProperty.PropertyType));
                 return true;
@@ -265,9 +269,10 @@ namespace SysaTro.Lib.Data.Abstractions
         }
 
         public Task<bool> UpdateAsync(TEntity entity, IUnitOfWork uow = null)
-            => Execute(uow, async db =>
+            => Write(uow, async db =>
             {
                 SetIfPresent(entity, "ModifiedTime", DateTime.Now);
+                SetIfPresent(entity, "ModifiedBy", CallScope.AccountId);
                 return await db.UpdateAsync(entity) > 0;
             });
 
@@ -275,7 +280,7 @@ namespace SysaTro.Lib.Data.Abstractions
 
         /// <summary>Marks the row deleted; it stays in the table.</summary>
         public Task<bool> SoftDeleteAsync(object key, IUnitOfWork uow = null)
-            => Execute(uow, async db =>
+            => Write(uow, async db =>
             {
                 var entity = await Table(db).Where(KeyEquals(key)).FirstOrDefaultAsync();
                 if (entity == null) return false;
@@ -285,7 +290,7 @@ namespace SysaTro.Lib.Data.Abstractions
             });
 
         public Task<bool> DeleteAsync(object key, IUnitOfWork uow = null)
-            => Execute(uow, async db => await db.GetTable<TEntity>().Where(KeyEquals(key)).DeleteAsync() > 0);
+            => Write(uow, async db => await db.GetTable<TEntity>().Where(KeyEquals(key)).DeleteAsync() > 0);
 
         public Task<bool> ExistsAsync(Expression<Func<TEntity, bool>> predicate)
             => Execute(null, db => Table(db).Where(predicate).AnyAsync());

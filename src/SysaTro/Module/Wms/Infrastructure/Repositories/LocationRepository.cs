@@ -57,7 +57,7 @@ namespace SysaTro.Module.Wms.Infrastructure.Repositories
             }).GetAwaiter().GetResult();
 
         public Task<bool> ClearSpecialFlag(int whseId, int areaId, string specialFlag, IUnitOfWork uow = null)
-            => Execute(uow, async db => await Table(db)
+            => Write(uow, async db => await Table(db)
                 .Where(m => m.WhseId == whseId && m.AreaId == areaId && m.SpecialFlag == specialFlag)
                 .Set(m => m.SpecialFlag, string.Empty)
                 .UpdateAsync() >= 0);
