@@ -356,6 +356,11 @@ public class InboundTests(WmsApp app)
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { ConveyorModelMessage = new { taskNo = task.ToString(), state = 2 } }, IsIssue = false });
         Assert.Equal(40, TaskStatus(task));
         Assert.Equal(1, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @station", new { station }));
+
+        var failed = await NewTask("T55e", 2, 5, 20);
+        await app.Ok("LogisticsTaskService", "STDConveyorTaskStatus", new { model = new { taskNo = failed.ToString(), state = 3, errorCode = "7", errorMsg = "jam" } });
+        Assert.Equal((60, true), app.One<(int, bool)>("SELECT LogisticsStatus, Udf03 LIKE '%异常代码：7，异常信息：jam%' FROM LogisticsTask WHERE Id = @failed", new { failed }));
+        Assert.Equal(2, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
     }
 
     [Fact]

@@ -606,9 +606,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                     else
                         await _messageLogger.MessageLog("输送线系统异常上报执行异常=>", MethodBase.GetCurrentMethod(), String.Empty, taskNo.ToString(), "异常任务原因转继常任务失败：" + result.Msg);
 
-                    // This error branch never calls uow.Commit(). Whatever ExceptionHandle2 and
-                    // the location update wrote through uow is committed only if the caller passed
-                    // in its own transaction and commits it.
+                    uow.Commit();
                     return await STDIssueConveyorTask();
                 }
                 var task = await _repository.GetAsync(taskNo);
@@ -643,7 +641,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                     }
                     if (result.Successful)
                     {
-                        // Commit happens only on this success path, and it also runs when the uow
+                        // Commit happens here and in the error branch above, and it also runs when the uow
                         // came from the caller. A failed update falls through to the final return,
                         // nothing is committed, and the queue is not re-triggered.
                         uow.Commit();
