@@ -122,6 +122,175 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
         }
 
         /// <summary>
+        /// 堆垛机任务下发
+        /// </summary>
+        /// <param name="taskModel">任务实体</param>
+        /// <param name="endPoint">目的地，货物放入的区域及编号</param>
+        /// <param name="posCode">坐标，通过坐标编码计算得出</param>
+        /// <param name="lane">巷道号</param>
+        /// <param name="taskType">任务类型</param>
+        /// <returns></returns>
+        public WcsResult HG_IssueStackerToWCS(LogisticsTaskEntity taskModel, string endPoint, string posCode, string lane, TaskType taskType)
+        {
+            var url = "";
+            // The URL lookup is keyed by interface name and area. If it fails, its message is
+            // returned with Sta "E" and no request is sent.
+            var result = _utils.GetInterfaceConfigurationUrl("堆垛机任务下发", taskModel.AreaId);
+            if (result.Successful)
+            {
+                url = result.Data;
+            }
+            else
+            {
+                return new WcsResult
+                {
+                    Sta = "E",
+                    Msg = result.Msg
+                };
+            }
+            // Stacker tasks always send barCodeType "1" and empty define fields. taskType uses the
+            // enum name, and reqTime is a formatted local-time string.
+            var upbody = new SendASRSTask()
+            {
+                taskId = taskModel.Id.ToString(),
+                barCode = taskModel.Lpn,
+                barCodeType = "1",
+                posCode = posCode,
+                channelCode = lane,
+                endpoint = endPoint,
+                taskType = taskType.ToString(),
+                wareHouse = taskModel.AreaId.ToString(),
+                define1 = "",
+                define2 = "",
+                reqTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")
+            };
+            var jsonparm = JsonConvert.SerializeObject(upbody);
+            HttpItemModel httpa = new HttpItemModel()
+            {
+                URL = url,//URL     必需
+                Encoding = Encoding.UTF8,
+                PostEncoding = Encoding.UTF8,
+                Method = "post",
+                ContentType = "application/json",//请求内容类型  
+                Postdata = jsonparm,//Post数据  
+                Timeout = 6000,//连接超时时间  
+            };
+            var httpheperer = new HttpHelper();
+            var responseValue = httpheperer.HttpPost(httpa);
+            if (responseValue.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                var html = responseValue.Html;
+                // Only Sta "S" counts as success. Any other value is collapsed to "E" with the WCS
+                // message.
+                var wcsResult = JsonConvert.DeserializeObject<WcsResult>(html);
+
+                //判断接口返回是否成功：S 成功，否则失败
+                if (wcsResult.Sta == "S")
+                {
+                    return wcsResult;
+                }
+                else
+                {
+                    return new WcsResult()
+                    {
+                        Sta = "E",
+                        Msg = wcsResult.Msg
+                    };
+                }
+            }
+            else
+            {
+                // A non-200 status yields Sta "E" carrying the raw response body.
+                return new WcsResult()
+                {
+                    Sta = "E",
+                    Msg = responseValue.Html
+                };
+            }
+        }
+
+        /// <summary>
+        /// 输送线任务下发
+        /// </summary>
+        /// <param name="taskModel">任务实体</param>
+        /// <param name="startStaionCode">起始站点</param>
+        /// <param name="endStationCode">目标站点</param>
+        /// <param name="taskState">任务状态</param>
+        /// <returns></returns>
+        public WcsResult HG_IssueConveyorToWCS(LogisticsTaskEntity taskModel, string startStaionCode, string endStationCode, TaskState taskState)
+        {
+            var url = "";
+            // Resolves the same interface name as IssueConveyorToWCS, but through the shared
+            // lookup and returning a WcsResult.
+            var result = _utils.GetInterfaceConfigurationUrl("输送线任务下发", taskModel.AreaId);
+            if (result.Successful)
+            {
+                url = result.Data;
+            }
+            else
+            {
+                return new WcsResult
+                {
+                    Sta = "E",
+                    Msg = result.Msg
+                };
+            }
+
+            var upbody = new SendConveyorTask()
+            {
+                reqSource = "WMS",
+                taskId = taskModel.Id.ToString(),
+                barCode = taskModel.Lpn,
+                startPoint = startStaionCode,
+                endpoint = endStationCode,
+                DateTime = DateTime.Now,
+                reqTime = DateTime.Now,
+            };
+
+            var jsonparm = JsonConvert.SerializeObject(upbody);
+            HttpItemModel httpa = new HttpItemModel()
+            {
+                URL = url,//URL     必需
+                Encoding = Encoding.UTF8,
+                PostEncoding = Encoding.UTF8,
+                Method = "post",
+                ContentType = "application/json",//请求内容类型  
+                Postdata = jsonparm,//Post数据  
+                Timeout = 6000,//连接超时时间  
+            };
+            var httpheperer = new HttpHelper();
+            var responseValue = httpheperer.HttpPost(httpa);
+            if (responseValue.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                var html = responseValue.Html;
+                // A response body that deserializes to null would throw at the Sta check below.
+                var wcsResult = JsonConvert.DeserializeObject<WcsResult>(html);
+
+                //判断接口返回是否成功：S 成功，否则失败
+                if (wcsResult.Sta == "S")
+                {
+                    return wcsResult;
+                }
+                else
+                {
+                    return new WcsResult()
+                    {
+                        Sta = "E",
+                        Msg = wcsResult.Msg
+                    };
+                }
+            }
+            else
+            {
+                return new WcsResult()
+                {
+                    Sta = "E",
+                    Msg = responseValue.Html
+                };
+            }
+        }
+
+        /// <summary>
         /// 获取库区可用空库位数
         /// </summary>
         /// <param name="zoneId"></param>

@@ -55,7 +55,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 //task重复上报
                 if (task.LogisticsStatus == LogisticsStatus.TaskFinished)
                 {
-                    return issend ? await STDIssueStackerTask() : ResultModel.Success();
+                    return issend ? await STDIssueStackerTask("") : ResultModel.Success();
                 }
                 //将wcs的堆垛机任务状态->wms物流状态映射
                 var currentLogisticsState = TaskStateMapToLogisticsState(state);
@@ -95,7 +95,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                     uow.Dispose();
                 }
             }
-            return issend ? await STDIssueStackerTask() : ResultModel.Success();
+            return issend ? await STDIssueStackerTask("") : ResultModel.Success();
         }
 
         /// <summary>

@@ -675,7 +675,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 // the message as a stacker status report.
                 if (IsIssue)
                 {
-                    return await STDIssueStackerTask();
+                    return await STDIssueStackerTask("");
 
                 }
                 else
