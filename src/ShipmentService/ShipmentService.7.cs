@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using SysaTro.Lib.Utils.Core.Helpers;
 using SysaTro.Lib.Auth.Abstractions;
 using Dapper;
-using SysaTro.Module.Wms.Domain.AuditTrail;
 using SysaTro.Module.Wms.Domain.ShipmentDetail;
 using SysaTro.Module.Wms.Domain.Shipment;
 using SysaTro.Module.Wms.Domain.Shipment.Models;

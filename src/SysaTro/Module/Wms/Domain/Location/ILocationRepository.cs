@@ -32,6 +32,11 @@ namespace SysaTro.Module.Wms.Domain.Location
         LocationEntity QueryEmptyLocation(LocationQueryModel model);
 
         /// <summary>
+        /// 按ID查询储位，没有时返回null
+        /// </summary>
+        Task<LocationEntity> QueryById(int id);
+
+        /// <summary>
         /// 清除仓库、库区内储位的存储标记
         /// </summary>
         Task<bool> ClearSpecialFlag(int whseId, int areaId, string specialFlag, IUnitOfWork uow = null);

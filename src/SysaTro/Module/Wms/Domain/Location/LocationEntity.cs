@@ -139,6 +139,11 @@ namespace SysaTro.Module.Wms.Domain.Location
         public TakeUpType TakeUpType { get; set; }
 
         /// <summary>
+        /// 占用类型描述
+        /// </summary>
+        public string TakeUpTypeDesc => TakeUpType.ToDescription();
+
+        /// <summary>
         /// 取放类型
         /// </summary>
         public TakePutType TakePutType { get; set; }

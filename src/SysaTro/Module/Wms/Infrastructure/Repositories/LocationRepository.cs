@@ -26,6 +26,8 @@ namespace SysaTro.Module.Wms.Infrastructure.Repositories
         public Task<IList<LocationEntity>> QueryStation(LocationQueryModel model)
             => QueryPaged(model, q => Filter(q, model).Where(m => m.StationCode != null && m.StationCode != "").OrderBy(m => m.Id));
 
+        public Task<LocationEntity> QueryById(int id) => GetAsync(id);
+
         /// <summary>
         /// 空储位：启用、非站台、无容器、未被任务/盘点占用；按拣货顺序、层、列、排取第一个
         /// </summary>

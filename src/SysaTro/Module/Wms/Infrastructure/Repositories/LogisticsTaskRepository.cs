@@ -55,6 +55,11 @@ namespace SysaTro.Module.Wms.Infrastructure.Repositories
                 var doDevice = model.DoDevice.Value;
                 q = q.Where(m => m.DoDevice == doDevice);
             }
+            if (model.LocFrom.HasValue)
+            {
+                var locFrom = model.LocFrom.Value;
+                q = q.Where(m => m.LocFrom == locFrom);
+            }
             return q;
         }
     }

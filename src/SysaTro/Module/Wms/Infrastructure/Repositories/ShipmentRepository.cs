@@ -62,6 +62,7 @@ namespace SysaTro.Module.Wms.Infrastructure.Repositories
                                         && d.OriginalQty + d.AdjustedQty - d.QtypreAllocated - d.Qtyallocated - d.QtyPicked - d.ShippedQty > 0
                                   select new { h, d })
                     .Where(r => model.Id <= 0 || r.h.Id == model.Id)
+                    .Where(r => string.IsNullOrEmpty(model.ShipmentKey) || r.h.ShipmentKey == model.ShipmentKey)
                     .OrderBy(r => r.h.Id).ThenBy(r => r.d.ShipmentLine).ThenBy(r => r.d.Id)
                     .ToListAsync();
                 return rows.Select(r =>

@@ -32,5 +32,10 @@ namespace SysaTro.Module.Wms.Domain.LogisticsTask.Models
         /// 执行设备ID
         /// </summary>
         public int? DoDevice { get; set; }
+
+        /// <summary>
+        /// 起始储位ID
+        /// </summary>
+        public int? LocFrom { get; set; }
     }
 }

@@ -11,5 +11,10 @@ namespace SysaTro.Module.Wms.Domain.Shipment.Models
         /// 出库单ID（0 表示不限）
         /// </summary>
         public long Id { get; set; }
+
+        /// <summary>
+        /// 出库单号（空表示不限）
+        /// </summary>
+        public string ShipmentKey { get; set; }
     }
 }

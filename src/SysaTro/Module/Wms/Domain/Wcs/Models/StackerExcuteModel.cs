@@ -24,5 +24,20 @@ namespace SysaTro.Module.Wms.Domain.Wcs.Models
         /// 作业类型 1入库 2出库 3移库
         /// </summary>
         public int planeType { get; set; }
+
+        /// <summary>
+        /// WCS任务号
+        /// </summary>
+        public string taskId { get; set; }
+
+        /// <summary>
+        /// 关联任务ID
+        /// </summary>
+        public string refTaskId { get; set; }
+
+        /// <summary>
+        /// 容器编码
+        /// </summary>
+        public string containerCode { get; set; }
     }
 }
