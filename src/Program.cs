@@ -52,7 +52,8 @@ foreach (var type in assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract &
     foreach (var face in type.GetInterfaces().Where(i => i.Assembly == assembly))
     {
         services.AddScoped(face, type);
-        serviceInterfaces[face.Name.Substring(1)] = face;
+        // Repositories and the Cms/Common members are there for injection; the route serves the application's services.
+        if (face.Namespace.StartsWith("SysaTro.Module.Wms.Application")) serviceInterfaces[face.Name.Substring(1)] = face;
     }
 }
 

@@ -7,8 +7,9 @@ namespace Wms.Tests;
 public class CoreTests(WmsApp app)
 {
     [Fact]
-    public async Task The_message_logger_writes_a_log_row()
+    public async Task The_message_logger_writes_a_log_row_and_a_repository_is_not_served()
     {
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, (await app.CreateClient().PostAsync("/api/AreaRepository/Query", new StringContent("{\"model\":{}}"))).StatusCode);
         Assert.True((bool)await app.Call("MessageLogger", "MessageLog", new { msg = "core-log-1" }));
         Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM MessageLog WHERE ResultMesssage = @m", new { m = "core-log-1" }));
         await app.Ok("MessageLogger", "MessageLog", new { model = new { MessageNo = "M-1", ResultMesssage = "core-log-2", SourceType = 0 } });
