@@ -29,7 +29,6 @@ namespace SysaTro.Lib.Data.Abstractions.Enums
 
     public enum QueryOperator
     {
-        Equal,
         In,
         NotIn
     }
@@ -82,8 +81,6 @@ namespace SysaTro.Lib.Data.Core
         public DataConnection Db { get; }
 
         public IDbConnection Connection => Db.OpenDbConnection();
-
-        public IDbTransaction Transaction => Db.Transaction;
 
         public void Commit()
         {

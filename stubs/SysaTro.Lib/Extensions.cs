@@ -43,8 +43,6 @@ namespace SysaTro.Lib.Utils.Core.Extensions
         }
 
         public static DateTime ToDate(this DateTime date) => date.Date;
-
-        public static DateTime ToDate(this DateTime? date) => (date ?? DateTime.MinValue).Date;
     }
 
     public static class EnumExtensions

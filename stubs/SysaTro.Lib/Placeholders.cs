@@ -49,21 +49,7 @@ namespace SysaTro.Lib.Data.Core.Linq
     }
 }
 
-namespace SysaTro.Lib.Data.Core.MapperExtensions
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
 namespace SysaTro.Lib.Data.Query.Extend
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace SysaTro.Lib.Mapper
 {
     internal static class NamespacePlaceholder
     {
@@ -92,20 +78,6 @@ namespace SysaTro.Lib.Mapping
 }
 
 namespace SysaTro.Lib.OSS.Abstractions.Models
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace SysaTro.Lib.Utils
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace SysaTro.Lib.Utils.Core
 {
     internal static class NamespacePlaceholder
     {
@@ -141,13 +113,6 @@ namespace SysaTro.Lib.Utils.Extension
 }
 
 namespace SysaTro.Lib.Utils.Helper
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace SysaTro.Utils
 {
     internal static class NamespacePlaceholder
     {

@@ -6,8 +6,7 @@ namespace SysaTro.Lib.Data.Query
     public enum ExportMode
     {
         /// <summary>The rows of the current page's query.</summary>
-        Current,
-        All
+        Current
     }
 
     public class QueryPagingModel
@@ -21,7 +20,6 @@ namespace SysaTro.Lib.Data.Query
     {
         public ExportMode Mode { get; set; } = ExportMode.Current;
         public string FileName { get; set; }
-        public string Title { get; set; }
     }
 
     /// <summary>Base of the domain query models.</summary>

@@ -38,7 +38,6 @@ namespace SysaTro.Lib.Data.Abstractions
         INetQuery<T> WhereIf(bool condition, Expression<Func<T, bool>> ifTrue, Expression<Func<T, bool>> ifFalse);
         INetQuery<T> WhereNotNull(string value, Expression<Func<T, bool>> predicate);
         INetQuery<T> OrderBy<TKey>(Expression<Func<T, TKey>> key);
-        INetQuery<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key);
         INetQuery<T> UseUow(IUnitOfWork uow);
         NetSelect<TResult> Select<TResult>(Expression<Func<T, TResult>> selector);
         Task<T> FirstAsync();
@@ -124,8 +123,6 @@ namespace SysaTro.Lib.Data.Abstractions
             => WhereIf(!string.IsNullOrEmpty(value), predicate);
 
         public INetQuery<T> OrderBy<TKey>(Expression<Func<T, TKey>> key) => Step((db, q) => q.OrderBy(key));
-
-        public INetQuery<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key) => Step((db, q) => q.OrderByDescending(key));
 
         public INetQuery<T> UseUow(IUnitOfWork uow)
         {

@@ -19,13 +19,6 @@ namespace SysaTro.Module.Cms.Application.SkuBarcoderService.ViewModels
     }
 }
 
-namespace SysaTro.Module.Cms.Domain
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
 namespace SysaTro.Module.Cms.Domain.Article
 {
     internal static class NamespacePlaceholder
@@ -47,28 +40,7 @@ namespace SysaTro.Module.Cms.Domain.Content
     }
 }
 
-namespace SysaTro.Module.Cms.Infrastructure
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
 namespace SysaTro.Module.Cms.Infrastructure.Queries
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace SysaTro.Module.Common.Application
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace SysaTro.Module.Common.Domain.VersionControl
 {
     internal static class NamespacePlaceholder
     {

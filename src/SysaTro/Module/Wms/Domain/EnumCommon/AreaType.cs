@@ -12,11 +12,9 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("立库存储区")]
         Location = 1,
-        存储区 = 1,
         Asrs = 1,
 
         [Description("平库区")]
-        Shelf = 2,
         平库区 = 2,
 
         [Description("AGV区")]
@@ -43,7 +41,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         ShipmentArea = 10,
         Board = 10,
         入库暂存区 = 10,
-        入库区 = 10,
-        Buffer = 10
+        入库区 = 10
     }
 }

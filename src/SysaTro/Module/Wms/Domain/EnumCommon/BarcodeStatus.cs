@@ -9,13 +9,9 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     {
         [Description("未使用")]
         未使用 = 0,
-        Free = 0,
-        有效 = 0,
-        已建立 = 0,
 
         [Description("已使用")]
         已用 = 1,
-        Occupied = 1,
         Bound = 1,
         Putaway = 1
     }

@@ -7,8 +7,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     {
         Load = 1,
 
-        Discharge = 2,
-
-        LocationStation = 3
+        Discharge = 2
     }
 }

@@ -12,7 +12,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("托盘")]
         PL = 1,
-        Pallet = 1,
 
         [Description("箱")]
         Box = 2,
@@ -20,16 +19,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("小料箱")]
         SmallBox = 3,
-        Material_box_small = 3,
-
-        [Description("大料箱")]
-        Material_box_large = 4,
-
-        [Description("取料箱")]
-        Bin_for_withdrawal = 5,
-
-        [Description("模板")]
-        Template = 6,
 
         [Description("实物容器")]
         Physical = 7,

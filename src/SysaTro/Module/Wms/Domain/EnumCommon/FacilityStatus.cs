@@ -11,7 +11,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         空闲中 = 0,
         待机 = 0,
         ACIdle = 0,
-        NotWorking = 0,
         ON = 0,
         Use = 0,
 
@@ -19,7 +18,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         运行 = 1,
         工作中 = 1,
         ACWorking = 1,
-        Processing = 1,
 
         Error = 2,
         ERROR = 2,

@@ -13,7 +13,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         输送线 = 2,
         输送机 = 2,
-        Output = 2,
 
         AGV = 3,
 

@@ -18,7 +18,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         入库口 = 2,
         InPort = 2,
         Inbound = 2,
-        PortIn = 2,
         输送入口 = 2,
 
         出库口 = 3,
@@ -30,13 +29,10 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         InOutPort = 4,
         OutInPort = 4,
         OutboundAndIn = 4,
-        PortInOut = 4,
 
         出库暂存口 = 5,
-        OutboundBuffer = 5,
 
         PickingStation = 6,
-        PickUp = 6,
 
         StorageStation = 7,
 
@@ -44,13 +40,7 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         ReturnStation = 9,
 
-        提升机出入口点 = 10,
-        Elevator = 10,
-
-        缓存点 = 11,
         缓存输送机 = 11,
-
-        载具点 = 12,
 
         UPSTAIR_IN_OUT_POINT = 13,
 

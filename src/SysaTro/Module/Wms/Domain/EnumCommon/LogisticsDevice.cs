@@ -25,7 +25,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         自动上料 = 2,
         SCS = 2,
         SHUTTLE_CAR = 2,
-        ShuttleCar = 2,
 
         AGV = 3,
         AGV搬运设备 = 3,
@@ -48,8 +47,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         PALLETCARRIER = 11,
 
-        ForkStacker = 12,
-
-        Pallet = 13
+        ForkStacker = 12
     }
 }

@@ -9,7 +9,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     {
         [Description("未开始")]
         TaskNotStarted = 10,
-        NotStarted = 10,
         TaskReady = 10,
         Ready = 10,
         TaskWaitting = 10,
@@ -23,14 +22,12 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         START = 10,
         Produced = 10,
         LDpending = 10,
-        待下发 = 10,
         待生成 = 10,
         任务生成 = 10,
 
         [Description("已下发")]
         TaskIssued = 20,
         Issued = 20,
-        已下发 = 20,
         生成下发 = 20,
         TaskBegin = 20,
         MovingToWCS = 20,
@@ -45,7 +42,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         TaskExecuting = 30,
         Executing = 30,
         EXECUTING = 30,
-        执行中 = 30,
         IsExecuted = 30,
         Counting = 30,
         Completed = 30,
@@ -55,18 +51,14 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         TaskFinished = 40,
         Finished = 40,
         FINISHED = 40,
-        已完成 = 40,
         TaskCompleted = 40,
         Closed = 40,
         ConfirmProcessing = 40,
         DELIVERED = 40,
-        已上架 = 40,
-        已下架 = 40,
 
         [Description("已取消")]
         TaskCancel = 50,
         Cancel = 50,
-        已取消 = 50,
         Dropped = 50,
 
         [Description("执行失败")]

@@ -8,7 +8,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     public enum LogisticsType
     {
         [Description("入库")]
-        入库 = 1,
         InBound = 1,
         Inbound = 1,
         Storage = 1,
@@ -18,7 +17,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         Ordertask = 1,
 
         [Description("出库")]
-        出库 = 2,
         OutBound = 2,
         Outbound = 2,
         OUTORDER = 2,
@@ -60,9 +58,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("调拨入库")]
         TransferIn = 11,
-
-        [Description("移入满托")]
-        MoveFull = 12,
 
         [Description("中间库入库")]
         StoreMiddleIn = 13,

@@ -12,7 +12,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         末端路段 = 0,
         StationEndStation = 0,
         OutNode = 0,
-        物理结点 = 0,
 
         Middle = 2,
         中间路段 = 2,

@@ -6,7 +6,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     public enum OrderPrefix
     {
         入库单 = 11,
-        入库 = 11,
         RC = 11,
 
         入库外部 = 12,
@@ -19,15 +18,11 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         组盘批次标识 = 14,
 
         库存批次 = 15,
-        批次 = 15,
         INVLOT = 15,
         Inventory = 15,
 
-        调整增加 = 16,
-
         出库单 = 21,
         Shipment = 21,
-        OutStorage = 21,
 
         ExternShipment = 22,
 
@@ -42,8 +37,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         STACKER_ORDER = 42,
 
         SHUTTLE_ORDER = 43,
-
-        OutStorageFacility = 44,
 
         StockTake = 51,
 

@@ -12,10 +12,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         NotHair = 10,
 
         [Description("拣货中")]
-        InProgress = 20,
-        已请求 = 20,
-
-        [Description("已下架")]
-        已下架 = 30
+        InProgress = 20
     }
 }

@@ -7,16 +7,9 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     {
         Created = 10,
         创建 = 10,
-        新建 = 10,
-        AwaitReceipt = 10,
         AwaitExecute = 10,
         Pending = 10,
 
-        接收 = 20,
-        InProgress = 20,
-        执行 = 20,
-        已确认 = 20,
-
-        Reclaimed = 40
+        接收 = 20
     }
 }

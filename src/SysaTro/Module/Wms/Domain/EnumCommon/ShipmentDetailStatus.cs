@@ -8,14 +8,11 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         New = 10,
         Create = 10,
         待处理 = 10,
-        UnderReview = 10,
 
         Allocating = 20,
         PARTIALALLOCATION = 20,
 
         Qtyallocated = 30,
-
-        InProgress = 40,
 
         PART_PICKED = 50,
 

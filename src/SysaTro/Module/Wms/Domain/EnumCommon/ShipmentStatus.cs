@@ -8,13 +8,10 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         Creating = 10,
         Create = 10,
         WaitingAllocation = 10,
-        UnderReview = 10,
 
         Allocating = 20,
 
         Allocated = 30,
-        HASBEENALLOCATED = 30,
-
-        InProgress = 40
+        HASBEENALLOCATED = 30
     }
 }

@@ -7,11 +7,8 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
     {
         Normal = 0,
         WMS = 0,
-        无 = 0,
 
         远程创建 = 1,
-        ASN预入库单 = 1,
-        Inbound = 1,
 
         入库单 = 2,
 
@@ -19,8 +16,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         OutboundOrder = 3,
 
         TransferOrder = 4,
-        TransferSource = 4,
-
-        Reversed_outbound = 5
+        TransferSource = 4
     }
 }

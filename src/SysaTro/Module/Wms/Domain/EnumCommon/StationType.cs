@@ -27,15 +27,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("储位")]
         LocationId = 4,
-        Location = 4,
-
-        [Description("入库口")]
-        Inbound = 8,
-
-        [Description("提升机出入口点")]
-        提升机出入口点 = 9,
-
-        [Description("缓存点")]
-        缓存点 = 10
+        Location = 4
     }
 }

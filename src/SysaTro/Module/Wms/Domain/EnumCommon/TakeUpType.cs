@@ -10,27 +10,21 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         Normal = 1,
         Free = 1,
         NotOccupied = 1,
-        未占用 = 1,
         Without = 1,
         NOT = 1,
-        No = 1,
         ExclusiveLpn = 1,
         HasPallet = 1,
         占一个自然位 = 1,
 
         占用 = 2,
         Occupied = 2,
-        Yes = 2,
         储位被占用 = 2,
-        Lpn = 2,
         FullBox = 2,
 
         In = 3,
-        入库占用 = 3,
 
         Out = 4,
         ReservationOut = 4,
-        OccupiedByDelivery = 4,
         TakeOut = 4,
 
         Move = 5,

@@ -16,10 +16,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         组盘 = 12,
 
-        ConveyorTaskIn = 20,
-
-        ASRSCommissioneCheckUpperInformationTask = 21,
-
         Outbound = 30,
 
         出库单创建 = 31,

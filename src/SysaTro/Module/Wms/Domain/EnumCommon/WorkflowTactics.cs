@@ -33,12 +33,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         AppendAllocate = 4120,
 
-        ConveyorEmpty = 5001,
-
-        During_CheckUpperinformation_CheckShipInfo = 5002,
-
-        During_InboundSlitting_CheckInventory = 5003,
-
         基于货主包含关系过滤数据 = 9001,
 
         TacticsMatching = 9002

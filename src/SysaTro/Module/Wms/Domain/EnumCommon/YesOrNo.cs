@@ -14,7 +14,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
 
         [Description("Y")]
         Yes = 1,
-        Y = 1,
-        是 = 1
+        Y = 1
     }
 }
