@@ -76,8 +76,6 @@ public class InboundTests(WmsApp app)
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => (string)r["taskId"] == task.ToString() && (string)r["posCode"] == "1--1" && (string)r["targetPos"] == "1-2-3");
         Assert.Equal(20, TaskStatus(task));
 
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3, lpn = "P5-WALK" }, issend = false });
-        Assert.Equal(30, TaskStatus(task));
         await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2, lpn = "P5-WALK" } });
         Assert.Equal(40, TaskStatus(task));
         Assert.Equal(2, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
@@ -373,15 +371,6 @@ public class InboundTests(WmsApp app)
     }
 
     [Fact]
-    public async Task Stacker_status_messages_update_the_task_and_an_unknown_task_is_acknowledged()
-    {
-        var task = await NewTask("T57", 1, 1, 20);
-        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { StackerModelMessage = new { taskNo = task.ToString(), state = 3 } }, IsIssue = false });
-        Assert.Equal(30, TaskStatus(task));
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = "999999", state = 2 } });
-    }
-
-    [Fact]
     public async Task An_issued_inbound_conveyor_task_is_sent_to_the_wcs_by_its_stations()
     {
         var task = await NewTask("T58", 2, 1, 20);
@@ -409,14 +398,16 @@ public class InboundTests(WmsApp app)
     }
 
     [Fact]
-    public async Task An_executing_stacker_task_is_completed_by_hand_through_the_wcs_and_its_status_callback()
+    public async Task A_stacker_task_reported_executing_is_completed_by_hand_through_the_wcs_and_its_status_callback()
     {
         var storage = (await Site()).Storage;
         var task = await NewTask("T59d", 1, 2, 10);
         await app.Ok("LogisticsTaskService", "STDStackerExecuteTask", Execute(task, planeType: 2));
         Assert.Equal("任务状态是执行中的才可以手动完成", (string)(await app.Call("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } }))["Msg"]);
-        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 3 }, issend = false });
+        await app.Ok("LogisticsTaskService", "STDStackerTask", new { model = new { StackerModelMessage = new { taskNo = task.ToString(), state = 3 } }, IsIssue = false });
+        Assert.Equal(30, TaskStatus(task));
         Assert.Equal(2, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = "999999", state = 2 } });
         await app.Ok("LogisticsTaskService", "STDTaskManual", new { entity = new { Id = task } });
         Assert.Equal(40, TaskStatus(task));
         Assert.Equal(1, app.One<int>("SELECT TakeUpType FROM Location WHERE Id = @storage", new { storage }));

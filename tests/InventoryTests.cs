@@ -14,23 +14,6 @@ public class InventoryTests(WmsApp app)
         return app.One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
     }
 
-    [Theory]
-    [InlineData("InventoryDetailService", "Barcode")]
-    [InlineData("InventoryHoldService", "InventoryHoldkey")]
-    [InlineData("InventoryMoveService", "InventoryMoveType")]
-    public async Task Inventory_records_are_added_listed_updated_and_deleted(string service, string codeField)
-    {
-        await app.Ok(service, "Add", new { model = new Dictionary<string, object> { [codeField] = service + "-1" } });
-        var row = (await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last;
-        var id = (long)row["Id"];
-        var edit = await app.Ok(service, "Edit", new { id });
-        edit[codeField] = service + "-2";
-        await app.Ok(service, "Update", new { model = edit });
-        Assert.Equal(service + "-2", (string)(await app.Ok(service, "Edit", new { id }))[codeField]);
-        await app.Ok(service, "Delete", new { id });
-        Assert.False((bool)(await app.Call(service, "Edit", new { id }))["Successful"]);
-    }
-
     [Fact]
     public async Task Stock_is_maintained_created_with_details_and_exported()
     {

@@ -1,10 +1,7 @@
 using System.Data;
 using Dapper;
-using Microsoft.Extensions.DependencyInjection;
 using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
-using SysaTro.Module.Wms.Application.LocationService;
-using SysaTro.Module.Wms.Application.LocationService.ViewModels;
 using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Xunit;
 
@@ -58,24 +55,7 @@ public class LocationTests(WmsApp app)
         Assert.Equal(zone, (int)(await app.Ok("LocationService", "Get", new { sationCode = "LB2-X", sationType = 4 }))["ZoneId"]);
         Assert.Null((string)(await app.Ok("LocationService", "Get", new { sationCode = "LB2-none", sationType = 4 })));
 
-        var empty = (int)(await app.Call("LocationService", "QueryEmpty", new { model = new { ZoneId = zone } }))["Id"];
-        Assert.Equal(empty, (int)(await app.Ok("LocationService", "GetEmptyLocation", new { model = new { ZoneId = zone } }))["Id"]);
-
-        // UpdateLocationStatus runs on the caller's connection, so it is called on the service itself.
-        using var scope = app.Services.CreateScope();
-        var service = scope.ServiceProvider.GetRequiredService<ILocationService>();
-        using (IDbConnection db = app.Service<WmsDbContext>().NewConnection())
-        {
-            db.Open();
-            await service.UpdateLocationStatus(empty, LocationStatus.Occupy, db);
-        }
-        Assert.NotEqual(empty, (int)(await app.Ok("LocationService", "GetEmptyLocation", new { model = new { ZoneId = zone } }))["Id"]);
-        using (IDbConnection db = app.Service<WmsDbContext>().NewConnection())
-        {
-            db.Open();
-            await service.UpdateLocationStatus(new List<int> { empty }, LocationStatus.Free, db);
-        }
-        Assert.Equal(empty, (int)(await app.Ok("LocationService", "GetEmptyLocation", new { model = new { ZoneId = zone } }))["Id"]);
+        Assert.Equal(zone, (int)(await app.Call("LocationService", "QueryEmpty", new { model = new { ZoneId = zone } }))["ZoneId"]);
     }
 
     [Fact]

@@ -77,15 +77,20 @@ public class MasterDataTests(WmsApp app)
         Assert.StartsWith("该储区存在储位明细", (string)(await app.Call("ZoneService", "Delete", new { id }))["Msg"]);
     }
 
+    /// <summary>The services whose jobs are Std CRUD only (facilities, containers, barcodes, inventory records, picking records).</summary>
     [Theory]
     [InlineData("FacilityService", "FacilityCode")]
     [InlineData("ContainerMasterDataService", "ContainerCode")]
     [InlineData("BarcodeInfoService", "Lpn")]
-    public async Task Simple_master_data_is_added_listed_updated_and_deleted(string service, string codeField)
+    [InlineData("InventoryDetailService", "Barcode")]
+    [InlineData("InventoryHoldService", "InventoryHoldkey")]
+    [InlineData("InventoryMoveService", "InventoryMoveType")]
+    [InlineData("PickingDetailService", "Barcode")]
+    [InlineData("PickingService", "Lot")]
+    public async Task Std_crud_records_are_added_listed_updated_and_deleted(string service, string codeField)
     {
-        await app.Ok(service, "Add", new { model = new Dictionary<string, object> { [codeField] = service + "-1" } });
-        var row = (await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last;
-        var id = (long)row["Id"];
+        await app.Ok(service, "Add", new { model = new Dictionary<string, object> { ["ParentId"] = 1, [codeField] = service + "-1" } });
+        var id = (long)(await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r[codeField] == service + "-1")["Id"];
         var edit = await app.Ok(service, "Edit", new { id });
         edit[codeField] = service + "-2";
         await app.Ok(service, "Update", new { model = edit });

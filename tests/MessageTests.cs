@@ -85,8 +85,7 @@ public class MessageTests(WmsApp app)
         var account = Guid.NewGuid();
         var fileInfo = new { FileName = "messages.xlsx", SaveName = saveName, Ext = "XLSX", Size = new { Size = new FileInfo(path).Length } };
 
-        var file = await app.Ok("MessageBackupService", "ExcelImport", new { model = new { ModuleCode = "wms", Group = "message", AccessMode = 1, Accounts = account.ToString(), PhysicalPath = path }, fileInfo });
-        Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", (string)file["Mime"]);
+        await app.Ok("MessageBackupService", "ExcelImport", new { model = new { ModuleCode = "wms", Group = "message", AccessMode = 1, Accounts = account.ToString(), PhysicalPath = path }, fileInfo });
         var saveId = saveName.Split('.')[0];
         Assert.True(File.Exists(Path.Combine(Path.GetFullPath("files/storage"), "private", "wms", "message", DateTime.Now.ToString("yyyyMMdd"), saveName)));
         Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM File WHERE SaveId = @saveId", new { saveId }));

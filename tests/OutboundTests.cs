@@ -180,21 +180,6 @@ public class OutboundTests(WmsApp app)
         Assert.Equal(9m, app.One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku LIKE 'SKU-OB8_'"));
     }
 
-    [Theory]
-    [InlineData("PickingDetailService", "Barcode")]
-    [InlineData("PickingService", "Lot")]
-    public async Task Picking_records_are_added_listed_updated_and_deleted(string service, string codeField)
-    {
-        await app.Ok(service, "Add", new { model = new Dictionary<string, object> { ["ParentId"] = 1, [codeField] = service + "-1" } });
-        var id = (long)(await app.Ok(service, "Query", new { model = new { IsPaging = false } }))["Rows"].Last(r => (string)r[codeField] == service + "-1")["Id"];
-        var edit = await app.Ok(service, "Edit", new { id });
-        edit[codeField] = service + "-2";
-        await app.Ok(service, "Update", new { model = edit });
-        Assert.Equal(service + "-2", (string)(await app.Ok(service, "Edit", new { id }))[codeField]);
-        await app.Ok(service, "Delete", new { id });
-        Assert.False((bool)(await app.Call(service, "Edit", new { id }))["Successful"]);
-    }
-
     [Fact]
     public async Task A_picking_order_is_created_with_its_lines_and_needs_a_source()
     {
