@@ -31,7 +31,6 @@ namespace SysaTro.Lib.Data.Abstractions.Enums
 
     public enum QueryOperator
     {
-        Equal,
         In,
         NotIn
     }
@@ -91,8 +90,6 @@ namespace SysaTro.Lib.Data.Core
         internal bool Disposed { get; private set; }
 
         public IDbConnection Connection => Db.OpenDbConnection();
-
-        public IDbTransaction Transaction => Db.Transaction;
 
         public void Commit()
         {
