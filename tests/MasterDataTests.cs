@@ -73,6 +73,8 @@ public class MasterDataTests(WmsApp app)
         };
         await app.Ok("ZoneService", "ZoneInit", init);
         Assert.Equal(12, app.One<int>("SELECT COUNT(*) FROM Location WHERE ZoneId = @id", new { id }));
+        await app.Ok("ZoneService", "Update", init);
+        Assert.Equal(12, (int)(await app.Ok("ZoneService", "Get", new { id }))["AvailableLocQty"]);
         Assert.Equal("该储区已初始化过", (string)(await app.Call("ZoneService", "ZoneInit", init))["Msg"]);
         Assert.StartsWith("该储区存在储位明细", (string)(await app.Call("ZoneService", "Delete", new { id }))["Msg"]);
     }

@@ -18,14 +18,14 @@ public class OutboundTests(WmsApp app)
         return (area, locations[0]);
     }
 
-    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} or the given one (the orders' PlaceOfLoading) of the same group and layer in a shipment area; returns the area, the first location and the out port.</summary>
+    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} or the given one (the orders' PlaceOfLoading) of the same group and layer, added to a shipment area; returns the area, the first location and the out port.</summary>
     private async Task<(int area, int loc, int port)> Store(string code, int areaType = 2, string stationCode = null)
     {
         var (area, loc) = await FlatStore(code, areaType);
-        var (_, station) = await FlatStore(code + "S", 10);
+        var (_, stations, _) = await app.Store(code + "S", 10);
         var port = app.One<int>("SELECT MAX(Id) FROM Location WHERE ZoneId = (SELECT ZoneId FROM Location WHERE Id = @loc) AND Lane = (SELECT Lane FROM Location WHERE Id = @loc)", new { loc });
         await app.EditLocation(port, l => { l["StationCode"] = code + "-OUT"; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
-        await app.EditLocation(station, l => { l["StationCode"] = stationCode ?? "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = stations, LocationCode = code + "-P", StationCode = stationCode ?? "PICK-" + area, LocationType = 3, Group = code, Layer = 1 } });
         return (area, loc, port);
     }
 

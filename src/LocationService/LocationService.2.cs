@@ -91,7 +91,6 @@ namespace SysaTro.Module.Wms.Application.LocationService
                         return true;
                     }
                     break;
-                case TakeUpType.Free://只可存在同一个SKU/n个LPN
                 case TakeUpType.LpnTimes://只可存在不可拆分LPN且不大于容器数量
                     // Same as LpnOrSku, but matching only on the source bin, not on the LPN.
                     Result = _logisticsTaskRepository.Exists(m => m.LocFrom == entity.Id &&

@@ -148,7 +148,7 @@ namespace SysaTro.Lib.Data.Core
             return false;
         }
 
-        /// <summary>Table = class name less "Entity"; columns = scalar properties; Id is the identity key.</summary>
+        /// <summary>Table = class name less "Entity"; columns = writable scalar properties not marked [NotColumn]; Id is the identity key.</summary>
         private static MappingSchema BuildSchema(Assembly assembly)
         {
             var schema = new MappingSchema();
@@ -172,7 +172,7 @@ namespace SysaTro.Lib.Data.Core
                 var member = Expression.Lambda<Func<T, object>>(Expression.Convert(Expression.Property(p, prop), typeof(object)), p);
                 var column = entity.Property(member);
                 var type = Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
-                if (!prop.CanWrite || !IsScalar(type))
+                if (!prop.CanWrite || !IsScalar(type) || prop.IsDefined(typeof(NotColumnAttribute)))
                 {
                     column.IsNotColumn();
                     continue;

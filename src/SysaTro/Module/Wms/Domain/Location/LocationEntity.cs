@@ -1,3 +1,4 @@
+using LinqToDB.Mapping;
 using SysaTro.Lib.Data.Core.Entities;
 using SysaTro.Module.Wms.Domain.EnumCommon;
 
@@ -44,9 +45,10 @@ namespace SysaTro.Module.Wms.Domain.Location
         public AreaType AreaType { get; set; }
 
         /// <summary>
-        /// 扩展库区类型
+        /// 扩展库区类型（即库区类型，不另存一列）
         /// </summary>
-        public AreaType ExAreaType { get; set; }
+        [NotColumn]
+        public AreaType ExAreaType { get => AreaType; set => AreaType = value; }
 
         /// <summary>
         /// 储区类型
@@ -54,9 +56,10 @@ namespace SysaTro.Module.Wms.Domain.Location
         public ZoneType ZoneType { get; set; }
 
         /// <summary>
-        /// 扩展储区类型
+        /// 扩展储区类型（即储区类型，不另存一列）
         /// </summary>
-        public ZoneType ExZoneType { get; set; }
+        [NotColumn]
+        public ZoneType ExZoneType { get => ZoneType; set => ZoneType = value; }
 
         /// <summary>
         /// 储位类型
@@ -136,7 +139,7 @@ namespace SysaTro.Module.Wms.Domain.Location
         /// <summary>
         /// 占用类型
         /// </summary>
-        public TakeUpType TakeUpType { get; set; }
+        public TakeUpType TakeUpType { get; set; } = TakeUpType.Normal;
 
         /// <summary>
         /// 取放类型
