@@ -1,5 +1,4 @@
 using System.Data;
-using Dapper;
 using Microsoft.Extensions.DependencyInjection;
 using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
@@ -85,6 +84,7 @@ public class LocationTests(WmsApp app)
         var layer1 = await app.Ok("LocationService", "LocationVisualQuery", new { model = new { AreaId = area, Layer = 1 } });
         Assert.Equal(6, (int)layer1["TotalNum"]);
         Assert.Equal(6, (int)layer1["EmptyNum"]);
+        Assert.Equal(0, (int)layer1["WarningNum"]);
         Assert.Equal(2, (await app.Ok("LocationService", "LocationVisualGetLayer", new { model = new { AreaId = area } })).Count());
 
         // A pallet on a location without stock is a warning.
@@ -95,6 +95,10 @@ public class LocationTests(WmsApp app)
         Assert.Equal("储位有条码占用，无库存", (string)await app.Call("LocationService", "GetLocationErrorByLocationCode", new { areaId = area, locationCode = (string)edit["LocationCode"] }));
         Assert.Equal("Entity is null.", (string)await app.Call("LocationService", "GetLocationErrorByLocationCode", new { areaId = area, locationCode = "none" }));
 
+        // Re-typed as an AGV area, its locations leave the map.
+        await app.Ok("AreaService", "Update", new { model = new { Id = area, WhseId = 1, AreaCode = "LC1", AreaName = "agv", AreaType = 3 } });
+        Assert.Equal(0, (int)(await app.Ok("LocationService", "LocationVisualQuery", new { model = new { AreaId = area, Layer = 1 } }))["TotalNum"]);
+
         Assert.Equal("库区ID必填", await app.Msg("LocationService", "LocationVisualQuery", new { model = new { Layer = 1 } }));
         Assert.Equal("库区ID：999999货架层异常", await app.Msg("LocationService", "LocationVisualGetLayer", new { model = new { AreaId = 999999 } }));
     }
@@ -102,15 +106,18 @@ public class LocationTests(WmsApp app)
     [Fact]
     public async Task Flat_rack_putaway_suggests_the_first_fixed_location()
     {
-        var (_, zone) = await NewLocations("LD1", 15);
-        await app.Ok("SkuMasterDataService", "Add", new { model = new { StorerKey = "OWN-D", Sku = "SKU-D", SkuName = "d" } });
-        // No service sets Fixed; row 1 is marked as the flat rack directly (one location a cell).
-        using (IDbConnection db = app.Service<WmsDbContext>().NewConnection())
+        var (area, zone) = await NewLocations("LD1", 15);
+        await app.Ok("SkuMasterDataService", "Add", new { model = new { StorerKey = "OWN-D", Sku = "SKU-D", SkuName = "d", GradeFlag = "02" } });
+        await app.Ok("SpecialStorageService", "Add", new { model = new { AreaId = area, SpecialFlag = "02", SpecialFlagName = "grade 2", FromWhouse = "W-D" } });
+        // Row 1 is the flat rack of grade 02 (one location a cell).
+        foreach (var id in (await Locations(zone)).Where(l => (int)l["Row"] == 1).Select(l => (int)l["Id"]))
+            await app.EditLocation(id, l => { l["Fixed"] = 1; l["SpecialFlag"] = "02"; });
+        // A plain putaway takes the warehouse's flag, a putaway by hand the SKU's grade.
+        foreach (var putawayType in new[] { 1, 4 })
         {
-            db.Execute("UPDATE Location SET Fixed = 1 WHERE ZoneId = @zone AND `Row` = 1", new { zone });
+            var codes = await app.Ok("LocationService", "GetFlatLocation", new { model = new { Owner = "OWN-D", SkuNo = "SKU-D", Whouse = "W-D", PutawayType = putawayType } });
+            Assert.Equal("010101", (string)codes.Single());
         }
-        var codes = await app.Ok("LocationService", "GetFlatLocation", new { model = new { Owner = "OWN-D", SkuNo = "SKU-D", Whouse = "W-D", PutawayType = 1 } });
-        Assert.Equal("010101", (string)codes.Single());
     }
 
     [Fact]

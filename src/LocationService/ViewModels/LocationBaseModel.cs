@@ -126,6 +126,10 @@ namespace SysaTro.Module.Wms.Application.LocationService.ViewModels
         /// </summary>
         public Abc Abc { get; set; } = Abc.B;
         /// <summary>
+        /// 固定储位 1：是
+        /// </summary>
+        public int Fixed { get; set; }
+        /// <summary>
         /// 拣货站
         /// </summary>
         public string StationCode { get; set; }

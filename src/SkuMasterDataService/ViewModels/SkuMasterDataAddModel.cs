@@ -130,5 +130,7 @@ namespace SysaTro.Module.Wms.Application.SkuMasterDataService.ViewModels
 
 		public YesOrNo CommingleSku { get; set; } = YesOrNo.No;
 
+		public string GradeFlag { get; set; } = string.Empty;
+
 	}
 }

@@ -30,6 +30,10 @@ namespace SysaTro.Module.Wms.Application.SpecialStorageService.ViewModels
 
         public YesOrNo AllowConsolidation { get; set; } = YesOrNo.No;
 
+        public string FromWhouse { get; set; } = string.Empty;
+
+        public string ToWhouse { get; set; } = string.Empty;
+
         public Enabled Enabled { get; set; } = Enabled.Active;
     }
 }
