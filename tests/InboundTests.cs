@@ -466,7 +466,7 @@ public class InboundTests(WmsApp app)
         var (area, _, _) = await Site();
         var zone = app.One<int>("SELECT Id FROM Zone WHERE ZoneCode = 'IBZ-AS'");
         await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010407", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, Enabled = 1 } });
-        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010409", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, TakeUpType = 2, Enabled = 1 } });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = zone, LocationCode = "010409", LocationType = 1, LocationSize = 1, Lane = 1, Layer = 1, Enabled = 1 } });
         var from = app.One<int>("SELECT Id FROM Location WHERE LocationCode = '010407'");
         var pallet = new { PalletizeHeader = new { Lpn = "P5-MOVE", Sku = "S61", Qty = 2, ToLoc = from, Tactics = "2001", Details = new[] { new { Level = 1, Sku = "S61", Barcode = "P5-MOVE-1", Qty = 2 } } } };
         await app.Ok("PalletizeService", "BatchCreate", new { model = new { BatchPalletizeHeader = new { BatchPalletizeLists = new[] { pallet } } } });
@@ -476,6 +476,12 @@ public class InboundTests(WmsApp app)
         Assert.Contains(Wcs.StandIn.Received["wcs/stacker-task"], r => r["containerCode"].ToString() == lpn && r["posCode"].ToString() == "1-4-7" && r["targetPos"].ToString() == "1-4-9");
         Assert.Equal(lpn, app.One<string>("SELECT Lpn FROM Location WHERE LocationCode = '010409'"));
         Assert.Equal("起始储位【010407】有任务,不可移库", (string)(await app.Call("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "010407", LocTo = "010409" } }))["Msg"]);
+
+        // Once finished, the stock and the pallet are at the target.
+        var task = app.One<long>("SELECT Id FROM LogisticsTask WHERE Lpn = @lpn AND LogisticsType = 3", new { lpn });
+        await app.Ok("LogisticsTaskService", "STDStackerTaskStatus", new { model = new { taskNo = task.ToString(), state = 2 }, issend = false });
+        Assert.Equal(("", lpn), app.One<(string, string)>("SELECT (SELECT Lpn FROM Location WHERE Id = @from), (SELECT Lpn FROM Location WHERE LocationCode = '010409')", new { from }));
+        Assert.Equal("010409", app.One<string>("SELECT l.LocationCode FROM Inventory i JOIN Location l ON l.Id = i.LocId WHERE i.Sku = 'S61'"));
         Assert.Equal("起始储位【NOWHERE】找不到有效储位数据", (string)(await app.Call("LogisticsTaskService", "STDManualMoveTask", new { model = new { AreaId = area, Layer = 1, LocFrom = "NOWHERE", LocTo = "010409" } }))["Msg"]);
     }
 }

@@ -65,9 +65,9 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 // An empty Lpn marks a slot with no pallet.
                 if (locationFrom.Lpn == "")
                     return ResultModel.Failed(string.Format("起始储位【{0}】无货,不可移库", model.LocFrom));
-                // 占用 is the only state that allows a move. Any other state means the slot is
+                // A stocked slot that no task holds is Occupied. Any other state means the slot is
                 // already tied to a task.
-                if (locationFrom.TakeUpType != TakeUpType.占用)
+                if (locationFrom.TakeUpType != TakeUpType.Occupied)
                     return ResultModel.Failed("起始储位【" + model.LocFrom + "】有任务,不可移库");
                 // Requires a stock row on the source slot whose free quantity, after expected,
                 // allocated, picked, transfer, pending move-in and archive amounts are taken away,

@@ -3,6 +3,8 @@ using System.Reflection;
 using System.Threading.Tasks;
 using SysaTro.Module.Wms.Application.LocationService.ViewModels;
 using SysaTro.Module.Wms.Domain.EnumCommon;
+using SysaTro.Module.Wms.Domain.Inventory;
+using SysaTro.Module.Wms.Domain.Location;
 using SysaTro.Module.Wms.Domain.LogisticsTask;
 using SysaTro.Module.Wms.Domain.Wcs.Enums;
 using SysaTro.Module.Wms.Domain.Wcs.Models;
@@ -77,6 +79,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                         await _locationService.UpdateLocationStatus(task.LocTo, LocationStatus.Free, uow.Connection);
                     }
                     await _locationService.UpdateLocationStatus(task.LocFrom, LocationStatus.Free, uow.Connection);
+                    //移库完成：库存与容器随任务到目标储位
+                    if (task.LogisticsType == LogisticsType.Move)
+                    {
+                        await _repositoryInventory.Find(m => m.LocId == task.LocFrom).UseUow(uow).UpdateAsync(u => new InventoryEntity { LocId = task.LocTo });
+                        await _repositoryLocation.Find(m => m.Id == task.LocFrom).UseUow(uow).UpdateAsync(u => new LocationEntity { Lpn = "" });
+                        await _repositoryLocation.Find(m => m.Id == task.LocTo).UseUow(uow).UpdateAsync(u => new LocationEntity { Lpn = task.Lpn });
+                    }
                 }
                 if (!hasTran)
                 {

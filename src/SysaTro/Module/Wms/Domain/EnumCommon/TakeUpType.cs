@@ -17,8 +17,8 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         ExclusiveLpn = 1,
         HasPallet = 1,
         占一个自然位 = 1,
+        占用 = 1,
 
-        占用 = 2,
         Occupied = 2,
         Yes = 2,
         储位被占用 = 2,
