@@ -338,8 +338,8 @@ public class InboundTests(WmsApp app)
     [Fact]
     public async Task Conveyor_tasks_are_issued_and_the_wcs_refuses_a_second_task_for_one_container()
     {
-        var first = await NewTask("T54", 2, 5, 10, "R54");
-        var second = await NewTask("T54", 2, 5, 10, "R54");
+        var first = await NewTask("T54", 2, 1, 10, "R54");
+        var second = await NewTask("T54", 2, 1, 10, "R54");
         await app.Ok("LogisticsTaskService", "STDConveyorTask", new { model = new { RefTaskId = "R54" } });
         Assert.Equal(new[] { 10, 20 }, new[] { TaskStatus(first), TaskStatus(second) }.OrderBy(s => s));
         Assert.Contains(Wcs.StandIn.Received["wcs/conveyor-task"], r => r["containerCode"].ToString() == "T54" && r["startPoint"].ToString() == "IN" && r["endpoint"].ToString() == "STK");

@@ -11,7 +11,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         入库 = 1,
         InBound = 1,
         Inbound = 1,
-        Storage = 1,
         物流路线 = 1,
         STOCK_IN = 1,
         RAWORDER = 1,
@@ -68,6 +67,9 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         StoreMiddleIn = 13,
 
         [Description("中间库出库")]
-        StoreMiddleOut = 14
+        StoreMiddleOut = 14,
+
+        [Description("存储")]
+        Storage = 15
     }
 }
