@@ -105,12 +105,15 @@ public class MasterDataTests(WmsApp app)
             new() { ["A"] = "贸易伙伴", ["B"] = "", ["C"] = "" },
             new() { ["A"] = "伙伴代码", ["B"] = "伙伴类型", ["C"] = "公司简称" },
             new() { ["A"] = "StorerKey", ["B"] = "StorerType", ["C"] = "CompanyShortNme" },
-            new() { ["A"] = "C-01", ["B"] = "Customer", ["C"] = "Acme" }
+            new() { ["A"] = "C-01", ["B"] = "Customer", ["C"] = "Acme" },
+            new() { ["A"] = "O-01", ["B"] = "Cargoowner", ["C"] = "Owner" }
         };
         MiniExcel.SaveAs(path, rows, printHeader: false);
         await app.Ok("StorerMasterDataService", "ExcelImport", new { model = new { FilePath = path } });
         Assert.Equal("Acme", (string)(await app.Ok("StorerMasterDataService", "Get", new { code = "C-01" }))["CompanyShortNme"]);
-        Assert.Contains(await app.Ok("StorerMasterDataService", "GetStorerList", new { model = new { } }), o => (string)o["Label"] == "C-01(Acme)");
+        var customers = await app.Ok("StorerMasterDataService", "GetStorerList", new { model = new { } });
+        Assert.Contains(customers, o => (string)o["Label"] == "C-01(Acme)");
+        Assert.DoesNotContain(customers, o => (string)o["Label"] == "O-01(Owner)");
 
         var empty = Path.Combine(Path.GetTempPath(), $"storers-{Guid.NewGuid():N}.xlsx");
         MiniExcel.SaveAs(empty, rows.Take(3).ToList(), printHeader: false);

@@ -6,6 +6,6 @@ namespace SysaTro.Module.Wms.Domain.StorerMasterData
     public enum StorerType
     {
         Cargoowner = 1,
-        Customer = 1
+        Customer = 2
     }
 }
