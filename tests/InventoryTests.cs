@@ -8,9 +8,9 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class InventoryTests(WmsApp app)
 {
-    private async Task<long> Stock(string lot, int loc = 900, int holdFlag = 0, int areaId = 1)
+    private async Task<long> Stock(string lot, int loc = 900, int areaId = 1)
     {
-        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = areaId, LocId = loc, StorerKey = "OWN", Sku = "SKU-" + lot, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + lot, Qty = 5, HoldFlag = holdFlag, QcFlag = 1 } });
+        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = areaId, LocId = loc, StorerKey = "OWN", Sku = "SKU-" + lot, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + lot, Qty = 5, QcFlag = 1 } });
         return app.One<long>("SELECT Id FROM Inventory WHERE Lot = @lot", new { lot });
     }
 
@@ -57,9 +57,9 @@ public class InventoryTests(WmsApp app)
     {
         await Stock("FLAG-1", 910);
         await Stock("FLAG-2", 910);
-        await app.Ok("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 910, ExHoldFlag = 1 } });
+        await app.Ok("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 910, ExHoldFlag = 0 } });
         await app.Ok("InventoryService", "InventoryQcFlag", new { model = new { LocId = 910, ExQcFlag = 0 } });
-        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 910 AND HoldFlag = 1 AND QcFlag = 0"));
+        Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 910 AND HoldFlag = 0 AND QcFlag = 0"));
         Assert.Equal("冻结标识不能为空！", (string)(await app.Call("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 910 } }))["Msg"]);
         Assert.Equal("检验标识不能为空！", (string)(await app.Call("InventoryService", "InventoryQcFlag", new { model = new { LocId = 910 } }))["Msg"]);
     }
@@ -69,8 +69,8 @@ public class InventoryTests(WmsApp app)
     {
         for (var i = 0; i < 101; i++)
             await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = 1, LocId = 920, Sku = "SKU-MANY", Lot = "MANY-" + i, Qty = 1, QcFlag = 1 } });
-        Assert.EndsWith("超过上限，请分批次修改！", (string)(await app.Call("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 920, ExHoldFlag = 1 } }))["Msg"]);
-        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 920 AND HoldFlag = 1"));
+        Assert.EndsWith("超过上限，请分批次修改！", (string)(await app.Call("InventoryService", "InventoryHoldFlag", new { model = new { LocId = 920, ExHoldFlag = 0 } }))["Msg"]);
+        Assert.Equal(0, app.One<int>("SELECT COUNT(*) FROM Inventory WHERE LocId = 920 AND HoldFlag = 0"));
     }
 
     [Fact]

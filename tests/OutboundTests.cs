@@ -30,7 +30,7 @@ public class OutboundTests(WmsApp app)
     }
 
     /// <summary>Stock of a SKU on a location, with one barcode row of the same lot.</summary>
-    private async Task<long> Stock(int area, int loc, string sku, decimal qty, int holdFlag = 0)
+    private async Task<long> Stock(int area, int loc, string sku, decimal qty, int holdFlag = 1)
     {
         var lot = "LOT-" + sku;
         await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "OWN", Sku = sku, SkuName = sku, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + sku, Qty = qty, HoldFlag = holdFlag, QcFlag = 1 } });
@@ -143,7 +143,7 @@ public class OutboundTests(WmsApp app)
     public async Task Held_or_short_stock_or_an_unknown_pick_station_is_not_allocated()
     {
         var (area, loc, _) = await Store("OB6");
-        await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 1);
+        await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 0);
         await Stock(area, loc, "SKU-OB6S", 2);
         foreach (var sku in new[] { "SKU-OB6H", "SKU-OB6S" })
         {
@@ -255,7 +255,7 @@ public class OutboundTests(WmsApp app)
         await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = inventory, StationId = port } });
         Assert.Equal(("20", "OB11-IN"), app.One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
 
-        var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 1);
+        var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 0);
         Assert.EndsWith("对应的库存已冻结", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = frozen, StationId = port } }))["Msg"]);
         Assert.Equal("无效的库存ID", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = 0 } }))["Msg"]);
     }

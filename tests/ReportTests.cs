@@ -7,7 +7,7 @@ namespace Wms.Tests;
 [Collection("wms")]
 public class ReportTests(WmsApp app)
 {
-    /// <summary>Puts 10 of a new SKU (3 allocated, held) on a location of a new zone, with one serial number and one picking of 4.</summary>
+    /// <summary>Puts 10 of a new SKU (3 allocated) on a location of a new zone, with one serial number and one picking of 4.</summary>
     private async Task<string> Stock(string sku)
     {
         var (area, zoneId, locations) = await app.Store(sku, 1);
@@ -15,7 +15,7 @@ public class ReportTests(WmsApp app)
 
         await app.Ok("SkuMasterDataService", "Add", new { model = new { Sku = sku, SkuName = sku + "-name", SkuSpec = "10x10", Uom = "EA" } });
         var lot = "L" + sku;
-        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, ZoneId = zoneId, LocId = locId, StorerKey = "C-01", Sku = sku, Lot = lot, Lpn = "P" + sku, Qty = 10, QtyAllocated = 3, HoldFlag = 1, QcFlag = 1 } });
+        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, ZoneId = zoneId, LocId = locId, StorerKey = "C-01", Sku = sku, Lot = lot, Lpn = "P" + sku, Qty = 10, QtyAllocated = 3, QcFlag = 1 } });
         await app.Ok("InventoryDetailService", "Add", new { model = new { InventoryLot = lot, Sku = sku, Sn = "SN" + sku, Barcode = "B" + sku, Qty = 10, Enabled = 1 } });
         await app.Ok("PickingService", "Add", new { model = new { WhseId = 1, AreaId = area, Lot = lot, Sku = sku, QtyPicking = 4 } });
         return sku;
@@ -48,6 +48,9 @@ public class ReportTests(WmsApp app)
     public async Task Stock_positions_show_location_pallet_and_lot()
     {
         var sku = await Stock("RS2");
+        // A frozen lot of the SKU is not available.
+        var (area, loc) = app.One<(int, int)>("SELECT AreaId, LocId FROM Inventory WHERE Sku = @sku", new { sku });
+        await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "C-01", Sku = sku, Lot = "LRS2F", Lpn = "PRS2F", Qty = 5, HoldFlag = 0 } });
         var row = await Report("InventoryDetails", sku, available: true);
         Assert.Equal("LRS2", (string)row["Lot"]);
         Assert.Equal("PRS2", (string)row["Lpn"]);

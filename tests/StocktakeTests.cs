@@ -45,7 +45,7 @@ public class StocktakeTests(WmsApp app)
         Assert.True((bool)(await Send("RevokeSend", id))["Successful"]);
         Assert.EndsWith("无法撤销", (string)(await Send("RevokeSend", id))["Msg"]);
         await app.Ok("StocktakeService", "Delete", new { id });
-        Assert.Equal(0, app.One<int>("SELECT HoldFlag FROM Inventory WHERE Id = @stock", new { stock }));
+        Assert.Equal(1, app.One<int>("SELECT HoldFlag FROM Inventory WHERE Id = @stock", new { stock }));
     }
 
     [Fact]

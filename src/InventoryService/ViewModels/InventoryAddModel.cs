@@ -107,7 +107,7 @@ namespace SysaTro.Module.Wms.Application.InventoryService.ViewModels
         /// <summary>
         /// 冻结状态
         /// </summary>
-        public HoldFlag HoldFlag { get; set; }
+        public HoldFlag HoldFlag { get; set; } = HoldFlag.Normal;
         /// <summary>
         /// 质检标识
         /// </summary>

@@ -36,7 +36,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService.ViewModels
         //货主
         public string StorerKey { get; set; } 
         //订单暂停标志
-        public HoldFlag HoldFlag { get; set; } 
+        public HoldFlag HoldFlag { get; set; } = HoldFlag.Normal;
         //QC标志
         public QcFlag QcFlag { get; set; }
         //制单人

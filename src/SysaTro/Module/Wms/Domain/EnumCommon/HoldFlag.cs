@@ -3,22 +3,22 @@ using System.ComponentModel;
 namespace SysaTro.Module.Wms.Domain.EnumCommon
 {
     /// <summary>
-    /// 冻结标识
+    /// 冻结标识. The report SQL lists HOLDFLAG=1 as available, so normal stock is 1.
     /// </summary>
     public enum HoldFlag
     {
-        [Description("正常")]
-        Normal = 0,
-        None = 0,
-        UnLocked = 0,
-        否 = 0,
-        UNSELECTED = 0,
-
         [Description("冻结")]
-        冻结 = 1,
-        Locked = 1,
-        YES = 1,
-        是 = 1,
+        冻结 = 0,
+        Locked = 0,
+        YES = 0,
+        是 = 0,
+
+        [Description("正常")]
+        Normal = 1,
+        None = 1,
+        UnLocked = 1,
+        否 = 1,
+        UNSELECTED = 1,
 
         [Description("盘点冻结")]
         StockTake = 2,
