@@ -106,6 +106,20 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
+    public async Task An_order_along_a_station_group_template_leaves_the_template_to_the_next_order()
+    {
+        var (area, loc, port) = await Store("OB12", 1, "4612");
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-OB12", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "CV-OB12", LocationId = port, FacilityType = 2, DischargeMode = 1, MultiTask = 10, Enabled = 1 } });
+        await app.EditLocation(app.One<int>("SELECT Id FROM Location WHERE StationCode = '4612'"), l => l["Grid"] = "4612");
+        var route = new List<PathStation> { new() { StationType = StationType.StationGroup, StationCode = "4612" }, new() { StationType = StationType.Station, StationCode = "DOCK" } };
+        app.Service<IConfigProvider>().Get<WmsConfig>().PathTemplateConfig.Add(new PathTemplateConfiguration { Path = "4612-DOCK", PathType = PathType.Onbound, Enabled = Enabled.Enable, PathRoute = route });
+        await Stock(area, loc, "SKU-OB12", 5);
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = await Shipment(area, "SKU-OB12", 5, place: "4612", discharge: "DOCK") } });
+        await app.Ok("PathRoute", "ResolvePathTemplate", new { path = "4612-DOCK", pathType = PathType.Onbound });
+    }
+
+    [Fact]
     public async Task The_header_check_is_asked_of_the_rule_service_when_the_tactic_is_on()
     {
         var (area, _) = await FlatStore("OB4");

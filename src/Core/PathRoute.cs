@@ -57,10 +57,10 @@ namespace SysaTro.Module.Wms.Application.Core
                 // built from such a node therefore ends at a station with no configured code.
                 PathStation nextnode = new PathStation();
                 LogisticsTaskPath logisticsTaskPath = new LogisticsTaskPath();
-                nownode = pathTemplate.PathRoute[i];
+                nownode = pathTemplate.PathRoute[i].Copy();
                 if (i < pathTemplate.PathRoute.Count - 1)
                 {
-                    nextnode = pathTemplate.PathRoute[i + 1];
+                    nextnode = pathTemplate.PathRoute[i + 1].Copy();
                 }
                 // The i == 0 test is checked before the last-index test. A one-station template is
                 // therefore always treated as First, never as Last.

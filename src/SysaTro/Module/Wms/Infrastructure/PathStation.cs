@@ -21,5 +21,10 @@ namespace SysaTro.Module.Wms.Infrastructure
         /// 是否通往下一站点
         /// </summary>
         public bool Next { get; set; }
+
+        /// <summary>
+        /// 副本：路线段交给调用方的站点，写入不改动配置中的模板
+        /// </summary>
+        public PathStation Copy() => (PathStation)MemberwiseClone();
     }
 }
