@@ -73,6 +73,8 @@ public class MasterDataTests(WmsApp app)
         };
         await app.Ok("ZoneService", "ZoneInit", init);
         Assert.Equal(12, app.One<int>("SELECT COUNT(*) FROM Location WHERE ZoneId = @id", new { id }));
+        await app.Ok("ZoneService", "Update", init);
+        Assert.Equal(12, (int)(await app.Ok("ZoneService", "Get", new { id }))["AvailableLocQty"]);
         Assert.Equal("该储区已初始化过", (string)(await app.Call("ZoneService", "ZoneInit", init))["Msg"]);
         Assert.StartsWith("该储区存在储位明细", (string)(await app.Call("ZoneService", "Delete", new { id }))["Msg"]);
     }
@@ -108,12 +110,15 @@ public class MasterDataTests(WmsApp app)
             new() { ["A"] = "贸易伙伴", ["B"] = "", ["C"] = "" },
             new() { ["A"] = "伙伴代码", ["B"] = "伙伴类型", ["C"] = "公司简称" },
             new() { ["A"] = "StorerKey", ["B"] = "StorerType", ["C"] = "CompanyShortNme" },
-            new() { ["A"] = "C-01", ["B"] = "Customer", ["C"] = "Acme" }
+            new() { ["A"] = "C-01", ["B"] = "Customer", ["C"] = "Acme" },
+            new() { ["A"] = "O-01", ["B"] = "Cargoowner", ["C"] = "Owner" }
         };
         MiniExcel.SaveAs(path, rows, printHeader: false);
         await app.Ok("StorerMasterDataService", "ExcelImport", new { model = new { FilePath = path } });
         Assert.Equal("Acme", (string)(await app.Ok("StorerMasterDataService", "Get", new { code = "C-01" }))["CompanyShortNme"]);
-        Assert.Contains(await app.Ok("StorerMasterDataService", "GetStorerList", new { model = new { } }), o => (string)o["Label"] == "C-01(Acme)");
+        var customers = await app.Ok("StorerMasterDataService", "GetStorerList", new { model = new { } });
+        Assert.Contains(customers, o => (string)o["Label"] == "C-01(Acme)");
+        Assert.DoesNotContain(customers, o => (string)o["Label"] == "O-01(Owner)");
 
         var empty = Path.Combine(Path.GetTempPath(), $"storers-{Guid.NewGuid():N}.xlsx");
         MiniExcel.SaveAs(empty, rows.Take(3).ToList(), printHeader: false);

@@ -18,19 +18,19 @@ public class OutboundTests(WmsApp app)
         return (area, locations[0]);
     }
 
-    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} or the given one (the orders' PlaceOfLoading) of the same group and layer in a shipment area; returns the area, the first location and the out port.</summary>
+    /// <summary>A store as FlatStore makes it, whose lane has the out port {code}-OUT, and the pick station PICK-{area} or the given one (the orders' PlaceOfLoading) of the same group and layer, added to a shipment area; returns the area, the first location and the out port.</summary>
     private async Task<(int area, int loc, int port)> Store(string code, int areaType = 2, string stationCode = null)
     {
         var (area, loc) = await FlatStore(code, areaType);
-        var (_, station) = await FlatStore(code + "S", 10);
+        var (_, stations, _) = await app.Store(code + "S", 10);
         var port = app.One<int>("SELECT MAX(Id) FROM Location WHERE ZoneId = (SELECT ZoneId FROM Location WHERE Id = @loc) AND Lane = (SELECT Lane FROM Location WHERE Id = @loc)", new { loc });
         await app.EditLocation(port, l => { l["StationCode"] = code + "-OUT"; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
-        await app.EditLocation(station, l => { l["StationCode"] = stationCode ?? "PICK-" + area; l["LocationType"] = 3; l["Group"] = code; l["Layer"] = 1; });
+        await app.Ok("LocationService", "Add", new { model = new { ZoneId = stations, LocationCode = code + "-P", StationCode = stationCode ?? "PICK-" + area, LocationType = 3, Group = code, Layer = 1 } });
         return (area, loc, port);
     }
 
     /// <summary>Stock of a SKU on a location, with one barcode row of the same lot.</summary>
-    private async Task<long> Stock(int area, int loc, string sku, decimal qty, int holdFlag = 0)
+    private async Task<long> Stock(int area, int loc, string sku, decimal qty, int holdFlag = 1)
     {
         var lot = "LOT-" + sku;
         await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "OWN", Sku = sku, SkuName = sku, Lot = lot, ReceiptLot = "R" + lot, Lpn = "LPN-" + sku, Qty = qty, HoldFlag = holdFlag, QcFlag = 1 } });
@@ -121,6 +121,20 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
+    public async Task An_order_along_a_station_group_template_leaves_the_template_to_the_next_order()
+    {
+        var (area, loc, port) = await Store("OB13", 1, "4612");
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-OB13", AreaId = area, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", MultiTask = 10, Enabled = 1 } });
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "CV-OB13", LocationId = port, FacilityType = 2, DischargeMode = 1, MultiTask = 10, Enabled = 1 } });
+        await app.EditLocation(app.One<int>("SELECT Id FROM Location WHERE StationCode = '4612'"), l => l["Grid"] = "4612");
+        var route = new List<PathStation> { new() { StationType = StationType.StationGroup, StationCode = "4612" }, new() { StationType = StationType.Station, StationCode = "DOCK" } };
+        app.Service<IConfigProvider>().Get<WmsConfig>().PathTemplateConfig.Add(new PathTemplateConfiguration { Path = "4612-DOCK", PathType = PathType.Onbound, Enabled = Enabled.Enable, PathRoute = route });
+        await Stock(area, loc, "SKU-OB13", 5);
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = await Shipment(area, "SKU-OB13", 5, place: "4612", discharge: "DOCK") } });
+        await app.Ok("PathRoute", "ResolvePathTemplate", new { path = "4612-DOCK", pathType = PathType.Onbound });
+    }
+
+    [Fact]
     public async Task The_header_check_is_asked_of_the_rule_service_when_the_tactic_is_on()
     {
         var (area, _) = await FlatStore("OB4");
@@ -158,7 +172,7 @@ public class OutboundTests(WmsApp app)
     public async Task Held_or_short_stock_or_an_unknown_pick_station_is_not_allocated()
     {
         var (area, loc, _) = await Store("OB6");
-        await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 1);
+        await Stock(area, loc, "SKU-OB6H", 10, holdFlag: 0);
         await Stock(area, loc, "SKU-OB6S", 2);
         foreach (var sku in new[] { "SKU-OB6H", "SKU-OB6S" })
         {
@@ -254,7 +268,7 @@ public class OutboundTests(WmsApp app)
         await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = inventory, StationId = port } });
         Assert.Equal(("20", "OB11-IN"), app.One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
 
-        var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 1);
+        var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 0);
         Assert.EndsWith("对应的库存已冻结", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = frozen, StationId = port } }))["Msg"]);
         Assert.Equal("无效的库存ID", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = 0 } }))["Msg"]);
     }

@@ -10,7 +10,6 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         [Description("入库")]
         InBound = 1,
         Inbound = 1,
-        Storage = 1,
         物流路线 = 1,
         STOCK_IN = 1,
         RAWORDER = 1,
@@ -63,6 +62,9 @@ namespace SysaTro.Module.Wms.Domain.EnumCommon
         StoreMiddleIn = 13,
 
         [Description("中间库出库")]
-        StoreMiddleOut = 14
+        StoreMiddleOut = 14,
+
+        [Description("存储")]
+        Storage = 15
     }
 }
