@@ -1,6 +1,4 @@
 using System.Data;
-using Dapper;
-using Microsoft.Extensions.DependencyInjection;
 using MiniExcelLibs;
 using Newtonsoft.Json.Linq;
 using SysaTro.Module.Wms.Infrastructure.Repositories;
