@@ -39,7 +39,7 @@ namespace SysaTro.Module.Wms.Application.Core
                 ResultMesssage = model.ResultMesssage,
                 ResultData = model.ResultData,
                 Filename = model.Filename,
-                SourceType = string.IsNullOrEmpty(model.MessageNo) ? LogType.Log : model.SourceType!.Value,
+                SourceType = string.IsNullOrEmpty(model.MessageNo) ? LogType.Log : (model.SourceType ?? LogType.Log),
                 Udf1 = model.Udf1,
                 Udf2 = model.Udf2,
                 Udf3 = model.Udf3
