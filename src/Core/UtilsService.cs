@@ -316,15 +316,14 @@ namespace SysaTro.Module.Wms.Application.Core
                 {
                     return result.Failed(string.Format("目标库区【{0}】，目标巷道【{1}】，上下架设备配置异常：堆垛机、AGV、人工，只能绑定一种", area, lane));
                 }
-                // This status filter only decides whether at least one usable device exists; the
-                // success result below returns the full enabled list, including devices in other
-                // statuses.
+                // This status filter decides whether at least one usable device exists; the
+                // success result below returns only the devices in a usable status.
                 List<FacilityEntity> facilitys = facilityEntities.Where(t => t.FacilityStatus == FacilityStatus.Normal || t.FacilityStatus == FacilityStatus.MBD).ToList();
                 if (facilitys.Count == 0)
                 {
                     return result.Failed(string.Format("目标库区【{0}】，目标巷道【{1}】，找不到可用的上下架设备", area, lane));
                 }
-                return result.Success(facilityEntities.ToList(), "success");
+                return result.Success(facilitys, "success");
             }
             else
             {
@@ -797,12 +796,21 @@ namespace SysaTro.Module.Wms.Application.Core
                 uow = _dbContext.NewUnitOfWork();
                 hasTran = false;
             }              
-            var result = await _transmitLogRepository.AddAsync(transmitModel, uow);
-            //---如果uow为null则在此处提交uow              
-            if (!hasTran)
+            bool result;
+            try
             {
-                if (result)
-                    uow.Commit();
+                result = await _transmitLogRepository.AddAsync(transmitModel, uow);
+                //---如果uow为null则在此处提交uow              
+                if (!hasTran)
+                {
+                    if (result)
+                        uow.Commit();
+                }
+            }
+            finally
+            {
+                if (!hasTran)
+                    uow.Dispose();
             }
             return result;
         }
