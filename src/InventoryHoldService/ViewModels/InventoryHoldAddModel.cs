@@ -13,15 +13,15 @@ namespace SysaTro.Module.Wms.Application.InventoryHoldService.ViewModels
         public HoldFlag OnHold { get; set; } = HoldFlag.冻结;
         public Guid? WhoOn { get; set; }
         /// <summary>
-        /// The three date fields default to the current local time, not null, when the form omits
-        /// them.
+        /// DateOn defaults to the current local time, not null, when the form omits it; the
+        /// release dates stay null unless sent.
         /// </summary>
         public DateTime? DateOn { get; set; } = DateTime.Now;
         public string Reson { get; set; }
         public Guid? WhoOff { get; set; }
-        public DateTime? DateOff { get; set; } = DateTime.Now;
+        public DateTime? DateOff { get; set; }
         public string Comments { get; set; }
-        public DateTime? AutoreleaseDate { get; set; } = DateTime.Now;
+        public DateTime? AutoreleaseDate { get; set; }
         public decimal HoursToHold { get; set; }
 
     }
