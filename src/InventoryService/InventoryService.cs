@@ -186,13 +186,17 @@ namespace SysaTro.Module.Wms.Application.InventoryService
                 if (inventoryEntity.HoldFlag == HoldFlag.冻结)
                     return ResultModel.Failed($"库存ID【{model.Id}】对应的库存已冻结");
 
-                // A StationId of 0 means no station was chosen. The available outbound ports are
-                // only checked for success, and PlaceOfLoading stays empty.
+                // A StationId of 0 means no station was chosen. The first available outbound port
+                // becomes the loading place of the shipment.
                 if (model.StationId == 0)
                 {
                     var stockOutPortsResult = await _shipmentService.GetStockOutPorts(inventoryEntity.LocId);
                     if (!stockOutPortsResult.Successful)
                         return ResultModel.Failed(stockOutPortsResult.Msg);
+                    var firstPort = stockOutPortsResult.Data?.FirstOrDefault();
+                    if (firstPort == null)
+                        return ResultModel.Failed($"库存ID【{model.Id}】没有可用的出库站点");
+                    stockOutPort = firstPort.StationCode;
                 }
                 else
                 {
