@@ -524,8 +524,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                             bool IsDefaultinventory = tacticsList.Exists(m => m.Equals(WorkflowTactics.During_InboundSlitting_CheckInventory)) || wmsConfig.TacticsConfig.Exists(m => m.WorkflowStep == WorkflowStep.ConveyorTaskIn && m.StepTactics == WorkflowTactics.During_InboundSlitting_CheckInventory && m.Enabled == Enabled.Enabled);
 
                             // The Executer match ignores case. Any non-empty Executer other than
-                            // "WMS" creates nothing, writes nothing and still reaches the commit
-                            // block with IsSuccess true.
+                            // "WMS" is refused as having no defined business flow.
                             if (palletizeEntity.Executer.ToUpper().Equals("WMS"))
                             {
                                 //先判断组盘是否设置了储位ID[大于0才有效]
@@ -784,6 +783,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
 
                                 #endregion
                             }
+                            else
+                            {
+                                IsSuccess = false;
+                                //记录业务日志
+                                await _messageLogger.MessageLog("STD01--入库输送线任务申请接口执行异常=>", System.Reflection.MethodBase.GetCurrentMethod(), model.taskId, !model.PalletizeId.IsNull() ? model.PalletizeId : model.ContainerCode, $"检查执行单位信息异常=>执行单位【{palletizeEntity.Executer}】未定义业务处理流程");
+                                return ResultModel.Failed($"检查执行单位信息异常=>执行单位【{palletizeEntity.Executer}】未定义业务处理流程");
+                            }
 
                             break;
                         default:
@@ -804,9 +810,15 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                         await _utils.TransmitLog("LogisticsTask", "InConveyorTaskFinished", palletizeEntity.ReceiptKey, palletizeEntity.Id, palletizeEntity.WhseId, palletizeEntity.AreaId, palletizeEntity.Lpn, "", "", uow);
 
                         // The commit happens only while every write has succeeded. If one failed,
-                        // the method still falls through to Success at the end, but nothing is
-                        // committed.
+                        // nothing is committed and Failed is returned.
                         uow.Commit();
+                    }
+                    else
+                    {
+                        //记录业务日志
+                        await _messageLogger.MessageLog("STD01--入库输送线任务申请接口执行异常=>", System.Reflection.MethodBase.GetCurrentMethod(), model.taskId, !model.PalletizeId.IsNull() ? model.PalletizeId : model.ContainerCode, $"保存数据异常=>容器条码【{model.ContainerCode}】，组盘、储区、入库单或条码信息更新失败");
+
+                        return ResultModel.Failed($"保存数据异常=>容器条码【{model.ContainerCode}】，组盘、储区、入库单或条码信息更新失败");
                     }
 
                     #endregion
