@@ -410,6 +410,11 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 result = false;
                 return ResultModel.Failed($"输送线任务上报执行异常=>" + ex);
             }
+            finally
+            {
+                if (!isValidate)
+                    uow.Dispose();
+            }
         }
     }
 }
