@@ -378,7 +378,8 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                         }
 
                         //判断是否单次出库 直接出完
-                        if (requestQuantity > inventoryList[i].Qty)
+                        var availableQty = inventoryList[i].Qty - inventoryList[i].QtyAllocated;
+                        if (requestQuantity > availableQty)
                         {
 
                             // The source location is marked as occupied by delivery whether the
@@ -388,7 +389,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                             await _repositoryLocation.UpdateAsync(location, uow);
                             // Example: request 10, row Qty 4 allocates 4 here and leaves 6 for
                             // later rows.
-                            inventoryList[i].QtyAllocated += inventoryList[i].Qty;
+                            inventoryList[i].QtyAllocated += availableQty;
                             await _repositoryInventory.UpdateAsync(inventoryList[i],uow);
                             //创建拣货任务
                             var pteckingOne = new PickingEntity()
@@ -403,7 +404,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                 Lot = inventoryList[i].Lot,//批号
                                 Lpn = inventoryList[i].Lpn,//cnt条码
                                 Sku = skuMasterData!.Sku,//物料标识
-                                QtyPicking = inventoryList[i].Qty,
+                                QtyPicking = availableQty,
                                 QtyAllocated = 0,
                                 QtyPicked = 0,
                                 Enabled = Enabled.Enabled,
@@ -423,7 +424,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                             await _pickingRepository.AddAsync(pteckingOne,uow);
 
                             //更新数据
-                            detail.Qtyallocated += inventoryList[i].Qty;
+                            detail.Qtyallocated += availableQty;
                             // Detail and order are written again on every allocated row; the last
                             // write holds the running total.
                             detail.ShipmentDetailStatus = ShipmentDetailStatus.InProgress;
@@ -431,12 +432,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
 
                             shipmentEntity.ShipmentStatus = ShipmentStatus.InProgress;
                             await _shipmentRepository.UpdateAsync(shipmentEntity,uow);
-                            requestQuantity -= inventoryList[i].Qty;
-                            // Commit is called after each allocated row, so rows already committed
-                            // stay if a later step fails.
-                            uow.Commit();
+                            requestQuantity -= availableQty;
+                            // Commit is deferred until the whole quantity is covered.
                         }
-                        else if (requestQuantity <= inventoryList[i].Qty)//尾占用
+                        else if (requestQuantity <= availableQty)//尾占用
                         {
                            
                             // This branch covers the final row, which may be only partly taken.
@@ -487,19 +486,19 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                             await _shipmentRepository.UpdateAsync(shipmentEntity,uow);
                             // Setting zero forces the break below and a success result.
                             requestQuantity =0;
-                            uow.Commit();
                         }
 
                         if (requestQuantity == 0)
                         {
+                            uow.Commit();
                             break;
                         }
                     }
 
 
                 }
-                // Inventory ran out of usable rows before the quantity was covered; rows allocated
-                // and committed earlier are kept.
+                // Inventory ran out of usable rows before the quantity was covered; nothing has
+                // been committed.
                 if (requestQuantity != 0)
                 {
                     return ResultModel.Failed(null);
