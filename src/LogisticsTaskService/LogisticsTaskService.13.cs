@@ -156,13 +156,11 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 if (validFacilities.Count == 0)
                     return ResultModel.Failed(string.Format("储位所在巷道上下架设备信息异常=>不可移库"));
 
-                // Stays an empty entity if the loop picks nothing, and then DoDevice becomes its
-                // Id converted to int.
+                // Stays an empty entity if the loop picks nothing, and the move is then refused.
                 FacilityEntity facility = new FacilityEntity();
                 LogisticsDevice logisticsDevice = LogisticsDevice.输送线;
                 // Takes the first valid facility whose count of tasks in the 待生成 state is below
-                // its MultiTask limit. If none qualifies, facility stays a fresh entity, and
-                // logisticsDevice keeps the mapping of the last facility checked.
+                // its MultiTask limit. If none qualifies, the move is refused below.
                 for (int i = 0; i < validFacilities.Count; i++)
                 {
                     logisticsDevice = validFacilities[i].FacilityType switch
@@ -186,6 +184,8 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                         break;
                     }
                 }
+                if (!validFacilities.Contains(facility))
+                    return ResultModel.Failed(string.Format("储位所在巷道上下架设备任务已满=>不可移库"));
                 #endregion
 
                 #endregion
@@ -265,8 +265,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                         sendStackerTaskModel.containerType = inventoryEntity.ContainerType;
                         sendStackerTaskModel.taskState = ((int)TaskState.设备自动开始).ToString();
                         sendStackerTaskModel.posCode = row;
-                        // The lane comes from the chosen facility. If no facility was picked, this
-                        // is the lane of an empty entity.
+                        // The lane comes from the chosen facility.
                         sendStackerTaskModel.channelCode = facility.Lane.ToString();
                         sendStackerTaskModel.targetPos = row1;
                         sendStackerTaskModel.taskType = ((int)TaskType.搬运).ToString();
