@@ -120,6 +120,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                 {
                                     return ResultModel.Failed($"该储位的外层储位 {outSide.LocationCode} 有出库任务");
                                 }
+                                else if (outSide.TakeUpType != TakeUpType.Without)
+                                {
+                                    return ResultModel.Failed($"该储位的外层储位 {outSide.LocationCode}-{outSide.TakeUpTypeDesc}");
+                                }
                                 else if (outSide.Lpn != "" && outSide.TakeUpType == TakeUpType.Without)
                                 {
                                     //根据外侧储位的库存信息寻找可以移库的库位
