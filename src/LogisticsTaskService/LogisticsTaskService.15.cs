@@ -490,6 +490,14 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                             palletizeList[i].QuestTime = System.DateTime.Now;
                             palletizeList[i].Grossweight = grossWeight;//总量
                             palletizeList[i].ReceiptLot = _line;
+                            if (_toZone > 0)
+                            {
+                                palletizeList[i].WhseId = availableEmptyLocation.WhseId;
+                                palletizeList[i].AreaId = availableEmptyLocation.AreaId;
+                                palletizeList[i].ToLoc = availableEmptyLocation.Id;
+                                palletizeList[i].ToLane = _toLane;
+                                palletizeList[i].ToZone = _toZone;
+                            }
                             _result = _result && await _repositoryPalletize.UpdateAsync(palletizeList[i], unitOfWork);
                         }
                     }
