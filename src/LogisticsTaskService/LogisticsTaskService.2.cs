@@ -203,7 +203,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                                 var task = groupOutTask.List[i];
                                                 // A task with no assigned crane (DoDevice 0) is
                                                 // skipped without a log entry and stays pending.
-                                                if (task.DoDevice == 0)
+                                                if (task.DoDevice == 0 || task.LogisticsStatus != LogisticsStatus.LDpending)
                                                 {
                                                     continue;
                                                 }
@@ -270,12 +270,17 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                                     else //不空搬到暂存位
                                                     {
                                                         //为托盘末尾
-                                                        List<LogisticsTaskEntity> outSideTask = outTaskList.Where(m => m.LocFrom == outSide.Id).ToList();
+                                                        List<LogisticsTaskEntity> outSideTask = outTaskList.Where(m => m.LocFrom == outSide.Id && m.LogisticsStatus == LogisticsStatus.LDpending).ToList();
                                                         var outSideTaskFirst = outSideTask.FirstOrDefault();
                                                         //有下发出库任务
                                                         if (outSideTaskFirst != null)
                                                         {
                                                             var outSideEnd = await _repositoryLocation.GetAsync(outSideTaskFirst.LocTo);
+                                                            if (outSideEnd == null)
+                                                            {
+                                                                await _messageLogger.MessageLog("堆垛机任务下发执行异常", MethodBase.GetCurrentMethod(), outSideTaskFirst.ReceiptLot, outSideTaskFirst.Id.ToString(), "任务号" + outSideTaskFirst.Id.ToString() + "出库任务下发失败：目标站点ID[" + outSideTaskFirst.LocTo + "]异常");
+                                                                continue;
+                                                            }
                                                             // The outer task uses its own source and destination
                                                             // codes, not those of the inner task that triggered
                                                             // it.
