@@ -388,7 +388,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                     }
                                     // TaskExecuting also frees both locations and clears the
                                     // target LPN. When the WCS refuses here, nothing is written
-                                    // and the method still reports Success.
+                                    // and the method reports a failure.
                                     if (task.LogisticsStatus == LogisticsStatus.TaskExecuting)
                                     {
                                         WcsResponseModel wcsResultOutBound = await IssueStackerToWCS(task, TaskState.cancel,
@@ -423,6 +423,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
 
                                             task.LogisticsStatus = LogisticsStatus.Cancel;
                                             await _repository.UpdateAsync(task, uow);
+                                        }
+                                        else
+                                        {
+                                            return ResultModel.Failed("取消失败，WCS：" + wcsResultOutBound.msg);
                                         }
                                     }
                                     break;
@@ -496,8 +500,8 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                             return ResultModel.Failed("输送线任务取消失败，WCS：" + wcsResultLog.msg);
                                         }
                                     }
-                                    // A WCS refusal in this branch writes nothing but still
-                                    // returns Success.
+                                    // A WCS refusal in this branch writes nothing and returns
+                                    // a failure.
                                     if (task.LogisticsStatus == LogisticsStatus.TaskExecuting)
                                     {
                                         WcsResponseModel wcsResultLog = IssueConveyorToWCS(task, TaskState.cancel,
@@ -540,6 +544,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
 
                                             task.LogisticsStatus = LogisticsStatus.Cancel;
                                             await _repository.UpdateAsync(task, uow);
+                                        }
+                                        else
+                                        {
+                                            return ResultModel.Failed("输送线任务取消失败，WCS：" + wcsResultLog.msg);
                                         }
                                     }
                                     break;
