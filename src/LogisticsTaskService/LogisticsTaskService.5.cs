@@ -242,6 +242,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                                 // lane as the blocking pallet, so the same crane can
                                                 // reach it.
                                                 LocationEntity emptyPlace = _repositoryLocation.QueryEmptyLocation(query);
+                                                if (emptyPlace == null)
+                                                {
+                                                    continue;
+                                                }
 
                                                 LogisticsTaskEntity taskModel = new LogisticsTaskEntity()
                                                 {
@@ -277,6 +281,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                                                 emptyPlace.Lpn = outSide.Lpn;
                                                 emptyPlace.TakeUpType = TakeUpType.StackerOccupy;
                                                 await _repositoryLocation.UpdateAsync(emptyPlace, uow);
+                                                uow.Commit();
                                             }
                                         }
                                     }
