@@ -63,13 +63,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 if (commonAllowConsolidation)
                 {
                     List<int> availableSpecialZoneList = GetAvailableSpecialZone();
-                    if (availableSpecialZoneList.Any())
-                    {
-                        List<ZoneEntity> listAvailableSpecialZone = listZone.Where(x => availableSpecialZoneList.Any(z => x.Id == z)).ToList();
-                        List<int> availableCommonZoneList = GetSpecialZoneList();
-                        List<ZoneEntity> listAvailableCommonZone = listZone.Where(x => !availableCommonZoneList.Any(z => x.Id == z)).ToList();
-                        listZone = listAvailableCommonZone.Union(listAvailableSpecialZone).ToList();
-                    }
+                    List<ZoneEntity> listAvailableSpecialZone = listZone.Where(x => availableSpecialZoneList.Any(z => x.Id == z)).ToList();
+                    List<int> availableCommonZoneList = GetSpecialZoneList();
+                    List<ZoneEntity> listAvailableCommonZone = listZone.Where(x => !availableCommonZoneList.Any(z => x.Id == z)).ToList();
+                    listZone = listAvailableCommonZone.Union(listAvailableSpecialZone).ToList();
                 }
 
                 // Size-class fallback. "H" uses only 动储区. "M" tries 混储区, then 动储区. "L" tries 高储区,
