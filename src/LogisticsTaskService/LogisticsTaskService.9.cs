@@ -402,9 +402,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             var result = ht.HttpPost(item);
             // The URL, payload and raw response are logged at debug level only.
             _logger.LogDebug($"任务取消接口--{Url}\r\n{json}\r\n{result?.ToString()}");
-            // Callers receive null on every path after the POST, whatever the response, so they
-            // must treat null as the normal result.
-            return null;
+            // Callers receive a failure when no response arrives; otherwise the raw response is
+            // returned as the result data.
+            if (result == null)
+            {
+                return ResultModel.Failed("任务取消接口无响应");
+            }
+            return ResultModel.Success(result.Html);
         }
         #endregion
 
