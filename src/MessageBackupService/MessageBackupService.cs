@@ -248,7 +248,8 @@ namespace SysaTro.Module.Wms.Application.MessageBackupService
                         messages[i].MessageLine = string.IsNullOrEmpty(messages[i].MessageLine) ? i.ToString() : messages[i].MessageLine;
                     }
 
-                    await _repository.AddAsync(messages, wmsuow);
+                    if (!await _repository.AddAsync(messages, wmsuow))
+                    { return ResultModel.Failed(); }
 
                     //同步信息到事务日志
                     var transmit = new TransmitLogEntity
@@ -260,7 +261,8 @@ namespace SysaTro.Module.Wms.Application.MessageBackupService
                         TransmitLogId = messages[0].Id,
                         TransmitLogKey = messages[0].MessageNo
                     };
-                    await _transmitLogRepository.AddAsync(transmit, wmsuow);
+                    if (!await _transmitLogRepository.AddAsync(transmit, wmsuow))
+                    { return ResultModel.Failed(); }
                 }
 
                 cmsuow.Commit();
