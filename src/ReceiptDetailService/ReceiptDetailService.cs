@@ -56,12 +56,12 @@ namespace SysaTro.Module.Wms.Application.ReceiptDetailService
         public async Task<IResultModel> Add(ReceiptDetailAddModel model)
         {
             // New lines are numbered one past the largest ReceiptLine under this header. For
-            // example, existing lines 1, 2 and 5 give 6. Max over a non-nullable short needs at
-            // least one existing line.
+            // example, existing lines 1, 2 and 5 give 6. With no existing lines, numbering starts
+            // at 1.
             var entity = await _receiptRepository.GetAsync(model.ParentId);
             if (entity == null) return ResultModel.NotExists;
             //查询该入库单的入库单明细中最大行号
-            short line = _repository.Find(m => m.ParentId == model.ParentId).Max(t => t.ReceiptLine);
+            short line = _repository.Find(m => m.ParentId == model.ParentId).Max(t => (short?)t.ReceiptLine) ?? 0;
             var details = _mapper.Map<ReceiptDetailEntity>(model);
             if (details == null) return ResultModel.NotExists;
 
