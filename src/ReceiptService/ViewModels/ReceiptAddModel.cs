@@ -228,12 +228,14 @@ namespace SysaTro.Module.Wms.Application.ReceiptService.ViewModels
         /// 站点ID
         /// </summary>
         [Required(ErrorMessage = "仓库必填")]
+        [Range(1, long.MaxValue, ErrorMessage = "仓库必填")]
         public long WhseId { get; set; } = 0;
 
         /// <summary>
         /// 物理库区ID
         /// </summary>
         [Required(ErrorMessage = "库区必填")]
+        [Range(1, long.MaxValue, ErrorMessage = "库区必填")]
         public long AreaId { get; set; } = 0;
 
         /// <summary>
