@@ -268,8 +268,10 @@ namespace SysaTro.Module.Wms.Application.ReportService
             var counts = con.QueryFirst<Int32>(countsql, model);
             // Lpn and Ctn are added to the sort keys to match the finer grouping.
             var ordersql = " order by TT.AreaId,TT.StorerKey,TT.Sku,TT.Lpn,TT.Ctn ASC ";
-            // The same LIMIT text is used whatever the dialect.
-            var pagesql = " LIMIT " + PageIndexNum.ToString() + "," + @PageSize.ToString();
+            // MsSql pages with OFFSET/FETCH; MySql pages with LIMIT.
+            var pagesql = _wmsDbContext.Options.DbOptions.Dialect == SqlDialect.MsSql
+                ? " OFFSET " + PageIndexNum.ToString() + " ROWS FETCH NEXT " + @PageSize.ToString() + " ROWS ONLY;"
+                : " LIMIT " + PageIndexNum.ToString() + "," + @PageSize.ToString();
             if (model.IsExport && model.Export.Mode == ExportMode.Current)
             {
                 // As in the SKU total query, the count is recorded before the limit check that the
@@ -336,7 +338,7 @@ namespace SysaTro.Module.Wms.Application.ReportService
  SUM(T1.QTYPALLETIZEINPROCESS) QTYPALLETIZEINPROCESS, SUM(T1.QTY)QTY, SUM(T1.QTYEXPECTED)QTYEXPECTED, SUM(T1.QTYALLOCATED)QTYALLOCATED, 
  SUM(T1.QTYPICKED)QTYPICKED, SUM(T1.QTYTRANSFER)QTYTRANSFER, SUM(T1.PENDINGMOVEIN)PENDINGMOVEIN, SUM(T1.ARCHIVEQTY)ARCHIVEQTY, 
  SUM(T1.QTY - T1.QTYEXPECTED - T1.QTYALLOCATED - T1.QTYPICKED - T1.QTYTRANSFER - T1.PENDINGMOVEIN - T1.ARCHIVEQTY) AVAILABLEQTY
-,T5.SN,T5.PARENTKEY,T5.`LEVEL`,T5.BARCODE, SUM(T5.QTY) BARCODEQTY
+,T5.SN,T5.PARENTKEY,T5.[LEVEL],T5.BARCODE, SUM(T5.QTY) BARCODEQTY
 FROM INVENTORY T1
 LEFT JOIN AREA T2 ON T1.AREAID =T2.ID
 LEFT JOIN SKUMASTERDATA T3 ON T1.SKU = T3.SKU
@@ -345,7 +347,7 @@ LEFT JOIN INVENTORYDETAIL T5 ON T1.LOT = T5.INVENTORYLOT
 WHERE T1.DELETED =0 AND T3.DELETED =0  
 GROUP BY T1.AREAID,T2.AREACODE,T2.AREANAME,T1.STORERKEY,T1.SKU, T3.SKUNAME,T3.SKUSPEC,T3.UOM,T1.LOT,T1.LOCID, T4.LOCATIONCODE,T1.LPN,
  T1.CTN,T1.HOLDFLAG,T1.QCFLAG,T1.LOTTABLE01,T1.LOTTABLE02,T1.LOTTABLE03,T1.LOTTABLE04,T1.LOTTABLE05,T1.LOTTABLE06,T1.LOTTABLE07,
- T1.LOTTABLE08,T1.LOTTABLE09,T1.LOTTABLE10,T5.PARENTKEY,T5.`LEVEL`,T5.SN,T5.BARCODE ";
+ T1.LOTTABLE08,T1.LOTTABLE09,T1.LOTTABLE10,T5.PARENTKEY,T5.[LEVEL],T5.SN,T5.BARCODE ";
                     break;
 
                 case SqlDialect.MySql:
@@ -423,7 +425,9 @@ GROUP BY T1.AREAID,T2.AREACODE,T2.AREANAME,T1.STORERKEY,T1.SKU, T3.SKUNAME,T3.SK
             // Sn and Barcode extend the sort keys so that rows within a single lot keep a fixed
             // order.
             var ordersql = " order by TT.AreaId,TT.StorerKey,TT.Sku,TT.Lpn,TT.Ctn,TT.Sn,TT.Barcode ASC ";
-            var pagesql = " LIMIT " + PageIndexNum.ToString() + "," + @PageSize.ToString();
+            var pagesql = _wmsDbContext.Options.DbOptions.Dialect == SqlDialect.MsSql
+                ? " OFFSET " + PageIndexNum.ToString() + " ROWS FETCH NEXT " + @PageSize.ToString() + " ROWS ONLY;"
+                : " LIMIT " + PageIndexNum.ToString() + "," + @PageSize.ToString();
             if (model.IsExport && model.Export.Mode == ExportMode.Current)
             {
                 model.ExportCount = counts;
@@ -560,7 +564,9 @@ GROUP BY T1.AREAID,T2.AREACODE,T2.AREANAME,T1.STORERKEY,T1.SKU, T3.SKUNAME,T3.SK
             // LOTTABLE01 comes before Sku in this ordering, so rows within an owner are grouped by
             // that attribute first.
             var ordersql = " order by TT.AreaId,TT.StorerKey,TT.LOTTABLE01,TT.Sku,TT.Sn,TT.Barcode ASC ";
-            var pagesql = " LIMIT " + PageIndexNum.ToString() + "," + @PageSize.ToString();
+            var pagesql = _wmsDbContext.Options.DbOptions.Dialect == SqlDialect.MsSql
+                ? " OFFSET " + PageIndexNum.ToString() + " ROWS FETCH NEXT " + @PageSize.ToString() + " ROWS ONLY;"
+                : " LIMIT " + PageIndexNum.ToString() + "," + @PageSize.ToString();
             if (model.IsExport && model.Export.Mode == ExportMode.Current)
             {
                 // The export limit is applied here in the same way as in the other three reports.
