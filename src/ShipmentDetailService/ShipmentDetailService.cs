@@ -55,8 +55,8 @@ namespace SysaTro.Module.Wms.Application.ShipmentDetailService
             if (entity == null) return ResultModel.NotExists;
             // The next line number is the highest existing number plus one. For an order with
             // lines 1 to 3, the new line gets 4. The max is computed on the repository query, and
-            // an order with no lines yet depends on how the repository handles an empty max.
-            var line = _repository.Find(m => m.ParentId == model.ParentId).Max(t => t.ShipmentLine);
+            // an order with no lines yet counts as 0, so its first line gets 1.
+            var line = _repository.Find(m => m.ParentId == model.ParentId).Max(t => (int?) t.ShipmentLine) ?? 0;
             var details = _mapper.Map<ShipmentDetailEntity>(model);
             if (details == null) return ResultModel.NotExists;
             // When the item is found in the item master, its code, name, pack key and unit replace
