@@ -159,9 +159,8 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
 
             if (!string.IsNullOrEmpty(shipmentKey))
             {
-                // Each part is parsed through ToInt and then widened to long, so an id beyond the
-                // int range cannot pass through this path unchanged.
-                var shipmentIds = shipmentKey.Split(',').Select(m => (long)m.ToInt()).ToList();
+                // Each part is parsed as a long.
+                var shipmentIds = shipmentKey.Split(',').Select(m => m.ToLong()).ToList();
                 shipmentlist = _repository.QueryIdsByShipmentQueryModel(new ShipmentNosQueryModel()
                 {
                     Ids = shipmentIds
