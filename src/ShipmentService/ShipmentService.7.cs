@@ -86,7 +86,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                             });
                             shipmentHeader = _repository.Get(result.topFiveHeader[t].HeaderId);
                             shipmentHeader.ExecuteFlag = ExecuteFlag.Executing;
-                            _repository.UpdateAsync(shipmentHeader);
+                            _repository.UpdateAsync(shipmentHeader).GetAwaiter().GetResult();
                         }
                     }//lock
 
@@ -429,14 +429,15 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                 //生成拣货计划
                                 if (openQty > invlist[i].ExAvailableQty)
                                 {
+                                    var availableQty = invlist[i].ExAvailableQty;
                                     // The location is marked FullBox in both branches, whether the
                                     // whole row is taken or only part of it.
                                     locationEntity.TakeUpType = TakeUpType.FullBox;
                                     await _locationRepository.UpdateAsync(locationEntity, conn);
-                                    // This adds Qty, not ExAvailableQty. The comparison above uses
-                                    // the available quantity, so the two can differ when part of
-                                    // the row is already allocated.
-                                    invlist[i].QtyAllocated += invlist[i].Qty;
+                                    // This adds the available quantity, matching the comparison
+                                    // above, so a row already partly allocated only gives what is
+                                    // left.
+                                    invlist[i].QtyAllocated += availableQty;
                                     await _inventoryrepository.UpdateAsync(invlist[i], conn);
 
                                     var pick = new PickingEntity()
@@ -451,7 +452,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                         Lot = invlist[i].Lot,
                                         Lpn = invlist[i].Lpn,
                                         Sku = center.Sku,
-                                        QtyPicking = invlist[i].Qty,
+                                        QtyPicking = availableQty,
                                         QtyAllocated = 0,//分配就算已拣取
                                         QtyPicked = 0,
                                         Enabled = Domain.EnumCommon.Enabled.Available,
@@ -485,7 +486,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                     await _transmitlogRepository.AddAsync(logdelcenter, conn);
                                     //明细和指令中绑定
                                     center.ParentId = result.topFiveHeader[t].HeaderId;
-                                    center.Qtyallocated += invlist[i].Qty;
+                                    center.Qtyallocated += availableQty;
                                     center.ShipmentDetailStatus = ShipmentDetailStatus.Qtyallocated;
                                     await _detailrepository.UpdateAsync(center, conn);
 
@@ -500,7 +501,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                         await _repository.UpdateAsync(re, conn);
                                     }
 
-                                    openQty -= invlist[i].Qty;
+                                    openQty -= availableQty;
                                     // Commit is called after each stock row, so earlier rows stay
                                     // saved even if a later row fails or the call returns early.
                                     conn.Commit();
