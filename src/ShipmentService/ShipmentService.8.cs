@@ -296,11 +296,12 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                         }
 
                         //两种情况满足明细 ①箱框匹配②其他情况先匹配集合内一个库存及以上数量的可用库存
+                        decimal canpre = shipmentDetails[k].OpenQty;
                         for (int i = 0; i < invs.Count; i++)
                         {
-                            // Rows with a positive duration that are still flagged are skipped.
+                            // Flagged rows that have not stood as long as the line requires are skipped.
                             // The reason is kept in message for the partial-allocation log.
-                            if (invs[i].InventoryDuration > 0)
+                            if (invs[i].InventoryDuration < shipmentDetails[k].StandingDuration)
                             {
                                 if (invs[i].ExInventoryFlag == YesOrNo.Yes.ToDescription())
                                 {
@@ -308,7 +309,6 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                 }
 
                             }
-                            decimal canpre = shipmentDetails[k].OpenQty;
                             // Rows with nothing available are skipped. Negative availability is
                             // not caught here and falls through to the checks below.
                             if (invs[i].ExAvailableQty==0)
