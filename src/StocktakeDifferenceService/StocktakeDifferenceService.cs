@@ -167,8 +167,8 @@ namespace SysaTro.Module.Wms.Application.StocktakeDifferenceService
                 {
                     // After any repository call returns false, commit stays false and all later
                     // writes are skipped. The unit of work is then left uncommitted. Early failure
-                    // returns also leave it uncommitted, yet the method still reports success when
-                    // commit is false.
+                    // returns also leave it uncommitted. When commit is false the method reports a
+                    // failure.
                     var commit = true;
                     var currentDifferentList = new List<StocktakeDifferenceEntity>();
                     // Missing or already disabled difference IDs are skipped without any error.
@@ -331,6 +331,10 @@ namespace SysaTro.Module.Wms.Application.StocktakeDifferenceService
                     if (commit)
                     {
                         uow.Commit();
+                    }
+                    else
+                    {
+                        return ResultModel.Result(false);
                     }
                 }
 
@@ -525,7 +529,7 @@ namespace SysaTro.Module.Wms.Application.StocktakeDifferenceService
                         {
                             uow.Commit();
                         }
-                        return ResultModel.Success();
+                        return ResultModel.Result(commit);
                     }
 
 
@@ -611,7 +615,7 @@ namespace SysaTro.Module.Wms.Application.StocktakeDifferenceService
                         Group = strategyGroup,
                         GroupPriority = 0,
                         Priority = inventoryLocation.PickOrder,
-                        DoDevice = facilityList.FirstOrDefault().Id.ToInt(),
+                        DoDevice = doList.FirstOrDefault().Id.ToInt(),
                         LocFrom = inLocation.Id,
                         LocTo = inventoryLocation.Id,
                         StartTime = DateTime.Now,
@@ -671,8 +675,12 @@ namespace SysaTro.Module.Wms.Application.StocktakeDifferenceService
                     if (commit)
                     {
                         // Everything is committed at once. Any write that returned false stops the
-                        // commit, while the method still returns success.
+                        // commit, and the method then returns a failure.
                         uow.Commit();
+                    }
+                    else
+                    {
+                        return ResultModel.Result(false);
                     }
 
 
