@@ -131,8 +131,11 @@ namespace SysaTro.Module.Wms.Application.StocktakeService
                     var inventoryList = await _repositoryInventory.Find(t => t.LocId == int.Parse(list[i]) && (t.Qty - t.QtyExpected - t.QtyAllocated - t.QtyPicked - t.QtyTransfer - t.PendingMoveIn - t.ArchiveQty > 0) && t.HoldFlag == HoldFlag.None, true).ToListAsync();
 
                     // Warehouse and area come from the first inventory row. If a location has no
-                    // free, unheld stock, FirstOrDefault returns null and the property access
-                    // throws before anything is saved.
+                    // free, unheld stock, the request fails before anything is saved.
+                    if (inventoryList.Count == 0)
+                    {
+                        return ResultModel.Failed($"储位ID{locId}没有可盘点的库存");
+                    }
                     StocktakeEntity stockTakeEntity = new StocktakeEntity
                     {
                         WhseId = inventoryList.FirstOrDefault().WhseId,
@@ -306,6 +309,10 @@ namespace SysaTro.Module.Wms.Application.StocktakeService
                     {
                         uow.Commit();
                     }
+                    else
+                    {
+                        return ResultModel.Failed("派发失败");
+                    }
                 }
             }
             catch (Exception ex)
@@ -377,6 +384,10 @@ namespace SysaTro.Module.Wms.Application.StocktakeService
                     if (flag)
                     {
                         uow.Commit();
+                    }
+                    else
+                    {
+                        return ResultModel.Failed("撤销失败");
                     }
                 }
             }
@@ -595,7 +606,7 @@ namespace SysaTro.Module.Wms.Application.StocktakeService
 
                         Priority = inventoryLocation.PickOrder,
 
-                        DoDevice = facilityEntity.FirstOrDefault().Id.ToInt(),
+                        DoDevice = facility.FirstOrDefault().Id.ToInt(),
 
                         LocFrom = inventoryLocation.Id,
                         LocTo = outLocation.Id,
@@ -662,10 +673,13 @@ namespace SysaTro.Module.Wms.Application.StocktakeService
                     {
                         uow.Commit();
                     }
+                    else
+                    {
+                        return ResultModel.Failed("申请出库失败");
+                    }
                 }
 
-                // Success is returned even when an add or update failed and nothing was committed,
-                // because the success flag is not passed back.
+                // Success is returned only when every add and update succeeded and was committed.
                 return ResultModel.Success();
             }
             catch (Exception ex)
