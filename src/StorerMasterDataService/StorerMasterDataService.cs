@@ -120,11 +120,11 @@ namespace SysaTro.Module.Wms.Application.StorerMasterDataService
         /// <returns></returns>
         public async Task<IResultModel> Get(string code)
         {
-            // ToListAsync returns a list even when nothing matches, so the null check below always
-            // passes and an unknown code returns success with a null payload; duplicate codes
+            // ToListAsync returns a list even when nothing matches, so an unknown code is detected
+            // by an empty list and returns a failure; duplicate codes
             // return only the first match.
             var entity = await _repository.Find(m => m.StorerKey == code).ToListAsync();
-            if (entity != null)
+            if (entity.Any())
             {
                 return ResultModel.Success(entity.FirstOrDefault()!);
             }
