@@ -34,10 +34,10 @@ namespace SysaTro.Module.Wms.Application.TransferService
             .ForMember(dest=>dest.QcFlag,opt=>opt.MapFrom(src=>src.FromQcFlag))
             .ForAllMembers(opt => opt.Condition((src, dest, sourceMember) => (sourceMember != null && sourceMember.ToString() != "")));
 
-            // The inbound document also takes its area from the source area and uses the transfer
+            // The inbound document takes its area from the destination area and uses the transfer
             // key as its external key.
             cfg.CreateMap<TransferEntity,ReceiptAddModel>()
-            .ForMember(dest=>dest.AreaId,opt=>opt.MapFrom(src=>src.FromAreaId))
+            .ForMember(dest=>dest.AreaId,opt=>opt.MapFrom(src=>src.ToAreaId))
             .ForMember(dest=>dest.ExternReceiptKey,opt=>opt.MapFrom(src=>src.TransferKey))
             .ForMember(dest=>dest.ReceiptType,opt=>opt.MapFrom(src=>"17"))
             ///取调拨单据的from的批次信息
