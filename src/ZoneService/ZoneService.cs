@@ -278,7 +278,10 @@ public class ZoneService : IZoneService
             // indexes 2 and 3.
             rowsorts[lanesite == 0 ? 1 : lanesite - 1].InsideOrOutside = InsideOrOutside.Outside;
         }
-        rowsorts[lanesite].InsideOrOutside = InsideOrOutside.Outside;
+        if (lanesite < rowsorts.Length)
+        {
+            rowsorts[lanesite].InsideOrOutside = InsideOrOutside.Outside;
+        }
 
         foreach (var item in rowsorts)
         {
