@@ -323,6 +323,9 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                         }
                     }
 
+                    // allocateqty starts at the line's OpenQty and counts down over the inventory
+                    // rows.
+                    decimal allocateqty = shipmentDetails[k].OpenQty;
                     for (var i = 0; i < mathcInventorylist.Count; i++)
                     {
                         // Stock that has a maturing duration and is flagged No is skipped.
@@ -335,9 +338,6 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                             }
                         }
 
-                        // allocateqty is set again from the line's OpenQty for every inventory
-                        // row.
-                        decimal allocateqty = shipmentDetails[k].OpenQty;
                         if (mathcInventorylist[i].ExAvailableQty == decimal.Zero)
                         {
                             error = "库存可用数量不足";
@@ -538,7 +538,7 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                         }
                         // This row holds less than the quantity still needed, so everything it has
                         // available is allocated. Example: 10 needed and 4 available gives a
-                        // picking of 4, leaving allocateqty at 6 for this row.
+                        // picking of 4, leaving allocateqty at 6 for the next row.
                         if ((allocateqty > mathcInventorylist[i].ExAvailableQty) && (mathcInventorylist[i].ExAvailableQty > 0))
                         {
                             //Step 5：产生拣货单
