@@ -42,8 +42,9 @@ namespace SysaTro.Module.Wms.Application.TransferDetailService
             // The parent transfer must exist before a line can be added to it.
             var entity = await _transferRepository.GetAsync(model.ParentId);
             if (entity == null) return ResultModel.NotExists;
-            // The new line number is one above the highest line already stored under this parent.
-            var line= _repository.Find(m=> m.ParentId == model.ParentId,true).Max(t => t.TransferLine);
+            // The new line number is one above the highest line already stored under this parent;
+            // a transfer with no lines yet counts as 0, so its first line gets 1.
+            var line= _repository.Find(m=> m.ParentId == model.ParentId,true).Max(t => (short?)t.TransferLine) ?? 0;
             var details = _mapper.Map<TransferDetailEntity>(model);  
             if (details == null) return ResultModel.NotExists;  
             // Each line gets its own generated reference lot.
