@@ -38,6 +38,7 @@ public class CoreTests(WmsApp app)
     {
         Assert.StartsWith("目标库区【77】，目标巷道【1】，未找到可用上下架设备", (string)(await app.Call("UtilsService", "GetFacility", new { area = 77, lane = 1 }))["Msg"]);
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-77", AreaId = 77, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Normal", Enabled = 1 } });
+        await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "SC-77F", AreaId = 77, Lane = 1, FacilityType = "STACKER", FacilityStatus = "Fault", Enabled = 1 } });
         Assert.Equal("SC-77", (string)(await app.Ok("UtilsService", "GetFacility", new { area = 77, lane = 1 })).Single()["FacilityCode"]);
         await app.Ok("FacilityService", "Add", new { model = new { FacilityCode = "AGV-77", AreaId = 77, Lane = 1, FacilityType = "AGV", FacilityStatus = "Normal", Enabled = 1 } });
         Assert.EndsWith("只能绑定一种", (string)(await app.Call("UtilsService", "GetFacility", new { area = 77, lane = 1 }))["Msg"]);

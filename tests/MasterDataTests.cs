@@ -76,6 +76,10 @@ public class MasterDataTests(WmsApp app)
         await app.Ok("ZoneService", "Update", init);
         Assert.Equal(12, (int)(await app.Ok("ZoneService", "Get", new { id }))["AvailableLocQty"]);
         Assert.Equal("该储区已初始化过", (string)(await app.Call("ZoneService", "ZoneInit", init))["Msg"]);
+        var edge = await NewZone(area, "ZA4E", 5);
+        await app.Ok("ZoneService", "ZoneInit", new { model = new { init.model.AreaId, Id = edge, ZoneCode = "ZA4E", ZoneName = "ZA4E", init.model.ZoneType, Lane = 5, init.model.Rows, init.model.Columns, init.model.Layers, init.model.Enabled, init.model.LocationType, init.model.LocInGrid,
+            RowSorts = new[] { new { Id = 1, Label = "1", Sort = 1 }, new { Id = 2, Label = "2", Sort = 2 }, new { Id = 3, Label = "我是巷道", Sort = 2 } } } });
+        Assert.Equal(12, app.One<int>("SELECT COUNT(*) FROM Location WHERE ZoneId = @edge", new { edge }));
         Assert.StartsWith("该储区存在储位明细", (string)(await app.Call("ZoneService", "Delete", new { id }))["Msg"]);
     }
 

@@ -197,6 +197,21 @@ public class OutboundTests(WmsApp app)
     }
 
     [Fact]
+    public async Task A_line_covered_by_several_stock_rows_takes_only_what_it_needs()
+    {
+        var (area, loc, _) = await Store("OB14");
+        foreach (var sku in new[] { "SKU-OB14A", "SKU-OB14P" })
+        {
+            await Stock(area, loc, sku, 4);
+            await app.Ok("InventoryService", "Add", new { model = new { WhseId = 1, AreaId = area, LocId = loc, StorerKey = "OWN", Sku = sku, Lot = "LOT-" + sku + "B", Lpn = "LPN-" + sku, Qty = 10, QcFlag = 1 } });
+        }
+        await app.Ok("ShipmentService", "STDAllocate", new { model = new { ShipmentId = await Shipment(area, "SKU-OB14A", 8) } });
+        Assert.Equal(8m, app.One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku = 'SKU-OB14A'"));
+        await app.Ok("ShipmentService", "STDPreAllocate", new { model = new { ShipmentId = await Shipment(area, "SKU-OB14P", 8) } });
+        Assert.Equal(8m, app.One<decimal>("SELECT SUM(QtyExpected) FROM Inventory WHERE Sku = 'SKU-OB14P'"));
+    }
+
+    [Fact]
     public async Task Batch_and_task_allocation_allocate_every_open_order()
     {
         var (area, loc, _) = await Store("OB8");
@@ -267,6 +282,9 @@ public class OutboundTests(WmsApp app)
         Assert.Equal("OB11-IN", (string)(await app.Ok("InventoryService", "GetOutStation", new { inventoryId = inventory })).Single()["Label"]);
         await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = inventory, StationId = port } });
         Assert.Equal(("20", "OB11-IN"), app.One<(string, string)>("SELECT ShipmentType, PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11'"));
+        var unchosen = await Stock(area, loc, "SKU-OB11U", 3);
+        await app.Ok("InventoryService", "StdInventoryOut", new { model = new { Id = unchosen } });
+        Assert.Equal("OB11-IN", app.One<string>("SELECT PlaceOfLoading FROM Shipment WHERE ExternShipmentKey = 'RLOT-SKU-OB11U'"));
 
         var frozen = await Stock(area, loc, "SKU-OB11F", 3, holdFlag: 0);
         Assert.EndsWith("对应的库存已冻结", (string)(await app.Call("InventoryService", "StdInventoryOut", new { model = new { Id = frozen, StationId = port } }))["Msg"]);

@@ -75,6 +75,9 @@ public class TransferTests(WmsApp app)
         Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Shipment WHERE ExternShipmentKey = @key", new { key }));
         Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Receipt WHERE ExternReceiptKey = @key", new { key }));
         Assert.Equal(SysaTro.Lib.Utils.Core.Result.ResultModel.HasExists.Msg, (string)(await app.Call("TransferService", "Create", create))["Msg"]);
+        var (other, _) = await FlatArea("TA3b");
+        await app.Ok("TransferService", "Create", new { model = new { TransferHeader = new { ExternKey = "EXT-TA3b", FromAreaId = area, ToAreaId = other, Details = new[] { new { Qty = 1, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } } });
+        Assert.Equal(other, app.One<int>("SELECT r.AreaId FROM Receipt r JOIN Transfer t ON r.ExternReceiptKey = t.TransferKey WHERE t.ExternKey = 'EXT-TA3b'"));
 
         var lot = app.One<string>("SELECT RefLot FROM TransferDetail WHERE TransferKey = @key", new { key });
         await Stock(area, loc, lot, 10);
