@@ -18,9 +18,18 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using SysaTro.Lib.Excel.Abstractions;
+using SysaTro.Lib.Data.Abstractions.Repository;
+using SysaTro.Lib.Mapper.AutoMapper;
+using SysaTro.Lib.Utils.Extension;
+using SysaTro.Lib.Utils.Helper;
+using SysaTro.Lib.Mapper.Abstractions;
+using SysaTro.Module.Wms.Application.ZoneService;
 
 namespace SysaTro.Module.Wms.Application.LocationService
 {
+    /// <summary>
+    /// 储位服务
+    /// </summary>
     public partial class LocationService : ILocationService
     {
         private readonly IMapper _mapper;
