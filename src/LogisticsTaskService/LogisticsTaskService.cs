@@ -57,6 +57,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
 {
     /// <summary>
     /// LogisticsTaskService
+    /// 物流调度任务服务接口的实现类。
     /// </summary>
     public partial class LogisticsTaskService : ILogisticsTaskService
     {
