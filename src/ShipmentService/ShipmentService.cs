@@ -41,6 +41,7 @@ using SysaTro.Module.Wms.Domain.Transfer;
 using SysaTro.Module.Wms.Domain.TransferDetail;
 using SysaTro.Module.Wms.Domain.TransmitLog;
 using SysaTro.Module.Wms.Domain.Zone;
+using SysaTro.Module.Wms.Domain.LocationDefinition;
 using SysaTro.Module.Wms.Infrastructure;
 using SysaTro.Module.Wms.Infrastructure.Repositories;
 using Microsoft.Extensions.Logging;
