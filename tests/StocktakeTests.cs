@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Wms.Tests;
 
-/// <summary>Stocktakes (J66-J69) through the route: tasks and dispatch, the handheld lists and out-bound, differences, submission and adjustment of stock.</summary>
+/// <summary>Stocktakes through the route: tasks and dispatch, the handheld lists and out-bound, differences, submission and adjustment of stock.</summary>
 [Collection("wms")]
 public class StocktakeTests(WmsApp app)
 {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Wms.Tests;
 
-/// <summary>Transfers (J62-J65) through the route: orders and lines, creation into a shipment and a receipt, execution into stock.</summary>
+/// <summary>Transfers through the route: orders and lines, creation into a shipment and a receipt, execution into stock.</summary>
 [Collection("wms")]
 public class TransferTests(WmsApp app)
 {
