@@ -161,6 +161,10 @@ public class InboundTests(WmsApp app)
         var key = (string)created["ReceiptHeader"]["ReceiptKey"];
         Assert.Equal(3m, app.One<decimal>("SELECT QtyReceived FROM ReceiptDetail WHERE ReceiptKey = @key", new { key }));
         Assert.Equal(3m, app.One<decimal>("SELECT Qty FROM Palletize WHERE ReceiptKey = @key", new { key }));
+        Assert.Equal(key + "-P5-AUTO", app.One<string>("SELECT Lottable03 FROM Palletize WHERE ReceiptKey = @key", new { key }));
+        // Bound to the receipt, the one pallet takes the first line's LPN the same way.
+        key = (string)(await app.Ok("ReceiptService", "Create", new { model = new { ReceiptHeader = new { AreaId = area, Tactics = "10031004", Details = new[] { new { Sku = "S35c", QtyExpected = 1, Lpn = "P5-AUTOB" } } } } }))["ReceiptHeader"]["ReceiptKey"];
+        Assert.Equal(key + "-P5-AUTOB", app.One<string>("SELECT Lottable03 FROM Palletize WHERE ReceiptKey = @key", new { key }));
     }
 
     [Fact]

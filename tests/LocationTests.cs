@@ -98,6 +98,11 @@ public class LocationTests(WmsApp app)
             var codes = await app.Ok("LocationService", "GetFlatLocation", new { model = new { Owner = "OWN-D", SkuNo = "SKU-D", Whouse = "W-D", PutawayType = putawayType } });
             Assert.Equal("010101", (string)codes.Single());
         }
+        // As inside locations, with no outside ones, the first is still suggested, once.
+        foreach (var id in (await Locations(zone)).Where(l => (int)l["Row"] == 1).Select(l => (int)l["Id"]))
+            await app.EditLocation(id, l => l["InsideOrOutside"] = 1);
+        foreach (var putawayType in new[] { 1, 4 })
+            Assert.Equal("010101", (string)(await app.Ok("LocationService", "GetFlatLocation", new { model = new { Owner = "OWN-D", SkuNo = "SKU-D", Whouse = "W-D", PutawayType = putawayType } })).Single());
     }
 
     [Fact]

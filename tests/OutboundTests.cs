@@ -209,6 +209,12 @@ public class OutboundTests(WmsApp app)
         Assert.Equal(8m, app.One<decimal>("SELECT SUM(QtyAllocated) FROM Inventory WHERE Sku = 'SKU-OB14A'"));
         await app.Ok("ShipmentService", "STDPreAllocate", new { model = new { ShipmentId = await Shipment(area, "SKU-OB14P", 8) } });
         Assert.Equal(8m, app.One<decimal>("SELECT SUM(QtyExpected) FROM Inventory WHERE Sku = 'SKU-OB14P'"));
+        // Two lines on one stock row: the second takes what the first's split left.
+        await Stock(area, loc, "SKU-OB14Q", 10);
+        var lines = new[] { new { Sku = "SKU-OB14Q", OriginalQty = 4m }, new { Sku = "SKU-OB14Q", OriginalQty = 6m } };
+        var two = await app.Ok("ShipmentService", "Create", new { model = new { ShipmentHeader = new { WhseId = 1, AreaId = area, StorerKey = "OWN", PlaceOfLoading = "PICK-" + area, Details = lines } } });
+        await app.Ok("ShipmentService", "STDPreAllocate", new { model = new { ShipmentId = (long)two["ShipmentHeader"]["Id"] } });
+        Assert.Equal(10m, app.One<decimal>("SELECT SUM(QtyExpected) FROM Inventory WHERE Sku = 'SKU-OB14Q'"));
     }
 
     [Fact]
@@ -230,6 +236,7 @@ public class OutboundTests(WmsApp app)
         await app.Ok("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 5, Lot = "PK-CREATE" }, Details = new[] { new { Barcode = "PK-B1" }, new { Barcode = "PK-B2" } } } });
         Assert.Equal(2, app.One<int>("SELECT COUNT(*) FROM PickingDetail d JOIN Picking p ON p.Id = d.ParentId AND p.PickingKey = d.PickingKey WHERE p.Lot = 'PK-CREATE'"));
         Assert.Equal("必须要传入拣货来源Id", (string)(await app.Call("PickingService", "Create", new { model = new { PickingHeader = new { ParentId = 0 } } }))["Msg"]);
+        Assert.Equal("必须要传入拣货来源Id", (string)(await app.Call("PickingService", "Create", new { model = new { PickingHeader = new { Lot = "PK-NOSRC" }, Details = new[] { new { Barcode = "PK-B3" } } } }))["Msg"]);
     }
 
     [Fact]

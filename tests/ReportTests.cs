@@ -72,9 +72,12 @@ public class ReportTests(WmsApp app)
     public async Task In_and_out_quantities_show_the_picked_quantity_and_its_time()
     {
         var sku = await Stock("RS4");
+        // A second picking of the lot at the same time adds to the picked quantity, not to the stock.
+        await app.Ok("PickingService", "Add", new { model = new { WhseId = 1, Lot = "L" + sku, Sku = sku, QtyPicking = 4 } });
+        app.One<int>("UPDATE Picking SET CreatedTime = '2026-12-01 08:00:00' WHERE Lot = @lot; SELECT 1", new { lot = "L" + sku });
         var row = await Report("InventoryInOut", sku);
         Assert.Equal(10m, (decimal)row["Qty"]);
-        Assert.Equal(4m, (decimal)row["QtyPicking"]);
+        Assert.Equal(8m, (decimal)row["QtyPicking"]);
         Assert.NotNull((DateTime?)row["ShipmentTime"]);
     }
 }

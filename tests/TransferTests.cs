@@ -78,6 +78,11 @@ public class TransferTests(WmsApp app)
         var (other, _) = await FlatArea("TA3b");
         await app.Ok("TransferService", "Create", new { model = new { TransferHeader = new { ExternKey = "EXT-TA3b", FromAreaId = area, ToAreaId = other, Details = new[] { new { Qty = 1, FromSku = "SKU-T", FromStorerKey = "ST-T" } } } } });
         Assert.Equal(other, app.One<int>("SELECT r.AreaId FROM Receipt r JOIN Transfer t ON r.ExternReceiptKey = t.TransferKey WHERE t.ExternKey = 'EXT-TA3b'"));
+        // While its receipt has an open task, the transfer and its shipment are not deleted.
+        var (transferB, receiptKeyB) = app.One<(long, string)>("SELECT t.Id, r.ReceiptKey FROM Receipt r JOIN Transfer t ON r.ExternReceiptKey = t.TransferKey WHERE t.ExternKey = 'EXT-TA3b'");
+        await app.Ok("LogisticsTaskService", "Add", new { model = new { WhseId = 1, AreaId = other, SourceOrder = receiptKeyB, LogisticsType = 10, LocFrom = loc, LocTo = loc + 1 } });
+        Assert.False((bool)(await app.Call("TransferService", "Delete", new { id = transferB }))["Successful"]);
+        Assert.Equal(1, app.One<int>("SELECT COUNT(*) FROM Transfer t JOIN Shipment s ON s.ExternShipmentKey = t.TransferKey WHERE t.Id = @transferB AND NOT t.Deleted AND NOT s.Deleted", new { transferB }));
 
         var lot = app.One<string>("SELECT RefLot FROM TransferDetail WHERE TransferKey = @key", new { key });
         await Stock(area, loc, lot, 10);

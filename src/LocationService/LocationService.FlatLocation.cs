@@ -110,7 +110,6 @@ namespace SysaTro.Module.Wms.Application.LocationService
                     }
                     else
                     {
-                        locationEntitys1.Add(locationEntitys1.FirstOrDefault());
                         locationEntitys2.ForEach(m => locationEntitys1.Add(m));
                     }
                     // Outside locations come first, then ascending layer, column and grid. This is
@@ -175,7 +174,6 @@ namespace SysaTro.Module.Wms.Application.LocationService
             }
             else
             {
-                locationEntitys_1.Add(locationEntitys_1.FirstOrDefault());
                 locationEntitys_1.AddRange(locationEntitys_2);
             }
 

@@ -289,9 +289,10 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 hasTran = false;
             }
             // This check runs after the unit of work is created, so an empty header returns with
-            // that new unit of work left uncommitted.
+            // that new unit of work left uncommitted and disposed.
             if (model.BatchLogisticsTaskHeader == null)
             {
+                if (!hasTran) uow.Dispose();
                 return ResultModel.Failed("批次调度任务创建报文异常");
             }
             try
@@ -323,6 +324,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 // back.
                 return ResultModel.Failed("批次调度任务创建执行异常=>"+ex?.ToString());
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
         }
         #endregion BatchCreate 批次任务创建
 
@@ -340,6 +348,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             }
             if (model.LogisticsTaskHeader == null)
             {
+                if (!hasTran) uow.Dispose();
                 return ResultModel.Failed("调度任务创建报文异常");
             }
             try
@@ -357,6 +366,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             {
                 result = false;
                 return ResultModel.Failed("调度任务创建执行异常=>" + ex?.ToString());
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
         }
         #endregion Create 任务创建
@@ -588,6 +604,7 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
             //task重复上报
             if (model.state == TaskState.END && await _repository.ExistsAsync(m => m.Id.ToString() == model.taskNo && m.LogisticsStatus == LogisticsStatus.TaskFinished))
             {
+                if (!hasTran) uow.Dispose();
                 return await STDIssueConveyorTask();
             }
             string alarmMsg = model.errorMsg;
@@ -657,6 +674,13 @@ namespace SysaTro.Module.Wms.Application.LogisticsTaskService
                 // result still holds whatever was assigned last (the initial Failed, or a real
                 // result), so an exception never turns into success. Only the message is replaced.
                 result.Msg = "调度任务更新异常异常：" + ex.Message;
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
 
             return ResultModel.Result(result.Successful, result.Msg);

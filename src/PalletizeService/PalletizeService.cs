@@ -249,9 +249,10 @@ namespace SysaTro.Module.Wms.Application.PalletizeService
                 hasTran = false;
             }
             // Input is validated only after the unit of work exists. An invalid request therefore
-            // returns with that unit of work neither committed nor disposed.
+            // returns with that unit of work uncommitted, and an owned one disposed.
             if (model.BatchPalletizeHeader == null || model.BatchPalletizeHeader.BatchPalletizeLists == null)
             {
+                if (!hasTran) uow.Dispose();
                 return ResultModel.Failed("批次组盘提交报文异常");
             }
             try
@@ -284,6 +285,13 @@ namespace SysaTro.Module.Wms.Application.PalletizeService
                 // never see a throw from here.
                 return ResultModel.Failed("批次组盘提交执行异常=>" + ex?.ToString());
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
         }
         #endregion
 
@@ -309,9 +317,10 @@ namespace SysaTro.Module.Wms.Application.PalletizeService
                 hasTran = false;
             }
             // As in BatchCreate, a unit of work may already have been created before this check
-            // returns.
+            // returns; an owned one is disposed.
             if (model.PalletizeHeader == null || model.PalletizeHeader.Details == null)
             {
+                if (!hasTran) uow.Dispose();
                 return ResultModel.Failed("组盘单创建报文异常");
             }
             try
@@ -416,6 +425,13 @@ namespace SysaTro.Module.Wms.Application.PalletizeService
             catch (Exception ex)
             {
                 return ResultModel.Failed("组盘单创建执行异常=>" + ex?.ToString());
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
         }
 

@@ -129,9 +129,9 @@ namespace SysaTro.Module.Wms.Application.PickingService
         /// </summary>
         public async Task<IResultModel> Create(PickingCreateModel model)
         {
-            // A null header passes this check because the comparison yields false; that case falls
-            // through to the null test inside the unit of work.
-            if (model.PickingHeader?.ParentId == 0) 
+            // A header without a source id, null or 0, is refused; a null header falls through to
+            // the null test inside the unit of work.
+            if (model.PickingHeader != null && (model.PickingHeader.ParentId ?? 0) == 0)
             {
                 return ResultModel.Failed("必须要传入拣货来源Id");
             }

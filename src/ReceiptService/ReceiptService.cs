@@ -187,7 +187,7 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                 if (null != barcodeInfo)
                 {
                     barcodeInfo.Status = BarcodeStatus.未使用;
-                    await _barcodeInfoRepository.UpdateAsync(barcodeInfo);
+                    await _barcodeInfoRepository.UpdateAsync(barcodeInfo, uow);
                 }
 
                 result = result && await _receiptdetailrepository.SoftDeleteAsync(receiptDetailEntity[receipt].Id, uow);
@@ -602,6 +602,13 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
             {
                 return ResultModel.Failed("入库清单创建执行异常=>" + ex?.ToString());
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
         }
 
 
@@ -791,7 +798,7 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                                 // example, lines expecting 10, 5 and 5 give a pallet quantity of
                                 // 20.
                                 palletize.Qty = details.Sum(m => m.QtyExpected);
-                                if (details[i].Lpn.IsNull())
+                                if (details[i].Lpn.NotNull())
                                 {
                                     palletize.Lottable03 = header.ReceiptKey + "-" + details[i].Lpn;
                                 }
@@ -838,7 +845,7 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
                             palletizes[i].ParentEntity = "ReceiptDetail";
                             palletizes[i].ParentId = details[i].Id;
                             palletizes[i].Qty = details[i].QtyExpected;
-                            if (details[i].Lpn.IsNull())
+                            if (details[i].Lpn.NotNull())
                             {
                                 palletizes[i].Lottable03 = header.ReceiptKey + "-" + details[i].Lpn;
                             }
@@ -862,18 +869,25 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
 
                 // When the caller passed its own unit of work, committing is left to the caller.
                 // An owned unit of work is committed only if every add reported success; otherwise
-                // nothing is committed.
+                // nothing is committed and the creation fails.
                 if (!hasTran)
                 {
                     if (result)
                         uow.Commit();
                 }
 
-                return resultModel.Success(receiptCreateDto, "success");
+                return result ? resultModel.Success(receiptCreateDto, "success") : resultModel.Failed("入库单创建失败");
             }
             catch (Exception ex)
             {
                 return resultModel.Failed("入库清单创建执行异常=>" + ex?.ToString());
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
         }
         /// <summary>
@@ -1282,6 +1296,13 @@ namespace SysaTro.Module.Wms.Application.ReceiptService
             {
                 result = false;
                 return ResultModel.Failed("入库调度任务创建执行异常=>" + ex?.ToString());
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
         }
 

@@ -184,6 +184,13 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
             result = false;
             return ResultModel.Failed("出库单创建执行异常=>" + ex.ToString());
           }
+          finally
+          {
+            if (!hasTran)
+            {
+              uow.Dispose();
+            }
+          }
         }
 
 
@@ -380,6 +387,13 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
             // Any exception, including one thrown after the commit, is turned into a failed result
             // with the full exception text instead of being rethrown.
             return resultModel.Failed("出库单创建执行异常=>" + ex.ToString());
+          }
+          finally
+          {
+            if (!hasTran)
+            {
+              uow.Dispose();
+            }
           }
         }
     }

@@ -505,6 +505,13 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                 result = false;
                 return ResultModel.Failed("出库调度任务创建执行异常=>" + ex?.ToString());
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
 
         }
 

@@ -354,13 +354,15 @@ namespace SysaTro.Module.Wms.Application.ShipmentService
                                 else
                                 {
                                     // Splits the row. The original keeps Qty minus the needed
-                                    // amount and is saved first. The same object is then reset and
+                                    // amount and is saved first, and a fresh copy of it goes into
+                                    // the cache for later lines. The same object is then reset and
                                     // inserted as a new row holding only the reserved amount.
                                     // Example: a row of 10 with 4 needed leaves the original at 6
                                     // and adds a new row of 4 with QtyExpected 4. Saving the
                                     // original after the reset would overwrite its quantities.
                                     invs[i].Qty = invs[i].Qty - canpre;
                                     status = status && await _inventoryrepository.UpdateAsync(invs[i], unitOfWork);
+                                    cacheInventory.Add(await _inventoryrepository.GetAsync(invs[i].Id));
                                     invs[i].Qty = canpre;
                                     invs[i].QtyPalletizeInProcess = 0;
                                     invs[i].QtyExpected = canpre;

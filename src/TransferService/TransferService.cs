@@ -160,7 +160,7 @@ namespace SysaTro.Module.Wms.Application.TransferService
         {
             bool result = true;
             // Detail rows and the header are soft-deleted inside this unit of work, and it is
-            // committed only if the header delete succeeds.
+            // committed only if every delete succeeds.
             using var uow = _dbContext.NewUnitOfWork();
 
             var transfer = _repository.Get(id);
@@ -176,21 +176,19 @@ namespace SysaTro.Module.Wms.Application.TransferService
 
             // Linked inbound and outbound orders are found through their external key, which
             // Create sets from the transfer key; they are deleted through their own services
-            // without this unit of work, and their results are not checked.
+            // without this unit of work. After the first failed delete the rest are skipped.
             var receipts = await _receiptRepository.Find(n => n.ExternReceiptKey == transfer.TransferKey).ToListAsync();
             for (int receipt = 0; receipt < receipts.Count; receipt++)
             {
-                await _receiptService.Delete(receipts[receipt].Id);
+                result = result && (await _receiptService.Delete(receipts[receipt].Id)).Successful;
             }
             var shipments = await _shipmentRepository.Find(r => r.ExternShipmentKey == transfer.TransferKey).ToListAsync();
             for (int shipment = 0; shipment < shipments.Count; shipment++)
             {
-                await _shipmentService.Delete(shipments[shipment].Id);
+                result = result && (await _shipmentService.Delete(shipments[shipment].Id)).Successful;
             }
 
-            // This assignment replaces the combined detail result, so a failed detail delete does
-            // not by itself stop the commit.
-            result = await _repository.SoftDeleteAsync(id, uow);
+            result = result && await _repository.SoftDeleteAsync(id, uow);
 
             if (result)
             {
@@ -426,6 +424,13 @@ namespace SysaTro.Module.Wms.Application.TransferService
                 return $"调拨单创建执行异常=>{ex}".ToFailResult();
 
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
 
         }
 
@@ -639,6 +644,13 @@ namespace SysaTro.Module.Wms.Application.TransferService
                 result = false;
                 return $"调拨移库调度任务创建执行异常=>{ex}".ToFailResult();
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
         }
 
         /// <summary>
@@ -795,6 +807,13 @@ namespace SysaTro.Module.Wms.Application.TransferService
                 result = false;
                 return $"调拨入库组盘执行异常=>{ex}".ToFailResult();
             }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
+            }
         }
 
         /// <summary>
@@ -896,6 +915,13 @@ namespace SysaTro.Module.Wms.Application.TransferService
             {
                 result = false;
                 return $"修改调拨单目标站点执行异常=>{ex}".ToFailResult();
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
         }
 
@@ -1094,6 +1120,13 @@ namespace SysaTro.Module.Wms.Application.TransferService
             catch (Exception ex)
             {
                 return $"调拨入库组盘执行异常=>{ex}".ToFailResult();
+            }
+            finally
+            {
+                if (!hasTran)
+                {
+                    uow.Dispose();
+                }
             }
         }
 
