@@ -480,8 +480,8 @@ GROUP BY T1.AREAID,T2.AREACODE,T2.AREANAME,T1.STORERKEY,T1.SKU, T3.SKUNAME,T3.SK
 
         /// <summary>
         /// The movement report joins detail rows and the PICKING quantities, summed per lot and
-        /// CREATEDTIME, by lot and groups by that CREATEDTIME, which appears as SHIPMENTTIME. One lot can therefore span several rows, one
-        /// per distinct picking time.
+        /// CREATEDTIME, by lot and groups by that CREATEDTIME, which appears as SHIPMENTTIME. One
+        /// lot can therefore span several rows, one per distinct picking time.
         /// </summary>
         private async Task<System.Collections.Generic.IList<InventoryInOutDto>> InventoryInOutQuery(InventoryInOutQueryModel model)
         {
